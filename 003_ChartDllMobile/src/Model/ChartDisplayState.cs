@@ -1,0 +1,6 @@
+namespace ChartDll.Mobile.Model {
+    /// <summary>
+    /// FollowShipNorthUp is the only mode where relative offsets subtract the chart offset.
+    /// </summary>
+    public enum ChartDisplayState { Normal, FollowShipNorthUp, FollowShipCourseUp } ;
+}

@@ -1,0 +1,157 @@
+using Teldanor.Ecdis.Primitives;
+using System;
+
+namespace ParseViewerData
+{
+    public enum SOGUnit
+    {
+        Knots,
+        Km
+    }
+
+    public static class Converters
+    {
+        public static string ToLatitudeString(this double val)
+        {
+            string hemisphere = "N";
+            int decimals = 2;
+
+
+            // Negative latitude means south; the sign moves to the hemisphere letter so the
+            // degree, minute and second fields are all non-negative.
+            if (val < 0) { hemisphere = "S"; val = -val; }
+            double CountDegree = (int)val;
+            // Whole minutes come from the fraction of a degree, seconds from what remains; 52.5125
+            // gives 52° 30' 45.00" N.
+            double CountMinute = (val - CountDegree) * 60;
+            CountMinute = (int)CountMinute;
+            double CountSecond = (((val - CountDegree) * 60) - CountMinute) * 60;
+            string formatGrad = "{0:00}° {1:00}' {2:00.00#####}\" {3}";
+            string deci = new string('0', decimals);
+            // This format replaces the one assigned above, so seconds always show exactly two
+            // decimals.
+            formatGrad = "{0:00}° {1:00}' {2:00." + deci + "}\" {3}";
+            return String.Format(formatGrad, CountDegree, CountMinute, CountSecond, hemisphere);
+        }
+
+        public static string ToLongitudeString(this double val)
+        {
+            int decimals = 2;
+            string hemisphere = "E";
+
+            // Negative longitude means west; degrees are padded to three digits because longitude
+            // reaches 180.
+            if (val < 0) { hemisphere = "W"; val = -val; }
+            double CountDegree = (int)val;
+            double CountMinute = (val - CountDegree) * 60;
+            CountMinute = (int)CountMinute;
+            double CountSecond = (((val - CountDegree) * 60) - CountMinute) * 60;
+            string formatGrad = "{0:000}° {1:00}' {2:00.00#####}\" {3}";
+            string deci = new string('0', decimals);
+            formatGrad = "{0:000}° {1:00}' {2:00." + deci + "}\" {3}";
+            return String.Format(formatGrad, CountDegree, CountMinute, CountSecond, hemisphere);
+
+        }
+
+        #region ShipData
+
+        public static string ToDimensionString(this double value)
+        {
+            return value + " m";
+        }
+
+
+        public static string ToHeadingString(this double value)
+        {
+            double num = (double)value;
+            // 511 is treated as the not-available heading value and is checked before the range
+            // check, so it shows as N/A rather than blank.
+            if (num == 511) return ValueConverterDefaultValues.NotAvailableText;
+            if (!AisConst.ValidHeading((double)value))
+            {
+                return ValueConverterDefaultValues.OutOfRangeText;
+            }
+            string format = string.Format("{0:0.0} º", num);
+            return format;
+        }
+
+        public static string ToCogString(this double value)
+        {
+            double num = (double)value;
+            // 360 is treated as not-available COG and is tested before the range check.
+            if (num == 360) return ValueConverterDefaultValues.NotAvailableText;
+
+            if (!AisConst.ValidCOG((double)value))
+            {
+                return ValueConverterDefaultValues.OutOfRangeText;
+            }
+            string format = string.Format("{0:0.0} º", num);
+            return format;
+        }
+        public static string ToSogString(this double value)
+        {
+
+            double num = (double)value;
+            // The unit is fixed to km/h here, so the knots branch never runs as written.
+            SOGUnit displayUnit = SOGUnit.Km;
+            // 102.3 is treated as not-available speed; the exact double comparison only matches
+            // that literal value.
+            if (num == 102.3) return ValueConverterDefaultValues.NotAvailableText;
+            string strformat = "";
+            switch (displayUnit)
+            {
+                case SOGUnit.Knots:
+
+                    strformat = "kn";
+                    // Dividing by 1.852 converts the input value by the km-per-nautical-mile
+                    // factor; 18.52 gives 10.0.
+                    num = num / 1.852;
+                    break;
+                case SOGUnit.Km:
+                    strformat = "km/h";
+                    break;
+
+                default:
+                    break;
+            }
+
+
+            string format = string.Format("{0:0.0} {1}", num, strformat);
+
+            return format;
+        }
+
+        public static string ToRotString(this double value)
+        {
+            double num = (double)value;
+            // 710 is treated as not-available rate of turn and is checked before the range check.
+            if (num == 710) return ValueConverterDefaultValues.NotAvailableText;
+            if (!AisConst.ValidROT((double)value))
+            {
+                return ValueConverterDefaultValues.OutOfRangeText;
+            }
+            string unit = "º/m";
+            string format = string.Format("{0:0.0} {1}", num, unit);
+            return format;
+        }
+        #endregion
+
+
+
+        #region ChartProperties
+        /// <summary>
+        /// Scale is shown as a ratio, so 25000 becomes "1 / 25000".
+        /// </summary>
+        public static string ToScaleString(this int val)
+        {
+            return String.Format("1 / {0}", val);
+        }
+
+
+        #endregion
+
+
+    }
+
+
+}
