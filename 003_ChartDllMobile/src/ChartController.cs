@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using ChartDll.Mobile.Model;
 using Mobile.ChartRegionsDB;
 using System.Globalization;
+using ChartBlock = Mobile.ChartRegionsDB.ChartBlock;
 
 namespace ChartDll.Mobile
 {
@@ -56,6 +57,7 @@ namespace ChartDll.Mobile
         }
 
         public ChartResultBook LastChartBook { get; set; }
+        public int BaseScale { get; set; }
         public string RootDirectory { get; set; }
         /// <summary>
         /// Returns a lat/lon box centred on screen point (x,y) that reaches pixelRange pixels in
