@@ -20,12 +20,12 @@ namespace ParseViewerData
             // Negative latitude means south; the sign moves to the hemisphere letter so the
             // degree, minute and second fields are all non-negative.
             if (val < 0) { hemisphere = "S"; val = -val; }
-            double CountDegree = (int)val;
-            // Whole minutes come from the fraction of a degree, seconds from what remains; 52.5125
-            // gives 52° 30' 45.00" N.
-            double CountMinute = (val - CountDegree) * 60;
-            CountMinute = (int)CountMinute;
-            double CountSecond = (((val - CountDegree) * 60) - CountMinute) * 60;
+            // The total in seconds is rounded first and then split into degrees, minutes and
+            // seconds, so a whole minute never shows as 60 seconds; 52.5125 gives 52° 30' 45.00" N.
+            double CountSecond = Math.Round(val * 3600, decimals);
+            double CountDegree = Math.Floor(CountSecond / 3600);
+            double CountMinute = Math.Floor(CountSecond / 60) - (CountDegree * 60);
+            CountSecond -= (CountDegree * 3600) + (CountMinute * 60);
             string formatGrad = "{0:00}° {1:00}' {2:00.00#####}\" {3}";
             string deci = new string('0', decimals);
             // This format replaces the one assigned above, so seconds always show exactly two
@@ -42,10 +42,10 @@ namespace ParseViewerData
             // Negative longitude means west; degrees are padded to three digits because longitude
             // reaches 180.
             if (val < 0) { hemisphere = "W"; val = -val; }
-            double CountDegree = (int)val;
-            double CountMinute = (val - CountDegree) * 60;
-            CountMinute = (int)CountMinute;
-            double CountSecond = (((val - CountDegree) * 60) - CountMinute) * 60;
+            double CountSecond = Math.Round(val * 3600, decimals);
+            double CountDegree = Math.Floor(CountSecond / 3600);
+            double CountMinute = Math.Floor(CountSecond / 60) - (CountDegree * 60);
+            CountSecond -= (CountDegree * 3600) + (CountMinute * 60);
             string formatGrad = "{0:000}° {1:00}' {2:00.00#####}\" {3}";
             string deci = new string('0', decimals);
             formatGrad = "{0:000}° {1:00}' {2:00." + deci + "}\" {3}";

@@ -145,14 +145,14 @@ namespace ParseViewerData
         }
 
         /// <summary>
-        /// Returns every chart name without the three-entry limit, but from a fixed host instead of
-        /// ViewerAddress, and exceptions are not caught.
+        /// Returns every chart name from ViewerAddress without the three-entry limit; exceptions
+        /// are not caught.
         /// </summary>
         public List<string> GetImage(int width, int height)
         {
             List<string> charts = new List<string>();
             XDocument xdoc;
-            using (XmlReader reader = XmlReader.Create(@"http://203.0.113.10/Info/" + width + @"/" + height, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore }))
+            using (XmlReader reader = XmlReader.Create(_viewerAddress + @"/Info/" + width + @"/" + height, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore }))
                 xdoc = XDocument.Load(reader);
             IEnumerable<XElement> stockElements = from a in xdoc.Descendants()
                                                   where a.Name.LocalName == "Charts"

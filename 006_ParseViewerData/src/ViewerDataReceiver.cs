@@ -68,9 +68,9 @@ namespace ParseViewerData
             if (!string.IsNullOrEmpty(_viewerAddress))
             {
                 _viewerData = _parseViewerData.GetViewerData(_width, _height);
-                // The parser never returns null, so failures arrive here with Status WrongAddress
-                // and still reset the timeout clock.
-                if (_viewerData != null)
+                // Only a good snapshot resets the timeout clock; a failed fetch counts toward the
+                // timeout.
+                if (_viewerData.Status == Status.Succes)
                 {
                     lastreceived = DateTime.Now;
                     // Snapshots fetched for an older screen size are dropped rather than raised.

@@ -559,8 +559,8 @@ namespace Teldanor.Ecdis.Primitives
             // ignores the resulting empty final element.
             for (int i = 0; i < Points.Count; i++)
             {
-                sb.Append(Points[i].Lat.ToString()).Append(",");
-                sb.Append(Points[i].Lon.ToString()).Append(",");
+                sb.Append(Points[i].Lat.ToString(CultureInfo.InvariantCulture)).Append(",");
+                sb.Append(Points[i].Lon.ToString(CultureInfo.InvariantCulture)).Append(",");
             }
             return sb.ToString();
         }
