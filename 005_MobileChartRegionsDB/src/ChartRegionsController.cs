@@ -160,16 +160,13 @@ namespace Mobile.ChartRegionsDB
 			List<HeadRegion> hrs = new List<HeadRegion>();
 			hrs.Add(region1);
 			hrs.Add(region2);
-			// OrderBy returns a new sequence and leaves hrs in insertion order, so the indexes
-			// below use the order the two regions were passed in.
-			hrs.OrderBy(h => h.LatNorth);
+			// The combined box spans both regions, whatever order they come in.
 			var hnew = new HeadRegion();
-			hnew.LatNorth = hrs[0].LatNorth;
-			hnew.LatSouth = hrs[1].LatSouth;
+			hnew.LatNorth = hrs.Max(h => h.LatNorth);
+			hnew.LatSouth = hrs.Min(h => h.LatSouth);
 
-			hrs.OrderBy(h => h.LonEast);
-			hnew.LonEast = hrs[1].LonEast;
-			hnew.LonWest = hrs[0].LonWest;
+			hnew.LonEast = hrs.Max(h => h.LonEast);
+			hnew.LonWest = hrs.Min(h => h.LonWest);
 
 			return hnew;
 		}

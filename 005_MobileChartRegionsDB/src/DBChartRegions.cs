@@ -114,7 +114,9 @@ namespace Mobile.ChartRegionsDB
             Dictionary<int, List<int>> FoldersForStaticMap = new Dictionary<int, List<int>>();
             lock (Db)
             {
-                foreach (ChartBlock x in Db.Table<ChartBlock>().Where(s => s.ProductIds.Contains(Regionid)))
+                // The SQL LIKE match also finds ids that merely contain Regionid (r1 in r10), so
+                // the rows are filtered on the whole id.
+                foreach (ChartBlock x in Db.Table<ChartBlock>().Where(s => s.ProductIds.Contains(Regionid)).ToList().Where(s => s.GetProductIds().Contains(Regionid)))
                 {
                     // A block still listed under another product only loses this id and is kept.
                     if (x.GetProductIds().Count() > 1)

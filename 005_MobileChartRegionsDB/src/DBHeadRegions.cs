@@ -14,6 +14,7 @@ namespace Mobile.ChartRegionsDB
 		{
 			var dbPath = Path.Combine(path, "HeadRegions.db");
 			Db = new SQLiteConnection(dbPath, false);
+			Db.CreateTable<HeadRegion>(CreateFlags.AutoIncPK);
 
 		}
 
