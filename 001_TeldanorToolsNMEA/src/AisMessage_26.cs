@@ -62,10 +62,9 @@ namespace Teldanor.Tools.NMEA {
 
         /// <summary>
         /// Decodes up to five binary data slots whose positions depend on the addressing mode. The
-        /// communication state is then read from wherever the last slot ended, so every slot length
-        /// change shifts the trailing fields.
+        /// communication state is read from the last 20 bits of the payload.
         /// </summary>
-        public static AisMessage_26 Parse(byte[] msgBytes) {
+        public static AisMessage_26 Parse(byte[] msgBytes, int fillBits = 0) {
             AisMessage_26 m = new AisMessage_26();
 
             // Bit 38 chooses between broadcast and addressed mode, and this has to be known before
@@ -79,9 +78,7 @@ namespace Teldanor.Tools.NMEA {
             // bit 40. An addressed message puts a 30-bit MMSI at 40..69, and data starts at 70.
             if (m.DestinationIndicator == AisDestinationIndicator.BroadCast) {
                 start = 40;
-                // Note that stop is an absolute bit position, but GetRawData below is given start
-                // + stop as its end. For a broadcast, stop = 147 and the end passed is 187, not
-                // 147.
+                // stop is the absolute last bit of slot 1: 147 for a broadcast.
                 stop = start + 107;
                 m.DestinationId = 0;
             }
@@ -91,7 +88,7 @@ namespace Teldanor.Tools.NMEA {
                 m.DestinationId = StringHelper.GetUInt(msgBytes, 40, 69);
             }
             // Slot 1 is always read, even on a short message.
-            m.BinaryDataSlot1 = StringHelper.GetRawData(msgBytes, start, start + stop);
+            m.BinaryDataSlot1 = StringHelper.GetRawData(msgBytes, start, stop);
             // The next slot begins right after slot 1's stop, at 148 for a broadcast or 148 for
             // addressed (70 + 77 + 1).
             start = stop + 1;
@@ -103,31 +100,31 @@ namespace Teldanor.Tools.NMEA {
                 // Slots 2 to 5 are a fixed 224 bits each (8 * 28). The next start moves by 224
                 // each time, so with a broadcast slot 2 covers 148..371 and slot 3 starts at 372.
                 stop = start + (8 * 28) - 1;
-                m.BinaryDataSlot2 = StringHelper.GetRawData(msgBytes, start, start + stop);
+                m.BinaryDataSlot2 = StringHelper.GetRawData(msgBytes, start, stop);
                 start = stop + 1;
                 test = start + 20;
             }
             if ((msgBytes.Length * 6) > test) {
                 stop = start + (8 * 28) - 1;
-                m.BinaryDataSlot3 = StringHelper.GetRawData(msgBytes, start, start + stop);
+                m.BinaryDataSlot3 = StringHelper.GetRawData(msgBytes, start, stop);
                 start = stop + 1;
                 test = start + 20;
             }
             if ((msgBytes.Length * 6) > test) {
                 stop = start + (8 * 28) - 1;
-                m.BinaryDataSlot4 = StringHelper.GetRawData(msgBytes, start, start + stop);
+                m.BinaryDataSlot4 = StringHelper.GetRawData(msgBytes, start, stop);
                 start = stop + 1;
                 test = start + 20;
             }
             if ((msgBytes.Length * 6) > test) {
                 stop = start + (8 * 28) - 1;
-                m.BinaryDataSlot5 = StringHelper.GetRawData(msgBytes, start, start + stop);
+                m.BinaryDataSlot5 = StringHelper.GetRawData(msgBytes, start, stop);
                 start = stop + 1;
                 test = start + 20;
             }
-            // The selector flag and the 19-bit communication state sit immediately after the last
-            // slot that was read. They are not at a fixed offset, so their position depends on how
-            // many slots passed the length test.
+            // The selector flag and the 19-bit communication state are the last 20 bits before
+            // the fill bits.
+            start = msgBytes.Length * 6 - fillBits - 20;
             m.CommunicationStateSelectorFlag = (AisCommunicationStateSelectorFlag)(byte)StringHelper.GetUInt(msgBytes, start, start);
             start++;
             m.CommunicationState = (int)StringHelper.GetUInt(msgBytes, start, start + (19 - 1));
