@@ -1,0 +1,177 @@
+// Stand-in for the Android platform (Android.Graphics): bitmaps hold no pixels; each keeps its size, the file it
+// came from and a list of what was drawn on it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Android.Content.Res;
+using Android.StandIn;
+
+namespace Android.Graphics
+{
+	public class Bitmap : Java.Lang.Object
+	{
+		internal Bitmap(int width, int height, string source)
+		{
+			Width = width;
+			Height = height;
+			Source = source;
+		}
+
+		public int Width { get; }
+		public int Height { get; }
+		/// <summary>The file (or drawable) the bitmap was read from, null for a new one.</summary>
+		public string Source { get; }
+		/// <summary>What was drawn on it: "text 'x' at 10,20", "bitmap file at 0,0", "line ...", "circle ...".</summary>
+		public List<string> Drawn { get; } = new List<string>();
+		public bool IsRecycled { get; private set; }
+
+		public void Recycle() { IsRecycled = true; }
+
+		public static Bitmap CreateBitmap(int width, int height, Config config) { return new Bitmap(width, height, null); }
+
+		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) { return Copy(source, width, height); }
+
+		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
+		{
+			return Copy(source, width, height);
+		}
+
+		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) { return Copy(src, dstWidth, dstHeight); }
+
+		static Bitmap Copy(Bitmap source, int width, int height)
+		{
+			var copy = new Bitmap(width, height, source.Source);
+			lock (source.Drawn) copy.Drawn.AddRange(source.Drawn);
+			return copy;
+		}
+
+		public override string ToString()
+		{
+			lock (Drawn)
+				return "bitmap " + Width + "x" + Height + (Source == null ? "" : " " + Source) +
+					(Drawn.Count == 0 ? "" : " [" + string.Join("; ", Drawn) + "]");
+		}
+
+		public sealed class Config
+		{
+			Config() { }
+			public static readonly Config Argb8888 = new Config();
+			public static readonly Config Rgb565 = new Config();
+		}
+
+		public enum CompressFormat { Jpeg = 0, Png = 1, Webp = 2 }
+	}
+
+	/// <summary>Records each text and bitmap drawn on its bitmap, with its position.</summary>
+	public class Canvas : Java.Lang.Object
+	{
+		readonly Bitmap bitmap;
+
+		public Canvas(Bitmap bitmap) { this.bitmap = bitmap; }
+
+		void Add(string drawing)
+		{
+			lock (bitmap.Drawn) bitmap.Drawn.Add(drawing);
+		}
+
+		public void DrawColor(Color color, PorterDuff.Mode mode)
+		{
+			if (mode == PorterDuff.Mode.Clear)
+				lock (bitmap.Drawn) bitmap.Drawn.Clear();
+		}
+
+		public void DrawText(string text, float x, float y, Paint paint) { Add("text '" + text + "' at " + (int)x + "," + (int)y); }
+
+		public void DrawBitmap(Bitmap b, float left, float top, Paint paint)
+		{
+			Add("bitmap " + (b.Source ?? b.Width + "x" + b.Height) + " at " + (int)left + "," + (int)top);
+		}
+
+		public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
+		{
+			Add("line " + (int)startX + "," + (int)startY + " to " + (int)stopX + "," + (int)stopY);
+		}
+
+		public void DrawCircle(float cx, float cy, float radius, Paint paint) { Add("circle at " + (int)cx + "," + (int)cy); }
+
+		public int Save(SaveFlags flags) { return 1; }
+		public int Save() { return 1; }
+		public void Rotate(float degrees, float px, float py) { }
+		public void Rotate(float degrees) { }
+		public void Restore() { }
+	}
+
+	[Flags]
+	public enum SaveFlags { Matrix = 1, Clip = 2, All = 31 }
+
+	/// <summary>Reads only the size from a PNG or JPEG header (256x256 when it cannot be read).</summary>
+	public static class BitmapFactory
+	{
+		const int DefaultSize = 256;
+
+		public class Options : Java.Lang.Object
+		{
+			public bool InJustDecodeBounds { get; set; }
+			public int InSampleSize { get; set; }
+			public int OutWidth { get; set; }
+			public int OutHeight { get; set; }
+		}
+
+		public static Bitmap DecodeFile(string pathName) { return DecodeFile(pathName, null); }
+
+		public static Bitmap DecodeFile(string pathName, Options opts)
+		{
+			if (!File.Exists(pathName))
+				return null;
+			byte[] head = new byte[65536];
+			int n;
+			using (var f = File.OpenRead(pathName))
+				n = f.Read(head, 0, head.Length);
+			return Decode(head, n, pathName, opts);
+		}
+
+		public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
+		{
+			var bytes = new byte[length];
+			Array.Copy(data, offset, bytes, 0, length);
+			return Decode(bytes, length, null, null);
+		}
+
+		/// <summary>The drawable's bitmap, named "@drawable/name".</summary>
+		public static Bitmap DecodeResource(Resources res, int id)
+		{
+			var path = Res.Drawable(id);
+			var bitmap = path == null ? null : DecodeFile(path);
+			return new Bitmap(bitmap?.Width ?? DefaultSize, bitmap?.Height ?? DefaultSize, "@drawable/" + Res.Name("Drawable", id));
+		}
+
+		static Bitmap Decode(byte[] b, int n, string source, Options opts)
+		{
+			int w = DefaultSize, h = DefaultSize;
+			if (n > 24 && b[0] == 0x89 && b[1] == 'P')
+			{
+				w = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
+				h = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
+			}
+			else if (n > 4 && b[0] == 0xFF && b[1] == 0xD8)
+			{
+				for (int i = 2; i + 9 < n && b[i] == 0xFF; i += 2 + ((b[i + 2] << 8) | b[i + 3]))
+					if (b[i + 1] >= 0xC0 && b[i + 1] <= 0xCF && b[i + 1] != 0xC4 && b[i + 1] != 0xC8 && b[i + 1] != 0xCC)
+					{
+						h = (b[i + 5] << 8) | b[i + 6];
+						w = (b[i + 7] << 8) | b[i + 8];
+						break;
+					}
+			}
+			int sample = Math.Max(1, opts?.InSampleSize ?? 1);
+			if (opts != null)
+			{
+				opts.OutWidth = w / sample;
+				opts.OutHeight = h / sample;
+				if (opts.InJustDecodeBounds)
+					return null;
+			}
+			return new Bitmap(w / sample, h / sample, source);
+		}
+	}
+}

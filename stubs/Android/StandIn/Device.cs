@@ -1,0 +1,349 @@
+// Stand-in for the Android platform: the control surface a host program or a test uses to play the device.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Locations;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.StandIn
+{
+	/// <summary>The device: its storage folder, its one UI thread, the open activities, dialogs, menus and toasts.</summary>
+	public static class Device
+	{
+		static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+		static readonly Thread uiThread;
+		static int pending;
+
+		/// <summary>The device's storage: sdcard/ and prefs/ lie under it.</summary>
+		public static string Folder { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "device");
+
+		/// <summary>Screen size in pixels, as Display.GetSize reports it.</summary>
+		public static int ScreenWidth { get; set; } = 1280;
+		public static int ScreenHeight { get; set; } = 800;
+
+		/// <summary>Where Android.Util.Log writes (nothing by default).</summary>
+		public static TextWriter Log { get; set; } = TextWriter.Null;
+
+		/// <summary>The app's assembly (the one Start was given).</summary>
+		public static Assembly App { get; private set; }
+
+		/// <summary>The activities from the first started to the one in front.</summary>
+		public static List<Activity> Activities { get; } = new List<Activity>();
+		public static Activity CurrentActivity { get { lock (Activities) return Activities.LastOrDefault(); } }
+
+		/// <summary>Dialogs shown and not dismissed, the last on top.</summary>
+		public static List<Dialog> Dialogs { get; } = new List<Dialog>();
+
+		/// <summary>The popup menu shown and not yet closed, or null.</summary>
+		public static PopupMenu Menu { get; internal set; }
+
+		/// <summary>Every toast shown, in order.</summary>
+		public static List<string> Toasts { get; } = new List<string>();
+
+		/// <summary>Intents for screens outside the app (system settings), in order.</summary>
+		public static List<Intent> OtherIntents { get; } = new List<Intent>();
+
+		/// <summary>Exceptions thrown by work on the UI thread (on a phone they end the app).</summary>
+		public static List<Exception> Errors { get; } = new List<Exception>();
+
+		static Device()
+		{
+			uiThread = new Thread(Loop) { IsBackground = true, Name = "main" };
+			uiThread.Start();
+		}
+
+		static void Loop()
+		{
+			foreach (var action in queue.GetConsumingEnumerable())
+			{
+				try { action(); }
+				catch (Exception e)
+				{
+					lock (Errors) Errors.Add(e);
+					Console.Error.WriteLine("Error on the UI thread: " + e);
+				}
+				finally { Interlocked.Decrement(ref pending); }
+			}
+		}
+
+		public static bool IsUiThread { get { return Thread.CurrentThread == uiThread; } }
+
+		/// <summary>Queues work for the UI thread.</summary>
+		public static void Post(Action action)
+		{
+			Interlocked.Increment(ref pending);
+			queue.Add(action);
+		}
+
+		/// <summary>Queues work for the UI thread after a delay.</summary>
+		public static void PostDelayed(Action action, long delayMillis)
+		{
+			Interlocked.Increment(ref pending);
+			System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(_ => queue.Add(action));
+		}
+
+		/// <summary>Runs the action on the UI thread, waits for it and throws what it threw.</summary>
+		public static void Run(Action action)
+		{
+			if (IsUiThread) { action(); return; }
+			Exception error = null;
+			using (var done = new ManualResetEventSlim())
+			{
+				Post(() => { try { action(); } catch (Exception e) { error = e; } finally { done.Set(); } });
+				done.Wait();
+			}
+			if (error != null)
+				throw new InvalidOperationException("The action on the UI thread failed: " + error.Message, error);
+		}
+
+		public static T Run<T>(Func<T> func)
+		{
+			T result = default(T);
+			Run(() => { result = func(); });
+			return result;
+		}
+
+		/// <summary>Waits until the UI thread has no work queued (delayed work counts), at most timeoutMillis.</summary>
+		public static bool WaitIdle(int timeoutMillis = 10000)
+		{
+			var end = DateTime.UtcNow.AddMilliseconds(timeoutMillis);
+			while (Volatile.Read(ref pending) > 0)
+			{
+				if (DateTime.UtcNow > end)
+					return false;
+				Thread.Sleep(10);
+			}
+			return true;
+		}
+
+		/// <summary>Starts the app: the [Activity(MainLauncher = true)] class of the assembly.</summary>
+		public static Activity Start(Assembly app)
+		{
+			App = app;
+			var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+			Post(() => Launch(new Intent(Application.Context, launcher)));
+			WaitIdle();
+			return CurrentActivity;
+		}
+
+		internal static void Launch(Intent intent)
+		{
+			var type = intent.Component;
+			if (type == null)
+			{
+				lock (OtherIntents) OtherIntents.Add(intent);
+				return;
+			}
+			var previous = CurrentActivity;
+			Activity existing;
+			lock (Activities) existing = Activities.LastOrDefault(a => a.GetType() == type);
+			if (existing != null && (intent.Flags & ActivityFlags.ReorderToFront) != 0)
+			{
+				if (existing == previous)
+				{
+					existing.PerformPause();
+					existing.PerformNewIntent(intent);
+					existing.PerformResume();
+					return;
+				}
+				previous?.PerformPause();
+				lock (Activities) { Activities.Remove(existing); Activities.Add(existing); }
+				existing.PerformNewIntent(intent);
+				existing.PerformRestart();
+				existing.PerformResume();
+				Leave(previous);
+				return;
+			}
+			previous?.PerformPause();
+			var activity = (Activity)Activator.CreateInstance(type);
+			activity.Intent = intent;
+			lock (Activities) Activities.Add(activity);
+			activity.PerformCreate(null);
+			if (!activity.IsFinishing)
+			{
+				activity.PerformStart();
+				activity.PerformResume();
+			}
+			else
+				Remove(activity);
+			Leave(previous);
+		}
+
+		static void Leave(Activity previous)
+		{
+			if (previous == null)
+				return;
+			previous.PerformStop();
+			var attribute = previous.GetType().GetCustomAttribute<ActivityAttribute>();
+			if (previous.IsFinishing || attribute?.NoHistory == true)
+				Remove(previous);
+		}
+
+		static void Remove(Activity activity)
+		{
+			lock (Activities) Activities.Remove(activity);
+			lock (Dialogs) Dialogs.RemoveAll(d => d.Context == activity);
+			activity.PerformDestroy();
+		}
+
+		/// <summary>Called on the UI thread by Activity.Finish: the activity below comes back to the front.</summary>
+		internal static void Finish(Activity activity)
+		{
+			lock (Activities)
+				if (!Activities.Contains(activity))
+					return;
+			bool front = CurrentActivity == activity;
+			if (!front)
+			{
+				Remove(activity);
+				return;
+			}
+			activity.PerformPause();
+			lock (Activities) Activities.Remove(activity);
+			var below = CurrentActivity;
+			if (below != null)
+			{
+				below.PerformRestart();
+				below.PerformResume();
+			}
+			activity.PerformStop();
+			activity.PerformDestroy();
+		}
+
+		/// <summary>The back key: closes the popup menu or the top dialog, or tells the activity in front.</summary>
+		public static void Back()
+		{
+			Run(() =>
+			{
+				if (Menu != null) { Menu = null; return; }
+				Dialog top;
+				lock (Dialogs) top = Dialogs.LastOrDefault();
+				if (top != null) { top.Cancel(); return; }
+				CurrentActivity?.OnBackPressed();
+			});
+			WaitIdle();
+		}
+
+		/// <summary>The views on top: those of the top dialog, or else of the activity in front.</summary>
+		public static View Screen
+		{
+			get
+			{
+				Dialog top;
+				lock (Dialogs) top = Dialogs.LastOrDefault();
+				return top != null ? top.Window.DecorView : CurrentActivity?.Window.DecorView;
+			}
+		}
+
+		/// <summary>The first visible view with this id name on top (dialog, else activity), or null.</summary>
+		public static View Find(string idName)
+		{
+			return Views(Screen).FirstOrDefault(v => IdName(v.Id) == idName);
+		}
+
+		/// <summary>The view and its shown descendants, depth first.</summary>
+		public static IEnumerable<View> Views(View root)
+		{
+			if (root == null || root.Visibility != ViewStates.Visible)
+				yield break;
+			yield return root;
+			if (root is ViewGroup group)
+				foreach (var child in group.Children.ToList())
+					foreach (var v in Views(child))
+						yield return v;
+		}
+
+		/// <summary>The name of an id of the app's Resource.Id (or of Android.Resource.Id), or null.</summary>
+		public static string IdName(int id) { return Res.Name("Id", id); }
+
+		/// <summary>Taps a view: runs its click on the UI thread, then waits for the UI thread.</summary>
+		public static void Tap(View view)
+		{
+			if (!view.Enabled)
+				throw new InvalidOperationException("The view is disabled.");
+			Run(() => view.PerformClick());
+			WaitIdle();
+		}
+
+		/// <summary>Types text into an edit field (it raises TextChanged and AfterTextChanged).</summary>
+		public static void Type(EditText view, string text)
+		{
+			Run(() => view.Text = text);
+			WaitIdle();
+		}
+
+		/// <summary>Picks an item of a list (ItemClick) or of a spinner (ItemSelected).</summary>
+		public static void Pick(View view, int position)
+		{
+			Run(() =>
+			{
+				if (view is Spinner spinner)
+					spinner.SetSelection(position);
+				else
+				{
+					var list = (ListView)view;
+					list.PerformItemClick(null, position, list.Adapter?.GetItemId(position) ?? position);
+				}
+			});
+			WaitIdle();
+		}
+
+		/// <summary>Picks the item of the open popup menu with this id; the menu closes.</summary>
+		public static void PickMenuItem(int itemId)
+		{
+			Run(() =>
+			{
+				var menu = Menu;
+				Menu = null;
+				menu.Pick(itemId);
+			});
+			WaitIdle();
+		}
+
+		/// <summary>Touches a view at x,y (down, then up) through its touch listener.</summary>
+		public static void Touch(View view, float x, float y)
+		{
+			Run(() =>
+			{
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x, y));
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
+			});
+			WaitIdle();
+		}
+
+		/// <summary>Pinches a view around x,y by the scale (below 1 pinches in): two fingers down, a move, up.</summary>
+		public static void Pinch(View view, float x, float y, float scale)
+		{
+			Run(() =>
+			{
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x, y));
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.PointerDown, x, y) { PointerCount = 2 });
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Move, x, y) { PointerCount = 2, Scale = scale });
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.PointerUp, x, y) { PointerCount = 2 });
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
+			});
+			WaitIdle();
+		}
+
+		/// <summary>A GPS fix, handed to every registered location listener on the UI thread.</summary>
+		public static void GiveFix(double latitude, double longitude, float speedMetresPerSecond, float bearing)
+		{
+			LocationManager.Deliver(new Location(LocationManager.GpsProvider)
+			{
+				Latitude = latitude,
+				Longitude = longitude,
+				Speed = speedMetresPerSecond,
+				Bearing = bearing,
+				Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
+			});
+			WaitIdle();
+		}
+	}
+}
