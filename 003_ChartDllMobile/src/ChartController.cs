@@ -144,31 +144,24 @@ namespace ChartDll.Mobile
                 int xindex = x / ImageWidth;
                 int yindex = y / ImageHeight;
 
-                // A point outside the grid is clamped to the edge tile. The overshoot in tiles is
-                // kept so the lat/lon is extrapolated from that tile's scale instead of being
-                // capped at its edge.
-                int correctedOffsetx = 0;
-                int correctedOffsety = 0;
+                // A point outside the grid is clamped to the edge tile, and the lat/lon is
+                // extrapolated from that tile's scale instead of being capped at its edge.
                 // Integer division truncates toward zero, so x or y from -1 to -199 still gives
                 // index 0. Only -200 and below reach these negative-index branches.
                 if (yindex < 0)
                 {
-                    correctedOffsety = yindex;
                     yindex = 0;
                 }
                 if (yindex > LastChartBook.ChartItems.GetLength(0) - 1)
                 {
-                    correctedOffsety = yindex - LastChartBook.ChartItems.GetLength(0) - 1;
                     yindex = LastChartBook.ChartItems.GetLength(0) - 1;
                 }
                 if (xindex < 0)
                 {
-                    correctedOffsetx = xindex;
                     xindex = 0;
                 }
                 if (xindex > LastChartBook.ChartItems.GetLength(1) - 1)
                 {
-                    correctedOffsetx = yindex - LastChartBook.ChartItems.GetLength(1) - 1;
                     xindex = LastChartBook.ChartItems.GetLength(1) - 1;
                 }
                 ChartItem currentItem = LastChartBook.ChartItems[yindex, xindex];
@@ -183,8 +176,8 @@ namespace ChartDll.Mobile
                     // Latitude falls as y grows down the screen, so it is counted down from
                     // LatNorth. Longitude rises with x, so it is counted up from LonWest. For
                     // example, LatNorth 52.0 at 0.001 deg/px with 50 px into the tile gives 51.95.
-                    double latresult = currentItem.LatNorth - (movingpart * (y - ((yindex + correctedOffsety) * ImageHeight)));
-                    double lonResult = currentItem.LonWest + (movingpartEastWest * (x - ((xindex + correctedOffsetx) * ImageWidth)));
+                    double latresult = currentItem.LatNorth - (movingpart * (y - (yindex * ImageHeight)));
+                    double lonResult = currentItem.LonWest + (movingpartEastWest * (x - (xindex * ImageWidth)));
 
                     return new LatLonPoint(latresult, lonResult);
                 }
@@ -441,9 +434,12 @@ namespace ChartDll.Mobile
             {
                 yOfCenter = (int)yOfCenter;
             }
-            // Polar form of the point. Length 0 (the exact centre) makes the Acos argument 0/0 =
-            // NaN, so the result for that point comes from NaN arithmetic.
+            // Polar form of the point. The exact centre has no angle and stays at the centre.
             double length = Math.Sqrt(Math.Pow(xOfCenter, 2) + Math.Pow(yOfCenter, 2));
+            if (length == 0)
+            {
+                return result;
+            }
             // The angle is measured clockwise from the positive y axis, as a compass bearing is.
             // Acos of |y|/length gives the angle within the quadrant, from 0 to PI/2, and the
             // branches below extend it to 0..2PI.
@@ -524,6 +520,11 @@ namespace ChartDll.Mobile
             XyPoint result = new XyPoint(0, 0);
             COG = (double)COG;
             double length = Math.Sqrt(Math.Pow(xOfCenter, 2) + Math.Pow(yOfCenter, 2));
+            // The exact centre has no angle: only the offsets move it.
+            if (length == 0)
+            {
+                return new XyPoint(-(offsetX ?? 0), offsetY ?? 0);
+            }
             double angle = Math.Acos(Math.Abs(yOfCenter) / length);
             if (xOfCenter >= 0 && yOfCenter >= 0)
             {
@@ -812,7 +813,9 @@ namespace ChartDll.Mobile
                         result.Images[ay, ax] = ChartController.DefaultImageUrl;
                     }
                 }
-
+                result.CurrentPosition = new LatLonPoint(Lat, Lon);
+                result.ChartDisplayState = displayState;
+                result.Scale = scale;
 
                 return result;
             }
@@ -1299,7 +1302,7 @@ namespace ChartDll.Mobile
             {
                 var selector = new ChartSelectorCondition(cog);
                 ChartRegionResult result = DBChartRegionsController.GetChartBlock(Lat, Lon, scale, selector);
-                if(_currentHeadRegion != result.GetPath())
+                if(result != null && _currentHeadRegion != result.GetPath())
                 {
                     bool loadingSucces = LoadChartBlock(Lat, Lon, scale, cog);
                     if (loadingSucces)
@@ -1331,6 +1334,12 @@ namespace ChartDll.Mobile
                     this.ImageFolderMiniRegion = DBChartRegionsController.Path + "charts/" + result.GetPath() + "/charts/";
                     XMLFolder = folderPath;
                     activeChartItems.Clear();
+                }
+                // A block already loaded is not read again, so a slot its XML does not list cannot
+                // make GetChartsLatLon rebuild the grid without end.
+                if (activeChartItems.Any(ch => ch.RegionName == result.ChartBlock.FileName && ch.Scale == scale))
+                {
+                    return false;
                 }
 
                 if (OnStartLoadingNewRegion != null)
