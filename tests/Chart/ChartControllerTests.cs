@@ -6,6 +6,8 @@ using Xunit;
 
 namespace Teldanor.Tests.Chart
 {
+    // The controller keeps its default image path in a static field, so these tests do not run in parallel.
+    [Collection("Chart")]
     public class ChartControllerTests
     {
         static readonly LatLonPoint P = new LatLonPoint(51.5, 4.1);

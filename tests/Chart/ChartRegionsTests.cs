@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Teldanor.Tests.Chart
 {
+    [Collection("Chart")]
     public class ChartRegionsTests
     {
         [Fact]
