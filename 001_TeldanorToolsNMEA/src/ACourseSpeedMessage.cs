@@ -50,7 +50,7 @@ namespace Teldanor.Tools.NMEA
 
         }
 
-        public float Sog
+        public virtual float Sog
         {
             get { return this.AisSog / AisSogCalculationFactor; }
 

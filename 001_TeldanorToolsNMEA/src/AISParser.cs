@@ -49,13 +49,15 @@ namespace Teldanor.Tools.NMEA
                             AisVDMMessage s = _multiSentenceBuffer[m.SequentialMessageIdentifier];
                             if (s.TotalSentences == m.TotalSentences)
                             {
-                                // Fragments are only appended when their sentence number is higher
-                                // than the last one stored, so duplicates and out-of-order parts
-                                // are not joined.
-                                if (s.SentenceNumber < m.SentenceNumber)
+                                // Fragments are only appended when their sentence number directly
+                                // follows the last one stored, so duplicates, out-of-order parts and
+                                // parts after a lost one are not joined. The last part's fill bits
+                                // are kept.
+                                if (s.SentenceNumber + 1 == m.SentenceNumber)
                                 {
                                     s.SentenceNumber = m.SentenceNumber;
                                     s.DataMessage = s.DataMessage + m.DataMessage;
+                                    s.FillBits = m.FillBits;
                                     // Once the last sentence arrives, the buffered first message,
                                     // now holding the joined payload, is returned; it stays in the
                                     // buffer.
@@ -66,7 +68,7 @@ namespace Teldanor.Tools.NMEA
                                 }
                                 else
                                 {
-                                    // A repeated or lower sentence number discards the fragment,
+                                    // Any other sentence number discards the fragment,
                                     // unless it is a new first sentence, which restarts the buffer
                                     // for that identifier.
                                     if (m.SentenceNumber == 1)
@@ -136,10 +138,11 @@ namespace Teldanor.Tools.NMEA
                             AisVDMMessage s = _multiSentenceBuffer[m.SequentialMessageIdentifier];
                             if (s.TotalSentences == m.TotalSentences)
                             {
-                                if (s.SentenceNumber < m.SentenceNumber)
+                                if (s.SentenceNumber + 1 == m.SentenceNumber)
                                 {
                                     s.SentenceNumber = m.SentenceNumber;
                                     s.DataMessage = s.DataMessage + m.DataMessage;
+                                    s.FillBits = m.FillBits;
                                     if (m.SentenceNumber >= m.TotalSentences)
                                         m = s;
                                     else

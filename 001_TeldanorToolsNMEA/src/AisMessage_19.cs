@@ -97,7 +97,7 @@ namespace Teldanor.Tools.NMEA
             result.TrueHeading = (ushort)StringHelper.GetUInt(msgBytes, 124, 132);
             result.TimeStamp = StringHelper.GetByte(msgBytes, 133, 138);
             // The name field spans 120 bits, which is 20 six-bit characters.
-            result.Name = StringHelper.GetString(msgBytes, 143, 262);
+            result.Name = StringHelper.GetString(msgBytes, 143, 262).TrimEnd('@', ' ');
             result.TypeOfShip = StringHelper.GetByte(msgBytes, 263, 270);
             // PosrefA and PosrefB are 9 bits each, and PosrefC and PosrefD are 6 bits each, so all
             // fit a ushort.

@@ -152,12 +152,12 @@ namespace Teldanor.Tools.NMEA
             result.AisLongitude1 = StringHelper.GetInt(msgBytes, 69, 86);
             result.AisLatitude1 = StringHelper.GetInt(msgBytes, 87, 103);
             result.AisLongitude2 = StringHelper.GetInt(msgBytes, 104, 121);
-            result.AisLatitude2 = StringHelper.GetInt(msgBytes, 122, 139);
-            result.AddressedOrBroadcast = (AisDestinationIndicator)StringHelper.GetByte(msgBytes, 140, 140);
-            result.ChannelABandwidth = (AisChannelBandwith)StringHelper.GetByte(msgBytes, 141, 141);
-            result.ChannelBBandwidth = (AisChannelBandwith)StringHelper.GetByte(msgBytes, 142, 142);
+            result.AisLatitude2 = StringHelper.GetInt(msgBytes, 122, 138);
+            result.AddressedOrBroadcast = (AisDestinationIndicator)StringHelper.GetByte(msgBytes, 139, 139);
+            result.ChannelABandwidth = (AisChannelBandwith)StringHelper.GetByte(msgBytes, 140, 140);
+            result.ChannelBBandwidth = (AisChannelBandwith)StringHelper.GetByte(msgBytes, 141, 141);
             // Three bits give a zone size of 0 to 7.
-            result.TransitionalZoneSize = StringHelper.GetByte(msgBytes, 143, 145);
+            result.TransitionalZoneSize = StringHelper.GetByte(msgBytes, 142, 144);
 
             return result;
 

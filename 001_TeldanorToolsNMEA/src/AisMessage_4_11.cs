@@ -103,7 +103,7 @@ namespace Teldanor.Tools.NMEA
 
         /// <summary>
         /// Bit ranges are given as first and last bit, both included, which is why single-bit
-        /// fields use the same start and end. Bits before 38 and bits 138 to 146 are not read here.
+        /// fields use the same start and end. Bits before 38 and bits 138 to 147 are not read here.
         /// </summary>
         public static AisMessage_4_11 Parse(Byte[] msgBytes)
         {
@@ -122,9 +122,9 @@ namespace Teldanor.Tools.NMEA
             result.AisLongitude = StringHelper.GetInt(msgBytes, 79, 106);
             result.AisLatitude = StringHelper.GetInt(msgBytes, 107, 133);
             result.PositionFixingDevice = (AisTypeOfElectronicPositionFixingDevice)StringHelper.GetByte(msgBytes, 134, 137);
-            result.RaimFlag = (AisRAIMFlag)(byte)StringHelper.GetUInt(msgBytes, 147, 147);
-            // Bits 148 to 167 are 20 bits, at most 1048575, so the cast to int keeps the value.
-            result.CommunicationState = (int)StringHelper.GetUInt(msgBytes, 148, 167);
+            result.RaimFlag = (AisRAIMFlag)(byte)StringHelper.GetUInt(msgBytes, 148, 148);
+            // Bits 149 to 167 are 19 bits, at most 524287, so the cast to int keeps the value.
+            result.CommunicationState = (int)StringHelper.GetUInt(msgBytes, 149, 167);
 
             return result;
 

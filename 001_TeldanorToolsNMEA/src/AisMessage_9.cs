@@ -53,6 +53,13 @@ namespace Teldanor.Tools.NMEA {
         /// Altitude (QNH) in meters above mean sea level (ASL). (4094 values) (+++ Dlog 51)
         /// </summary>
         public ushort Altitude { get; set; }
+
+        /// <summary>
+        /// Speed over ground in whole knots
+        /// </summary>
+        public override float Sog {
+            get { return this.AisSog; }
+        }
         #endregion
 
         #region ctor

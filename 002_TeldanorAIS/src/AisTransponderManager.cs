@@ -49,7 +49,7 @@ namespace Teldanor.AIS
         private void WriteNmeaHandler(string nmea)
         {
             // Indirect event forwarding
-            WriteNmea(nmea);
+            WriteNmea?.Invoke(nmea);
         }
 
         /// <summary>

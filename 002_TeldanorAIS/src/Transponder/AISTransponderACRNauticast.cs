@@ -32,7 +32,7 @@ namespace Teldanor.AIS.Transponder
 			data.Append(LocalData.PersonsOnBoard.Total.ToString());								// Persons on Board
 			data.Append(",");
 			// Destination is cut to 20 characters, so a 30-character value sends its first 20. A
-			// null value throws.
+			// null value is stored as empty.
 			data.Append(LocalData.Destination.Substring(0, Math.Min(LocalData.Destination.Length, 20)));						// Destination
 			data.Append(",");
 			// Zero-padded hour and minute join the seconds text, so 7:45 becomes "074500.00".

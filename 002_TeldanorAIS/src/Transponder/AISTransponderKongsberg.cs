@@ -33,7 +33,7 @@ namespace Teldanor.AIS.Transponder
             data.Append(LocalData.PersonsOnBoard.Total.ToString());								// Persons on Board
             data.Append(",");
             // Destination is cut to 20 characters. An empty value gives an empty field, and a null
-            // one throws.
+            // one is stored as empty.
             data.Append(LocalData.Destination.Substring(0, Math.Min(LocalData.Destination.Length, 20)));						// Destination
             data.Append(",");
             // Hour and minute are zero-padded and followed directly by the seconds text, so 23:00

@@ -34,7 +34,7 @@ namespace Teldanor.AIS.Transponder
 			data.Append(LocalData.PersonsOnBoard.Total.ToString());								// Persons on Board
 			data.Append(",");
 			// Destination is cut to at most 20 characters. An empty value leaves the field blank,
-			// and a null one throws.
+			// and a null one is stored as empty.
 			data.Append(LocalData.Destination.Substring(0, Math.Min(LocalData.Destination.Length, 20)));						// Destination
 			data.Append(",");
 			// Hour and minute are zero-padded and joined to the seconds text, so 14:30 becomes

@@ -34,7 +34,7 @@ namespace Teldanor.AIS.Transponder
 			data.Append(",");
 			// Destination is upper-cased and cut to at most 20 characters. A 25-character name
 			// sends only its first 20, and an empty one leaves the field blank. A null Destination
-			// throws here.
+			// is stored as empty.
 			data.Append(LocalData.Destination.ToUpper().Substring(0, Math.Min(LocalData.Destination.Length, 20)));					// Destination
 			data.Append(",");
 			// Hour and minute are zero-padded to two digits and run straight into the seconds text
@@ -64,7 +64,7 @@ namespace Teldanor.AIS.Transponder
             {
                 StringBuilder data = new StringBuilder("$CCSSD,");
                 // Call sign is upper-cased and cut to 7 characters, and ship name to 20. A null
-                // value throws.
+                // value is stored as empty.
                 data.Append(LocalData.CallSign.ToUpper().Substring(0, Math.Min(LocalData.CallSign.Length, 7)));                                             // Call Sign
                 data.Append(",");
                 data.Append(LocalData.ShipName.ToUpper().Substring(0, Math.Min(LocalData.ShipName.Length, 20)));                                             // Ship Name
