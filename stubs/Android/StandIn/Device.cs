@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -242,10 +243,10 @@ namespace Android.StandIn
 			}
 		}
 
-		/// <summary>The first visible view with this id name on top (dialog, else activity), or null.</summary>
+		/// <summary>The first shown view on top (dialog, else activity) whose id name is this (case ignored), or null.</summary>
 		public static View Find(string idName)
 		{
-			return Views(Screen).FirstOrDefault(v => IdName(v.Id) == idName);
+			return Views(Screen).FirstOrDefault(v => string.Equals(IdName(v.Id), idName, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>The view and its shown descendants, depth first.</summary>
@@ -308,12 +309,15 @@ namespace Android.StandIn
 		}
 
 		/// <summary>Touches a view at x,y (down, then up) through its touch listener.</summary>
-		public static void Touch(View view, float x, float y)
+		public static void Touch(View view, float x, float y) { Drag(view, x, y, x, y); }
+
+		/// <summary>Drags a finger over a view: down at the first point, up at the second.</summary>
+		public static void Drag(View view, float fromX, float fromY, float toX, float toY)
 		{
 			Run(() =>
 			{
-				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x, y));
-				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, fromX, fromY));
+				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, toX, toY));
 			});
 			WaitIdle();
 		}
@@ -328,6 +332,67 @@ namespace Android.StandIn
 				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Move, x, y) { PointerCount = 2, Scale = scale });
 				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.PointerUp, x, y) { PointerCount = 2 });
 				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
+			});
+			WaitIdle();
+		}
+
+		/// <summary>
+		/// The screen as text, read on the UI thread: the activity in front and its shown views (one a line, indented,
+		/// by id name with their state), each open dialog on top, the open menu's items, and the toasts shown since
+		/// the last call.
+		/// </summary>
+		public static string Describe()
+		{
+			return Run(() =>
+			{
+				var text = new StringBuilder();
+				var activity = CurrentActivity;
+				text.AppendLine("activity " + activity?.GetType().Name);
+				Describe(activity?.Window.DecorView, "  ", text);
+				foreach (var dialog in Dialogs.ToList())
+				{
+					text.AppendLine("dialog " + dialog.Window.Title);
+					Describe(dialog.Window.DecorView, "  ", text);
+				}
+				if (Menu != null)
+					for (int i = 0; i < Menu.Menu.Size(); i++)
+						if (Menu.Menu.GetItem(i).IsVisible)
+							text.AppendLine("menu item " + Res.Name("Id", Menu.Menu.GetItem(i).ItemId) + " \"" + Menu.Menu.GetItem(i).TitleFormatted + "\"");
+				lock (Toasts)
+				{
+					foreach (var toast in Toasts.Skip(toastsShown))
+						text.AppendLine("toast \"" + toast + "\"");
+					toastsShown = Toasts.Count;
+				}
+				return text.ToString();
+			});
+		}
+
+		static int toastsShown;
+
+		static void Describe(View view, string indent, StringBuilder text)
+		{
+			if (view == null || view.Visibility != ViewStates.Visible)
+				return;
+			text.AppendLine(indent + view.Describe().Replace("\n", "\n" + indent));
+			if (view is ViewGroup group && !(view is AdapterView))
+				foreach (var child in group.Children)
+					Describe(child, indent + "  ", text);
+		}
+
+		/// <summary>Ends the app: finishes every activity, closes dialogs and menus, stops the services.</summary>
+		public static void Stop()
+		{
+			Run(() =>
+			{
+				Menu = null;
+				lock (Dialogs) Dialogs.Clear();
+				var top = CurrentActivity;
+				top?.PerformPause();
+				top?.PerformStop();
+				while (CurrentActivity != null)
+					Remove(CurrentActivity);
+				Services.StopAll();
 			});
 			WaitIdle();
 		}

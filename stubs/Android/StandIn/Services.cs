@@ -101,6 +101,16 @@ namespace Android.StandIn
 			});
 		}
 
+		public static void StopAll()
+		{
+			foreach (var entry in running.ToList())
+			{
+				entry.Value.Started = false;
+				entry.Value.Connections.Clear();
+				DestroyIfUnused(entry.Key, entry.Value);
+			}
+		}
+
 		static void DestroyIfUnused(Type type, Running r)
 		{
 			if (r.Started || r.Connections.Count > 0)
