@@ -32,6 +32,7 @@ namespace Android.Support.V4.App
 			{
 				Activity = manager.Activity;
 				Dialog = new Dialog(Activity, theme);
+				Dialog.DismissEvent += (sender, e) => Dismiss();
 				View view = OnCreateView(Activity.LayoutInflater, null, null);
 				if (view != null)
 					Dialog.SetContentView(view);
@@ -42,7 +43,7 @@ namespace Android.Support.V4.App
 			});
 		}
 
-		/// <summary>Closes the dialog and removes the fragment (OnStop runs).</summary>
+		/// <summary>Closes the dialog and removes the fragment (OnStop runs); also when the dialog is closed by back.</summary>
 		public void Dismiss()
 		{
 			if (!shown)
