@@ -19,7 +19,8 @@ namespace Android.Graphics
 
 		public int Width { get; }
 		public int Height { get; }
-		/// <summary>The file (or drawable) the bitmap was read from, null for a new one.</summary>
+		/// <summary>The file the bitmap was read from (relative to the device folder when under it), "@drawable/name" for a
+		/// drawable, null for a new one.</summary>
 		public string Source { get; }
 		/// <summary>What was drawn on it: "text 'x' at 10,20", "bitmap file at 0,0", "line ...", "circle ...".</summary>
 		public List<string> Drawn { get; } = new List<string>();
@@ -62,7 +63,10 @@ namespace Android.Graphics
 		public enum CompressFormat { Jpeg = 0, Png = 1, Webp = 2 }
 	}
 
-	/// <summary>Records each text and bitmap drawn on its bitmap, with its position.</summary>
+	/// <summary>
+	/// Records each text and bitmap drawn on its bitmap, with its position. The same drawing twice is kept once (it
+	/// gives the same pixels); a bitmap that covers the whole canvas replaces what was there.
+	/// </summary>
 	public class Canvas : Java.Lang.Object
 	{
 		readonly Bitmap bitmap;
@@ -71,7 +75,9 @@ namespace Android.Graphics
 
 		void Add(string drawing)
 		{
-			lock (bitmap.Drawn) bitmap.Drawn.Add(drawing);
+			lock (bitmap.Drawn)
+				if (!bitmap.Drawn.Contains(drawing))
+					bitmap.Drawn.Add(drawing);
 		}
 
 		public void DrawColor(Color color, PorterDuff.Mode mode)
@@ -82,9 +88,18 @@ namespace Android.Graphics
 
 		public void DrawText(string text, float x, float y, Paint paint) { Add("text '" + text + "' at " + (int)x + "," + (int)y); }
 
+		/// <summary>Records the bitmap's file (if it came from one) and what was drawn on it.</summary>
 		public void DrawBitmap(Bitmap b, float left, float top, Paint paint)
 		{
-			Add("bitmap " + (b.Source ?? b.Width + "x" + b.Height) + " at " + (int)left + "," + (int)top);
+			if (b == bitmap)
+				return;
+			if (left <= 0 && top <= 0 && b.Width >= bitmap.Width && b.Height >= bitmap.Height)
+				lock (bitmap.Drawn) bitmap.Drawn.Clear();
+			if (b.Source != null)
+				Add("bitmap " + b.Source + " at " + (int)left + "," + (int)top);
+			List<string> drawn;
+			lock (b.Drawn) drawn = new List<string>(b.Drawn);
+			drawn.ForEach(Add);
 		}
 
 		public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
@@ -127,7 +142,9 @@ namespace Android.Graphics
 			int n;
 			using (var f = File.OpenRead(pathName))
 				n = f.Read(head, 0, head.Length);
-			return Decode(head, n, pathName, opts);
+			var full = Path.GetFullPath(pathName);
+			var device = Path.GetFullPath(Device.Folder) + Path.DirectorySeparatorChar;
+			return Decode(head, n, full.StartsWith(device) ? full.Substring(device.Length) : pathName, opts);
 		}
 
 		public static Bitmap DecodeByteArray(byte[] data, int offset, int length)

@@ -18,6 +18,13 @@ namespace Android.Widget
 		public void SetImageBitmap(Bitmap bm) { Drawable = bm == null ? null : new BitmapDrawable(Context?.Resources, bm); }
 		public void SetImageDrawable(Drawable drawable) { Drawable = drawable; }
 
+		/// <summary>Draws the image's bitmap onto the canvas.</summary>
+		public override void Draw(Canvas canvas)
+		{
+			if (Drawable is BitmapDrawable image && image.Bitmap != null)
+				canvas.DrawBitmap(image.Bitmap, 0, 0, null);
+		}
+
 		public override string Describe()
 		{
 			var bitmap = (Drawable as BitmapDrawable)?.Bitmap;
