@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using Android.Gms.Maps.Model;
+using Android.StandIn;
 
 namespace Android.Gms.Maps
 {
@@ -32,10 +33,12 @@ namespace Android.Gms.Maps
 
 		public event EventHandler<CameraChangeEventArgs> CameraChange;
 
+		/// <summary>Moves the camera at once; CameraChange follows on the UI thread, as on a device.</summary>
 		public void MoveCamera(CameraUpdate update)
 		{
-			CameraPosition = update.ApplyTo(CameraPosition);
-			CameraChange?.Invoke(this, new CameraChangeEventArgs(CameraPosition));
+			CameraPosition position = update.ApplyTo(CameraPosition);
+			CameraPosition = position;
+			Device.Post(() => CameraChange?.Invoke(this, new CameraChangeEventArgs(position)));
 		}
 
 		/// <summary>No animation is shown: the camera lands on the new position at once.</summary>
