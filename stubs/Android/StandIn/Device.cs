@@ -246,7 +246,7 @@ namespace Android.StandIn
 		/// <summary>The first shown view on top (dialog, else activity) whose id name is this (case ignored), or null.</summary>
 		public static View Find(string idName)
 		{
-			return Views(Screen).FirstOrDefault(v => string.Equals(IdName(v.Id), idName, StringComparison.OrdinalIgnoreCase));
+			return Run(() => Views(Screen).FirstOrDefault(v => string.Equals(IdName(v.Id), idName, StringComparison.OrdinalIgnoreCase)));
 		}
 
 		/// <summary>The view and its shown descendants, depth first.</summary>
@@ -290,7 +290,7 @@ namespace Android.StandIn
 				else
 				{
 					var list = (ListView)view;
-					list.PerformItemClick(null, position, list.Adapter?.GetItemId(position) ?? position);
+					list.PerformItemClick(position < list.ChildCount ? list.GetChildAt(position) : null, position, list.Adapter.GetItemId(position));
 				}
 			});
 			WaitIdle();
@@ -375,7 +375,7 @@ namespace Android.StandIn
 			if (view == null || view.Visibility != ViewStates.Visible)
 				return;
 			text.AppendLine(indent + view.Describe().Replace("\n", "\n" + indent));
-			if (view is ViewGroup group && !(view is AdapterView))
+			if (view is ViewGroup group)
 				foreach (var child in group.Children)
 					Describe(child, indent + "  ", text);
 		}

@@ -27,7 +27,11 @@ namespace Android.Widget
 		public abstract Java.Lang.Object GetItem(int position);
 		public abstract long GetItemId(int position);
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
-		public virtual void NotifyDataSetChanged() { }
+
+		internal event Action DataSetChanged;
+
+		/// <summary>The lists and spinners showing the adapter build their item views again.</summary>
+		public virtual void NotifyDataSetChanged() { DataSetChanged?.Invoke(); }
 	}
 
 	public abstract class BaseAdapter<T> : BaseAdapter
@@ -70,14 +74,43 @@ namespace Android.Widget
 
 	public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
 
+	/// <summary>
+	/// The item views are the adapter's GetView for each item, built after the current work on the UI thread (as a
+	/// layout pass does) whenever the adapter is set or its data changes; they are the view's children.
+	/// </summary>
 	public abstract class AdapterView : ViewGroup
 	{
+		IAdapter adapter;
+
 		protected AdapterView(Context context) : base(context) { }
 
-		internal abstract IAdapter RawAdapter { get; }
-		public int Count { get { return RawAdapter?.Count ?? 0; } }
+		internal IAdapter RawAdapter
+		{
+			get { return adapter; }
+			set
+			{
+				if (adapter is BaseAdapter old)
+					old.DataSetChanged -= Refill;
+				adapter = value;
+				if (adapter is BaseAdapter now)
+					now.DataSetChanged += Refill;
+				Refill();
+			}
+		}
+
+		internal void Refill()
+		{
+			Device.Post(() =>
+			{
+				RemoveAllViews();
+				for (int i = 0; i < Count; i++)
+					AddView(adapter.GetView(i, null, this));
+			});
+		}
+
+		public int Count { get { return adapter?.Count ?? 0; } }
 		public int SelectedItemPosition { get; protected set; } = -1;
-		public Java.Lang.Object SelectedItem { get { return SelectedItemPosition >= 0 && SelectedItemPosition < Count ? RawAdapter.GetItem(SelectedItemPosition) : null; } }
+		public Java.Lang.Object SelectedItem { get { return SelectedItemPosition >= 0 && SelectedItemPosition < Count ? adapter.GetItem(SelectedItemPosition) : null; } }
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
@@ -92,14 +125,7 @@ namespace Android.Widget
 		{
 			SelectedItemPosition = position;
 			if (position >= 0 && position < Count)
-				ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, RawAdapter.GetItemId(position)));
-		}
-
-		/// <summary>The items' views, as the adapter builds them.</summary>
-		public IEnumerable<View> ItemViews()
-		{
-			for (int i = 0; i < Count; i++)
-				yield return RawAdapter.GetView(i, null, this);
+				ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, adapter.GetItemId(position)));
 		}
 
 		public class ItemClickEventArgs : EventArgs
@@ -116,29 +142,19 @@ namespace Android.Widget
 			public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
 		}
 
-		public override string Describe()
-		{
-			var d = base.Describe() + " " + Count + " items, selected " + SelectedItemPosition;
-			int i = 0;
-			foreach (var item in ItemViews())
-				d += "\n    " + i++ + ": " + string.Join(" | ", Describe(item));
-			return d;
-		}
-
-		static IEnumerable<string> Describe(View view)
-		{
-			foreach (var v in Device.Views(view))
-				if (v is TextView t)
-					yield return t.Text;
-		}
+		public override string Describe() { return base.Describe() + " " + Count + " items, selected " + SelectedItemPosition; }
 	}
 
 	public class ListView : AdapterView
 	{
 		public ListView(Context context) : base(context) { }
 
-		public IListAdapter Adapter { get; set; }
-		internal override IAdapter RawAdapter { get { return Adapter; } }
+		public IListAdapter Adapter
+		{
+			get { return (IListAdapter)RawAdapter; }
+			set { RawAdapter = value; }
+		}
+
 		public ChoiceMode ChoiceMode { get; set; }
 		public int CheckedItemPosition { get; private set; } = -1;
 
@@ -150,26 +166,24 @@ namespace Android.Widget
 				CheckedItemPosition = -1;
 		}
 
-		public void InvalidateViews() { }
+		public void InvalidateViews() { Refill(); }
+
+		public override string Describe() { return base.Describe() + ", checked " + CheckedItemPosition; }
 	}
 
 	public class Spinner : AdapterView
 	{
-		ISpinnerAdapter adapter;
-
 		public Spinner(Context context) : base(context) { }
 
 		public ISpinnerAdapter Adapter
 		{
-			get { return adapter; }
+			get { return (ISpinnerAdapter)RawAdapter; }
 			set
 			{
-				adapter = value;
+				RawAdapter = value;
 				SelectedItemPosition = Count > 0 ? 0 : -1;
 			}
 		}
-
-		internal override IAdapter RawAdapter { get { return adapter; } }
 	}
 
 	/// <summary>A shown popup menu is Device.Menu until an item is picked or it is closed.</summary>
