@@ -112,7 +112,7 @@ namespace Teldanor.MobileNav
             AisTransponder.TransponderSettings.ExternalAntennaFromStarboard = 0;
             AisTransponder.TransponderSettings.InternalAntennaFromBack = 0;
             AisTransponder.TransponderSettings.InternalAntennaFromStarboard = 0;
-            AisTransponder.TransponderSettings.ReportingRate = ReportingRate.Normal;
+            AisTransponder.TransponderSettings.ReportingRate = Teldanor.AIS.Types.ReportingRate.Normal;
 
             try
             {

@@ -20,6 +20,7 @@ using Android.Text;
 using Teldanor.AIS.Types;
 using Teldanor.Mobile;
 using Teldanor.MobileNav.AIS;
+using ReportingRate = Teldanor.MobileNav.AIS.ReportingRate;
 using Java.IO;
 
 using SQLite;

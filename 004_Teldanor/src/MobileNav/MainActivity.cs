@@ -27,7 +27,8 @@ using Teldanor.Mobile;
 using Teldanor.Mobile.AIS;
 using Teldanor.Mobile.Route;
 using Teldanor.Mobile.Common;
-using Teldanor.Mobile.MobileNav.Global;
+using Teldanor.Mobile.Simulation;
+using static Teldanor.Mobile.MobileNav.Global;
 using Teldanor.MobileNav.AIS;
 using Teldanor.MobileNav.Service;
 
@@ -39,6 +40,7 @@ using Xamarin.InAppBilling.Utilities;
 
 using ChartDll.Mobile;
 using ChartDll.Mobile.Model;
+using Orientation = Android.Content.Res.Orientation;
 
 
 namespace Teldanor.MobileNav
@@ -64,6 +66,10 @@ namespace Teldanor.MobileNav
 		public bool AllowVDM = true;
 
 		InAppBillingServiceConnection _serviceConnection;
+		/// <summary>
+		/// The billing key, kept for the store activity's own billing connection.
+		/// </summary>
+		internal static string testingKey;
 
 		Positie startCoor = new Positie();
 		bool firstPosition = true;
@@ -176,6 +182,7 @@ namespace Teldanor.MobileNav
 		bool SetNewLocationBuzzy = false;
 		NoChartsDialogFragment noChartsDialogFragment;
 		DbObjects DbObj;
+		GPSSim GpsSimulator = new GPSSim();
 		RoutePlan routePlan;
 
 		ImageView ImgView;
@@ -415,7 +422,7 @@ namespace Teldanor.MobileNav
 
 		public void StartSetup()
 		{           
-			string testingKey = Xamarin.InAppBilling.Utilities.Security.Unify(
+			testingKey = Xamarin.InAppBilling.Utilities.Security.Unify(
 				new string[] {
 					"YOUR_GOOGLE_PLAY_LICENSE_KEY_PART_1",
 					"YOUR_GOOGLE_PLAY_LICENSE_KEY_PART_2",
@@ -2654,7 +2661,7 @@ namespace Teldanor.MobileNav
 		
 		public void ShowGoToLatLonDialog()
 		{
-			GoToLatLonDialogFragment goToLatLonDialog = new GoToLatLonDialogFragment();
+			JumpToDialogFragment goToLatLonDialog = new JumpToDialogFragment();
 			goToLatLonDialog.OkPressed += new DialogEventHandler(dialogGoToLatLon_OkPressed);
 			goToLatLonDialog.Show(SupportFragmentManager, "dialog");
 		}

@@ -1,7 +1,7 @@
 using System;
 using SQLite;
 
-namespace PurchaseRegionApp
+namespace Teldanor.MobileNav
 {
     /// <summary>
     /// SQLite-net maps this class to the table EcdisObjects, with one row per stored chart object.
@@ -26,8 +26,16 @@ namespace PurchaseRegionApp
         public string Code { get; set; }
 
         public string Regio { get; set; }
-    }
 
+        /// <summary>
+        /// 1 marks a place that can be picked in the places list.
+        /// </summary>
+        public int Type { get; set; }
+    }
+}
+
+namespace PurchaseRegionApp
+{
     public class LatLonPoint
     {
         public double Latitude { get; set; }

@@ -146,7 +146,7 @@ namespace Teldanor.Mobile.AIS
 
             var notification = new Notification(Resource.Drawable.AppIcon, "AisService in foreground");
 
-            var pendingIntent = PendingIntent.GetActivity(this, 0, new Intent(this, typeof(MobileNav.MainActivity)), 0);
+            var pendingIntent = PendingIntent.GetActivity(this, 0, new Intent(this, typeof(global::Teldanor.MobileNav.MainActivity)), 0);
             notification.SetLatestEventInfo(this, "AisService", "AisService is running in the foreground", pendingIntent);
             // Running in the foreground with this notification keeps Android from killing the
             // service while the app is in the background.

@@ -9,9 +9,24 @@ namespace Teldanor.Mobile.AIS
 		cmError, 
 		cmNoConnection, 
 		cmReadFailure,
-		cmNoDataAvailable
+		cmNoDataAvailable,
+		cmResponseTimeout,
+		cmConnectionTimeout
 	}
 
+	/// <summary>
+	/// Callbacks run on the thread that executes ReceiveData.
+	/// </summary>
 	public delegate void TCIPCommErrorHandler(object sender, TCIPCommErrorEventArgs args);
 	public delegate void TCIPCommStatusHandler(object sender, TCIPCommStatusEventArgs args);
+
+	public class TCIPCommErrorEventArgs : System.EventArgs
+	{
+		public string Message;
+	}
+
+	public class TCIPCommStatusEventArgs : System.EventArgs
+	{
+		public TCIPCommStatus Status;
+	}
 }

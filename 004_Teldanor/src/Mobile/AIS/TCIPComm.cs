@@ -6,22 +6,6 @@ using Android.OS;
 namespace Teldanor.Mobile.AIS
 {
     /// <summary>
-    /// Callbacks run on the thread that executes ReceiveData.
-    /// </summary>
-    public delegate void NmeaReceivedHandler(Object sender, NmeaReceivedEventArgs args);
-    public delegate void TCIPCommErrorHandler(Object sender, TCIPCommErrorEventArgs args);
-    public delegate void TCIPCommStatusHandler(Object sender, TCIPCommStatusEventArgs args);
-
-    public enum TCIPCommStatus
-    {
-        cmOK,
-        cmResponseTimeout,
-        cmConnectionTimeout,
-        cmNoDataAvailable,
-        cmError
-    }
-
-    /// <summary>
     /// Plain TCP client for NMEA sentences. ReceiveData blocks its caller until reading ends, so it
     /// must run off the UI thread.
     /// </summary>

@@ -21,10 +21,6 @@ using Teldanor.MobileNav;
 namespace Teldanor.Mobile.Route
 {
 
-    public delegate void RouteOpenHandler(object sender);
-    public delegate void RouteRemoveHandler(object sender);
-    public delegate void RouteOnSelectNextWpHandler(object sender);
-
     /// <summary>
     /// Route storage split over two SQLite files: headers in one, waypoints in the other, linked
     /// only by routeDetail.HeaderId. There is no foreign key, so a header and its details must be
