@@ -64,14 +64,18 @@ namespace Android.StandIn
 			return Fields(kind).FirstOrDefault(f => (int)f.GetValue(null) == id)?.Name;
 		}
 
-		/// <summary>The id a reference names: "@+id/x", "@id/x", "@layout/x", "@android:id/x", ...</summary>
+		/// <summary>
+		/// The id a reference names: "@+id/x", "@id/x", "@layout/x", "@android:id/x", ... The name is matched exactly,
+		/// else ignoring case (the platform's own names are capitalised in the bindings: text1 is Text1).
+		/// </summary>
 		public static int Id(string reference)
 		{
 			var parts = reference.TrimStart('@', '+').Split('/');
 			var kind = parts[0].Replace("android:", "");
 			var name = parts[1].Replace('.', '_');
-			var field = Fields(char.ToUpper(kind[0]) + kind.Substring(1))
-				.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
+			var fields = Fields(char.ToUpper(kind[0]) + kind.Substring(1)).ToList();
+			var field = fields.FirstOrDefault(f => f.Name == name)
+				?? fields.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
 			if (field == null)
 				throw new InvalidOperationException("No resource " + reference);
 			return (int)field.GetValue(null);

@@ -96,7 +96,8 @@ namespace Android.Views
 		/// <summary>The view's state for the screen as text: its id name, kind and what it shows.</summary>
 		public virtual string Describe()
 		{
-			var text = GetType().Name + " " + (Device.IdName(Id) ?? "");
+			var name = Device.IdName(Id);
+			var text = name == null ? GetType().Name : GetType().Name + " " + name;
 			return Enabled ? text : text + " (disabled)";
 		}
 	}

@@ -51,7 +51,10 @@ namespace Android.Widget
 			get { return progress; }
 			set
 			{
-				progress = Math.Max(0, Math.Min(Max, value));
+				value = Math.Max(0, Math.Min(Max, value));
+				if (value == progress)
+					return;
+				progress = value;
 				OnProgressChanged();
 			}
 		}
@@ -61,7 +64,7 @@ namespace Android.Widget
 		public override string Describe() { return base.Describe() + " " + Progress + "/" + Max; }
 	}
 
-	/// <summary>Setting Progress raises ProgressChanged (as a user's drag would).</summary>
+	/// <summary>A change of Progress raises ProgressChanged (as a user's drag would).</summary>
 	public class SeekBar : ProgressBar
 	{
 		public SeekBar(Context context) : base(context) { }
