@@ -339,7 +339,7 @@ namespace Android.StandIn
 		/// <summary>
 		/// The screen as text, read on the UI thread: the activity in front and its shown views (one a line, indented,
 		/// by id name with their state), each open dialog on top, the open menu's items, and the toasts shown since
-		/// the last call.
+		/// the last call and the system screens opened since then.
 		/// </summary>
 		public static string Describe()
 		{
@@ -364,11 +364,17 @@ namespace Android.StandIn
 						text.AppendLine("toast \"" + toast + "\"");
 					toastsShown = Toasts.Count;
 				}
+				lock (OtherIntents)
+				{
+					foreach (var intent in OtherIntents.Skip(intentsShown))
+						text.AppendLine("opened " + intent.Action);
+					intentsShown = OtherIntents.Count;
+				}
 				return text.ToString();
 			});
 		}
 
-		static int toastsShown;
+		static int toastsShown, intentsShown;
 
 		static void Describe(View view, string indent, StringBuilder text)
 		{
