@@ -7,7 +7,6 @@ namespace Android
 		{
 			public const int Button1 = 0x01020019;
 			public const int Button2 = 0x0102001a;
-			public const int Button3 = 0x0102001b;
 			public const int Message = 0x0102000b;
 			public const int Text1 = 0x01020014;
 		}

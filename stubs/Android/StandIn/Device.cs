@@ -83,13 +83,6 @@ namespace Android.StandIn
 			queue.Add(action);
 		}
 
-		/// <summary>Queues work for the UI thread after a delay.</summary>
-		public static void PostDelayed(Action action, long delayMillis)
-		{
-			Interlocked.Increment(ref pending);
-			System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(_ => queue.Add(action));
-		}
-
 		/// <summary>Runs the action on the UI thread, waits for it and throws what it threw.</summary>
 		public static void Run(Action action)
 		{
@@ -111,7 +104,7 @@ namespace Android.StandIn
 			return result;
 		}
 
-		/// <summary>Waits until the UI thread has no work queued (delayed work counts), at most timeoutMillis.</summary>
+		/// <summary>Waits until the UI thread has no work queued, at most timeoutMillis.</summary>
 		public static bool WaitIdle(int timeoutMillis = 10000)
 		{
 			var end = DateTime.UtcNow.AddMilliseconds(timeoutMillis);

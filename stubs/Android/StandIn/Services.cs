@@ -94,8 +94,6 @@ namespace Android.StandIn
 				foreach (var entry in running.Where(e => e.Value.Connections.Contains(conn)).ToList())
 				{
 					entry.Value.Connections.Remove(conn);
-					if (entry.Value.Connections.Count == 0)
-						entry.Value.Service.OnUnbind(null);
 					DestroyIfUnused(entry.Key, entry.Value);
 				}
 			});

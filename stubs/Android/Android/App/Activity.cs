@@ -23,13 +23,10 @@ namespace Android.App
 		public LayoutInflater LayoutInflater { get; }
 		public MenuInflater MenuInflater { get { return new MenuInflater(this); } }
 		public bool IsFinishing { get; private set; }
-		public bool IsDestroyed { get; private set; }
 		public ScreenOrientation RequestedOrientation { get; set; }
-		public Activity Parent { get { return null; } }
 
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnStart() { }
-		protected virtual void OnRestart() { }
 		protected virtual void OnResume() { }
 		protected virtual void OnPause() { }
 		protected virtual void OnStop() { }
@@ -41,11 +38,11 @@ namespace Android.App
 
 		internal void PerformCreate(Bundle state) { OnCreate(state); }
 		internal void PerformStart() { OnStart(); }
-		internal void PerformRestart() { OnRestart(); OnStart(); }
+		internal void PerformRestart() { OnStart(); }
 		internal void PerformResume() { OnResume(); }
 		internal void PerformPause() { OnPause(); }
 		internal void PerformStop() { OnStop(); }
-		internal void PerformDestroy() { IsDestroyed = true; OnDestroy(); }
+		internal void PerformDestroy() { OnDestroy(); }
 		internal void PerformNewIntent(Intent intent) { OnNewIntent(intent); }
 
 		public void SetContentView(int layoutResID) { Window.SetContentView(LayoutInflater.Inflate(layoutResID, null)); }
@@ -93,9 +90,5 @@ namespace Android.App
 		public string Icon { get; set; }
 		public string Theme { get; set; }
 		public ConfigChanges ConfigurationChanges { get; set; }
-		public ScreenOrientation ScreenOrientation { get; set; }
-		public LaunchMode LaunchMode { get; set; }
 	}
-
-	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
 }

@@ -7,7 +7,7 @@ using Android.Widget;
 
 namespace Android.App
 {
-	public class Dialog : Java.Lang.Object, IDialogInterface
+	public class Dialog : Java.Lang.Object
 	{
 		public Dialog(Context context) : this(context, 0) { }
 
@@ -24,7 +24,6 @@ namespace Android.App
 		public bool Cancelable { get; private set; } = true;
 
 		public event EventHandler DismissEvent;
-		public event EventHandler CancelEvent;
 
 		public void SetContentView(int layoutResID) { Window.SetContentView(LayoutInflater.Inflate(layoutResID, null)); }
 		public void SetContentView(View view) { Window.SetContentView(view); }
@@ -56,7 +55,6 @@ namespace Android.App
 		{
 			if (!Cancelable)
 				return;
-			CancelEvent?.Invoke(this, EventArgs.Empty);
 			Dismiss();
 		}
 	}
@@ -65,15 +63,11 @@ namespace Android.App
 
 	/// <summary>
 	/// Title, message, a custom view and up to three buttons; the buttons are Buttons with the platform's ids
-	/// button1 (positive), button2 (negative) and button3 (neutral): pressing one runs its handler and closes the dialog.
+	/// button1 (positive) and button2 (negative): pressing one runs its handler and closes the dialog.
 	/// </summary>
 	public class AlertDialog : Dialog
 	{
 		public const int ThemeTraditional = 1;
-		public const int ThemeHoloDark = 2;
-		public const int ThemeHoloLight = 3;
-		public const int ThemeDeviceDefaultDark = 4;
-		public const int ThemeDeviceDefaultLight = 5;
 
 		readonly LinearLayout content;
 		readonly TextView message;
@@ -86,7 +80,7 @@ namespace Android.App
 			content = new LinearLayout(context);
 			message = new TextView(context) { Id = Android.Resource.Id.Message, Visibility = ViewStates.Gone };
 			content.AddView(message);
-			foreach (var id in new[] { Android.Resource.Id.Button1, Android.Resource.Id.Button2, Android.Resource.Id.Button3 })
+			foreach (var id in new[] { Android.Resource.Id.Button1, Android.Resource.Id.Button2 })
 				content.AddView(new Button(context) { Id = id, Visibility = ViewStates.Gone });
 			Window.SetContentView(content);
 		}
@@ -111,8 +105,7 @@ namespace Android.App
 
 		public Button GetButton(int whichButton)
 		{
-			return (Button)content.FindViewById(whichButton == (int)DialogButtonType.Positive ? Android.Resource.Id.Button1
-				: whichButton == (int)DialogButtonType.Negative ? Android.Resource.Id.Button2 : Android.Resource.Id.Button3);
+			return (Button)content.FindViewById(whichButton == (int)DialogButtonType.Positive ? Android.Resource.Id.Button1 : Android.Resource.Id.Button2);
 		}
 
 		public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
@@ -129,7 +122,6 @@ namespace Android.App
 
 		public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) { SetButton((int)DialogButtonType.Positive, text, handler); }
 		public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) { SetButton((int)DialogButtonType.Negative, text, handler); }
-		public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler) { SetButton((int)DialogButtonType.Neutral, text, handler); }
 
 		public class Builder : Java.Lang.Object
 		{
@@ -152,7 +144,6 @@ namespace Android.App
 			public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) { return SetPositiveButton(Context.GetString(textId), handler); }
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton2(text, handler); return this; }
 			public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) { return SetNegativeButton(Context.GetString(textId), handler); }
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton3(text, handler); return this; }
 
 			public AlertDialog Create() { return dialog; }
 

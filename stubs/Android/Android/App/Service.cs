@@ -10,7 +10,6 @@ namespace Android.App
 	{
 		public virtual void OnCreate() { }
 		public abstract IBinder OnBind(Intent intent);
-		public virtual bool OnUnbind(Intent intent) { return false; }
 		public virtual void OnStart(Intent intent, int startId) { }
 
 		public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
@@ -23,7 +22,6 @@ namespace Android.App
 
 		/// <summary>The notification is kept (the host may show it); the service runs on.</summary>
 		public void StartForeground(int id, Notification notification) { Foreground = notification; }
-		public void StopForeground(bool removeNotification) { Foreground = null; }
 		public Notification Foreground { get; private set; }
 
 		public void StopSelf() { Services.Stop(GetType()); }
@@ -32,15 +30,12 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ServiceAttribute : Attribute
 	{
-		public string Label { get; set; }
-		public bool Exported { get; set; }
-		public string Name { get; set; }
 	}
 
 	public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
 
 	[Flags]
-	public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+	public enum StartCommandFlags { Redelivery = 1 }
 
 	public class Notification : Java.Lang.Object
 	{
@@ -62,11 +57,10 @@ namespace Android.App
 	public class NotificationManager : Java.Lang.Object
 	{
 		public void Notify(int id, Notification notification) { Android.Util.Log.Info("Notification", notification.TickerText); }
-		public void Cancel(int id) { }
 	}
 
 	[Flags]
-	public enum PendingIntentFlags { UpdateCurrent = 0x8000000, CancelCurrent = 0x10000000, OneShot = 0x40000000 }
+	public enum PendingIntentFlags { UpdateCurrent = 0x8000000 }
 
 	public class PendingIntent : Java.Lang.Object
 	{

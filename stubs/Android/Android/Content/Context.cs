@@ -12,13 +12,9 @@ namespace Android.Content
 		public const string LocationService = "location";
 		public const string ConnectivityService = "connectivity";
 		public const string NotificationService = "notification";
-		public const string WindowService = "window";
-		public const string InputMethodService = "input_method";
 
 		public virtual Resources Resources { get { return Resources.System; } }
 		public virtual AssetManager Assets { get { return AssetManager.Instance; } }
-		public virtual Context ApplicationContext { get { return Android.App.Application.Context; } }
-		public virtual string PackageName { get { return Device.App?.GetName().Name; } }
 
 		public string GetString(int resId) { return Resources.GetString(resId); }
 
@@ -42,16 +38,15 @@ namespace Android.Content
 	public class ContextWrapper : Context
 	{
 		public ContextWrapper() { }
-		public ContextWrapper(Context context) { }
 	}
 
-	public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 32768 }
+	public enum FileCreationMode { Private = 0 }
 
 	[Flags]
-	public enum Bind { AutoCreate = 1, DebugUnbind = 2, NotForeground = 4 }
+	public enum Bind { AutoCreate = 1 }
 
 	[Flags]
-	public enum ActivityFlags { ReorderToFront = 0x20000, NewTask = 0x10000000, ClearTop = 0x4000000, SingleTop = 0x20000000 }
+	public enum ActivityFlags { ReorderToFront = 0x20000 }
 
 	public interface IServiceConnection
 	{
@@ -80,20 +75,15 @@ namespace Android.Content
 		public Bundle Extras { get; } = new Bundle();
 
 		public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
-		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 
 		public Intent PutExtra(string name, string value) { Extras.Put(name, value); return this; }
 		public Intent PutExtra(string name, int value) { Extras.Put(name, value); return this; }
-		public Intent PutExtra(string name, long value) { Extras.Put(name, value); return this; }
-		public Intent PutExtra(string name, float value) { Extras.Put(name, value); return this; }
 		public Intent PutExtra(string name, double value) { Extras.Put(name, value); return this; }
 		public Intent PutExtra(string name, bool value) { Extras.Put(name, value); return this; }
 
 		public bool HasExtra(string name) { return Extras.ContainsKey(name); }
 		public string GetStringExtra(string name) { return Extras.GetString(name); }
 		public int GetIntExtra(string name, int defaultValue) { return Extras.Get(name, defaultValue); }
-		public long GetLongExtra(string name, long defaultValue) { return Extras.Get(name, defaultValue); }
-		public float GetFloatExtra(string name, float defaultValue) { return Extras.Get(name, defaultValue); }
 		public double GetDoubleExtra(string name, double defaultValue) { return Extras.Get(name, defaultValue); }
 		public bool GetBooleanExtra(string name, bool defaultValue) { return Extras.Get(name, defaultValue); }
 
@@ -106,11 +96,5 @@ namespace Android.Content
 		public int Which { get; }
 	}
 
-	public enum DialogButtonType { Negative = -2, Neutral = -3, Positive = -1 }
-
-	public interface IDialogInterface
-	{
-		void Cancel();
-		void Dismiss();
-	}
+	public enum DialogButtonType { Negative = -2, Positive = -1 }
 }

@@ -14,7 +14,6 @@ namespace Android.Content
 		bool GetBoolean(string key, bool defValue);
 		int GetInt(string key, int defValue);
 		float GetFloat(string key, float defValue);
-		long GetLong(string key, long defValue);
 		bool Contains(string key);
 		ISharedPreferencesEditor Edit();
 	}
@@ -25,9 +24,6 @@ namespace Android.Content
 		ISharedPreferencesEditor PutBoolean(string key, bool value);
 		ISharedPreferencesEditor PutInt(string key, int value);
 		ISharedPreferencesEditor PutFloat(string key, float value);
-		ISharedPreferencesEditor PutLong(string key, long value);
-		ISharedPreferencesEditor Remove(string key);
-		ISharedPreferencesEditor Clear();
 		bool Commit();
 		void Apply();
 	}
@@ -63,7 +59,6 @@ namespace Android.Content
 				{
 					"boolean" => bool.Parse(v),
 					"int" => int.Parse(v, c),
-					"long" => long.Parse(v, c),
 					"float" => float.Parse(v, c),
 					_ => (object)e.Value
 				};
@@ -79,24 +74,18 @@ namespace Android.Content
 		public bool GetBoolean(string key, bool defValue) { return Get(key, defValue); }
 		public int GetInt(string key, int defValue) { return Get(key, defValue); }
 		public float GetFloat(string key, float defValue) { return Get(key, defValue); }
-		public long GetLong(string key, long defValue) { return Get(key, defValue); }
 		public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
 		public ISharedPreferencesEditor Edit() { return new Editor(this); }
 
-		void Save(Dictionary<string, object> changes, bool clear)
+		void Save(Dictionary<string, object> changes)
 		{
 			lock (values)
 			{
-				if (clear)
-					values.Clear();
 				foreach (var change in changes)
-					if (change.Value == null)
-						values.Remove(change.Key);
-					else
-						values[change.Key] = change.Value;
+					values[change.Key] = change.Value;
 				var root = new XElement("map", values.Select(kv => kv.Value is string s
 					? new XElement("string", new XAttribute("name", kv.Key), s)
-					: new XElement(kv.Value switch { bool _ => "boolean", int _ => "int", long _ => "long", _ => "float" },
+					: new XElement(kv.Value switch { bool _ => "boolean", int _ => "int", _ => "float" },
 						new XAttribute("name", kv.Key), new XAttribute("value", System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture).ToLowerInvariant()))));
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
 				root.Save(path);
@@ -107,8 +96,6 @@ namespace Android.Content
 		{
 			readonly SharedPreferences prefs;
 			readonly Dictionary<string, object> changes = new Dictionary<string, object>();
-			bool clear;
-
 			public Editor(SharedPreferences prefs) { this.prefs = prefs; }
 
 			ISharedPreferencesEditor Put(string key, object value) { changes[key] = value; return this; }
@@ -116,10 +103,7 @@ namespace Android.Content
 			public ISharedPreferencesEditor PutBoolean(string key, bool value) { return Put(key, value); }
 			public ISharedPreferencesEditor PutInt(string key, int value) { return Put(key, value); }
 			public ISharedPreferencesEditor PutFloat(string key, float value) { return Put(key, value); }
-			public ISharedPreferencesEditor PutLong(string key, long value) { return Put(key, value); }
-			public ISharedPreferencesEditor Remove(string key) { return Put(key, null); }
-			public ISharedPreferencesEditor Clear() { clear = true; return this; }
-			public bool Commit() { prefs.Save(changes, clear); return true; }
+			public bool Commit() { prefs.Save(changes); return true; }
 			public void Apply() { Commit(); }
 		}
 	}

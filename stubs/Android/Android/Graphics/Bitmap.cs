@@ -24,9 +24,8 @@ namespace Android.Graphics
 		public string Source { get; }
 		/// <summary>What was drawn on it: "text 'x' at 10,20", "bitmap file at 0,0", "line ...", "circle ...".</summary>
 		public List<string> Drawn { get; } = new List<string>();
-		public bool IsRecycled { get; private set; }
-
-		public void Recycle() { IsRecycled = true; }
+		/// <summary>A bitmap holds no pixels, so there is nothing to free.</summary>
+		public void Recycle() { }
 
 		public static Bitmap CreateBitmap(int width, int height, Config config) { return new Bitmap(width, height, null); }
 
@@ -59,8 +58,6 @@ namespace Android.Graphics
 			public static readonly Config Argb8888 = new Config();
 			public static readonly Config Rgb565 = new Config();
 		}
-
-		public enum CompressFormat { Jpeg = 0, Png = 1, Webp = 2 }
 	}
 
 	/// <summary>

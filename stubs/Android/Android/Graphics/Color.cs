@@ -15,17 +15,12 @@ namespace Android.Graphics
 		public byte R { get { return (byte)(Argb >> 16); } }
 		public byte G { get { return (byte)(Argb >> 8); } }
 		public byte B { get { return (byte)Argb; } }
-		public int ToArgb() { return Argb; }
 
 		public static Color Transparent { get { return new Color(0); } }
 		public static Color Black { get { return new Color(0, 0, 0); } }
-		public static Color White { get { return new Color(255, 255, 255); } }
 		public static Color Red { get { return new Color(255, 0, 0); } }
-		public static Color Green { get { return new Color(0, 128, 0); } }
-		public static Color Blue { get { return new Color(0, 0, 255); } }
 		public static Color Yellow { get { return new Color(255, 255, 0); } }
 		public static Color OrangeRed { get { return new Color(255, 69, 0); } }
-		public static Color Gray { get { return new Color(128, 128, 128); } }
 
 		/// <summary>"#RRGGBB" or "#AARRGGBB".</summary>
 		public static Color ParseColor(string colorString)
@@ -51,15 +46,12 @@ namespace Android.Graphics
 	public class Paint : Java.Lang.Object
 	{
 		public Paint() { }
-		public Paint(PaintFlags flags) { }
 
 		public Color Color { get; set; } = Color.Black;
 		public float StrokeWidth { get; set; }
 		public float StrokeMiter { get; set; }
 		public float TextSize { get; set; } = 12f;
 		public bool FakeBoldText { get; set; }
-		public bool AntiAlias { get; set; }
-		public int Alpha { get; set; } = 255;
 		public Style PaintStyle { get; private set; } = Style.Fill;
 		public Typeface Typeface { get; private set; }
 
@@ -77,12 +69,8 @@ namespace Android.Graphics
 		}
 	}
 
-	[Flags]
-	public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2 }
-
 	public class Typeface : Java.Lang.Object
 	{
-		public static readonly Typeface Default = new Typeface();
 		public static readonly Typeface DefaultBold = new Typeface();
 	}
 

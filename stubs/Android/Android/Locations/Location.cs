@@ -61,8 +61,6 @@ namespace Android.Locations
 		public float Accuracy { get; set; }
 		/// <summary>Milliseconds since 1970 UTC.</summary>
 		public long Time { get; set; }
-		public bool HasBearing { get { return true; } }
-		public bool HasSpeed { get { return true; } }
 	}
 
 	public class Criteria : Java.Lang.Object

@@ -9,6 +9,5 @@ namespace Android.Net
 	public class NetworkInfo : Java.Lang.Object
 	{
 		public bool IsConnected { get { return true; } }
-		public bool IsConnectedOrConnecting { get { return true; } }
 	}
 }

@@ -16,11 +16,7 @@ namespace Android.OS
 		internal T Get<T>(string key, T defaultValue) { return values.TryGetValue(key, out var v) && v is T t ? t : defaultValue; }
 
 		public void PutString(string key, string value) { Put(key, value); }
-		public void PutInt(string key, int value) { Put(key, value); }
-		public void PutBoolean(string key, bool value) { Put(key, value); }
 		public string GetString(string key) { return Get<string>(key, null); }
-		public int GetInt(string key) { return Get(key, 0); }
-		public bool GetBoolean(string key) { return Get(key, false); }
 	}
 
 	public interface IBinder
@@ -53,6 +49,5 @@ namespace Android.OS
 	public static class SystemClock
 	{
 		public static void Sleep(long ms) { Thread.Sleep((int)ms); }
-		public static long ElapsedRealtime() { return System.Environment.TickCount64; }
 	}
 }

@@ -20,13 +20,10 @@ namespace Android.Views
 		public ViewStates Visibility { get; set; }
 		public virtual bool Enabled { get; set; } = true;
 		public bool Focusable { get; set; } = true;
-		public bool Clickable { get; set; } = true;
 		public float Alpha { get; set; } = 1f;
 		public float Rotation { get; set; }
-		public Java.Lang.Object Tag { get; set; }
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 		public ViewGroup Parent { get; internal set; }
-		public Drawable Background { get; set; }
 		/// <summary>Size in pixels: the layout parameters' size when given, else the screen's.</summary>
 		public int Width { get { return LayoutParameters?.Width > 0 ? LayoutParameters.Width : Device.ScreenWidth; } }
 		public int Height { get { return LayoutParameters?.Height > 0 ? LayoutParameters.Height : Device.ScreenHeight; } }
@@ -71,15 +68,10 @@ namespace Android.Views
 		public T FindViewById<T>(int id) where T : View { return (T)FindViewById(id); }
 
 		public void SetBackgroundResource(int resid) { BackgroundResource = resid; }
-		public void SetBackgroundColor(Color color) { Background = new ColorDrawable(color); }
-		public void SetBackgroundDrawable(Drawable d) { Background = d; }
 		public void BringToFront() { Parent?.BringChildToFront(this); }
 		public bool RequestFocus() { return Focusable; }
 		public void Invalidate() { }
-		public void PostInvalidate() { }
 		public virtual void Draw(Canvas canvas) { }
-		public bool Post(Action action) { Device.Post(action); return true; }
-		public bool PostDelayed(Action action, long delayMillis) { Device.PostDelayed(action, delayMillis); return true; }
 
 		public interface IOnTouchListener
 		{
@@ -98,7 +90,11 @@ namespace Android.Views
 		{
 			var name = Device.IdName(Id);
 			var text = name == null ? GetType().Name : GetType().Name + " " + name;
-			return Enabled ? text : text + " (disabled)";
+			if (!Enabled)
+				text += " (disabled)";
+			if (Rotation != 0)
+				text += " rotated " + Rotation;
+			return BackgroundResource == 0 ? text : text + " background " + Res.Name("Drawable", BackgroundResource);
 		}
 	}
 
@@ -146,7 +142,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height) { Width = width; Height = height; }

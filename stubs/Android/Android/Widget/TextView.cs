@@ -28,7 +28,6 @@ namespace Android.Widget
 
 		public Color TextColor { get; private set; } = Color.Black;
 		public string Error { get; set; }
-		public string Hint { get; set; }
 		public float TextSize { get; set; } = 14f;
 
 		public event EventHandler<TextChangedEventArgs> TextChanged;

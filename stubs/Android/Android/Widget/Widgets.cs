@@ -44,7 +44,6 @@ namespace Android.Widget
 		public ProgressBar(Context context) : base(context) { }
 
 		public int Max { get; set; } = 100;
-		public bool Indeterminate { get; set; }
 
 		public int Progress
 		{
@@ -126,8 +125,6 @@ namespace Android.Widget
 		/// <summary>0-based, as on Android.</summary>
 		public int Month { get { return DateTime.Month - 1; } }
 		public int DayOfMonth { get { return DateTime.Day; } }
-
-		public void UpdateDate(int year, int month, int dayOfMonth) { DateTime = new DateTime(year, month + 1, dayOfMonth); }
 
 		public override string Describe() { return base.Describe() + " " + DateTime.ToString("yyyy-MM-dd"); }
 	}
