@@ -289,14 +289,16 @@ namespace Android.StandIn
 			WaitIdle();
 		}
 
-		/// <summary>Picks the item of the open popup menu with this id; the menu closes.</summary>
-		public static void PickMenuItem(int itemId)
+		/// <summary>Picks the shown item of the open popup menu whose id name is this (as Describe lists it); the menu closes.</summary>
+		public static void PickMenuItem(string idName)
 		{
 			Run(() =>
 			{
 				var menu = Menu;
+				var item = Enumerable.Range(0, menu.Menu.Size()).Select(menu.Menu.GetItem)
+					.First(i => i.IsVisible && Res.Name("Id", i.ItemId) == idName);
 				Menu = null;
-				menu.Pick(itemId);
+				menu.Pick(item.ItemId);
 			});
 			WaitIdle();
 		}
