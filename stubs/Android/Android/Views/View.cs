@@ -24,9 +24,9 @@ namespace Android.Views
 		public float Rotation { get; set; }
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 		public ViewGroup Parent { get; internal set; }
-		/// <summary>Size in pixels: the layout parameters' size when given, else the screen's.</summary>
-		public int Width { get { return LayoutParameters?.Width > 0 ? LayoutParameters.Width : Device.ScreenWidth; } }
-		public int Height { get { return LayoutParameters?.Height > 0 ? LayoutParameters.Height : Device.ScreenHeight; } }
+		/// <summary>Height in pixels: no layout pass runs, so 0 as on a device before layout (the size given in pixels
+		/// through LayoutParameters when there is one).</summary>
+		public int Height { get { return Math.Max(0, LayoutParameters?.Height ?? 0); } }
 		/// <summary>The drawable resource set last (as background), 0 if none.</summary>
 		public int BackgroundResource { get; private set; }
 
