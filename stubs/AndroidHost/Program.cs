@@ -59,8 +59,13 @@ namespace AndroidHost
 			{
 				case "show": Console.Write(Device.Describe()); break;
 				case "tap": Device.Tap(View(w)); break;
-				case "type": Device.Type((EditText)View(w), w.Length > 2 ? w[2] : ""); break;
-				case "pick": Device.Pick(View(w), (int)Number(w, 2)); break;
+				case "type": Device.Type(View(w) as EditText ?? throw new ArgumentException("not a text field"), w.Length > 2 ? w[2] : ""); break;
+				case "pick":
+					var list = View(w);
+					if (!(list is ListView || list is Spinner))
+						throw new ArgumentException("not a list or spinner");
+					Device.Pick(list, (int)Number(w, 2));
+					break;
 				case "menu": Menu(Arg(w, 1)); break;
 				case "button": Button(Arg(w, 1)); break;
 				case "touch": Device.Touch(View(w), (float)Number(Args(w), 2), (float)Number(Args(w), 3)); break;
