@@ -104,12 +104,9 @@ namespace AndroidHost
 
 		static void Menu(string name)
 		{
-			var menu = Device.Menu ?? throw new ArgumentException("no menu open");
-			var item = Device.Run(() => Enumerable.Range(0, menu.Menu.Size()).Select(i => menu.Menu.GetItem(i))
-				.FirstOrDefault(it => it.IsVisible && string.Equals(Device.IdName(it.ItemId), name, StringComparison.OrdinalIgnoreCase)));
-			if (item == null)
-				throw new ArgumentException("no menu item " + name);
-			Device.PickMenuItem(item.ItemId);
+			if (Device.Menu == null)
+				throw new ArgumentException("no menu open");
+			Device.PickMenuItem(name);
 		}
 
 		/// <summary>A button of the top dialog: positive, negative, neutral (the platform's button1..3) or by id name.</summary>
