@@ -38,7 +38,7 @@ namespace AndroidHost
 			while ((line = Console.ReadLine()) != null)
 			{
 				line = line.Trim();
-				if (line.Length == 0 || line.StartsWith("#"))
+				if (line.Length == 0)
 					continue;
 				if (echo)
 					Console.WriteLine("> " + line);
