@@ -39,7 +39,7 @@ namespace Android.StandIn
 		public static List<Activity> Activities { get; } = new List<Activity>();
 		public static Activity CurrentActivity { get { lock (Activities) return Activities.LastOrDefault(); } }
 
-		/// <summary>Dialogs shown and not dismissed, the last on top.</summary>
+		/// <summary>Dialogs shown and not dismissed (of every activity), the last on top.</summary>
 		public static List<Dialog> Dialogs { get; } = new List<Dialog>();
 
 		/// <summary>The popup menu shown and not yet closed, or null.</summary>
@@ -208,7 +208,14 @@ namespace Android.StandIn
 				below.PerformResume();
 			}
 			activity.PerformStop();
-			activity.PerformDestroy();
+			Remove(activity);
+		}
+
+		/// <summary>The open dialogs of the activity in front (a dialog shows in its activity's window), the last on top.</summary>
+		static List<Dialog> ShownDialogs()
+		{
+			var front = CurrentActivity;
+			lock (Dialogs) return Dialogs.Where(d => d.Context == front || !(d.Context is Activity)).ToList();
 		}
 
 		/// <summary>The back key: closes the popup menu or the top dialog, or tells the activity in front.</summary>
@@ -217,21 +224,19 @@ namespace Android.StandIn
 			Run(() =>
 			{
 				if (Menu != null) { Menu = null; return; }
-				Dialog top;
-				lock (Dialogs) top = Dialogs.LastOrDefault();
+				var top = ShownDialogs().LastOrDefault();
 				if (top != null) { top.Cancel(); return; }
 				CurrentActivity?.OnBackPressed();
 			});
 			WaitIdle();
 		}
 
-		/// <summary>The views on top: those of the top dialog, or else of the activity in front.</summary>
+		/// <summary>The views on top: those of the activity's top dialog, or else of the activity in front.</summary>
 		public static View Screen
 		{
 			get
 			{
-				Dialog top;
-				lock (Dialogs) top = Dialogs.LastOrDefault();
+				var top = ShownDialogs().LastOrDefault();
 				return top != null ? top.Window.DecorView : CurrentActivity?.Window.DecorView;
 			}
 		}
@@ -333,7 +338,7 @@ namespace Android.StandIn
 
 		/// <summary>
 		/// The screen as text, read on the UI thread: the activity in front and its shown views (one a line, indented,
-		/// by id name with their state), each open dialog on top, the open menu's items, and the toasts shown since
+		/// by id name with their state), its open dialogs on top, the open menu's items, and the toasts shown since
 		/// the last call and the system screens opened since then.
 		/// </summary>
 		public static string Describe()
@@ -344,7 +349,7 @@ namespace Android.StandIn
 				var activity = CurrentActivity;
 				text.AppendLine("activity " + activity?.GetType().Name);
 				Describe(activity?.Window.DecorView, "  ", text);
-				foreach (var dialog in Dialogs.ToList())
+				foreach (var dialog in ShownDialogs())
 				{
 					text.AppendLine("dialog " + dialog.Window.Title);
 					Describe(dialog.Window.DecorView, "  ", text);
