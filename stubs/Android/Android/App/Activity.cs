@@ -21,7 +21,6 @@ namespace Android.App
 		public Window Window { get; }
 		public IWindowManager WindowManager { get; } = new WindowManagerImpl();
 		public LayoutInflater LayoutInflater { get; }
-		public MenuInflater MenuInflater { get { return new MenuInflater(this); } }
 		public bool IsFinishing { get; private set; }
 		public ScreenOrientation RequestedOrientation { get; set; }
 
@@ -32,7 +31,6 @@ namespace Android.App
 		protected virtual void OnStop() { }
 		protected virtual void OnDestroy() { }
 		protected virtual void OnNewIntent(Intent intent) { }
-		protected virtual void OnSaveInstanceState(Bundle outState) { }
 		public virtual void OnBackPressed() { Finish(); }
 		public virtual void OnConfigurationChanged(Configuration newConfig) { }
 
@@ -50,8 +48,6 @@ namespace Android.App
 		public View FindViewById(int id) { return Window.FindViewById(id); }
 		public T FindViewById<T>(int id) where T : View { return (T)Window.FindViewById(id); }
 		public bool RequestWindowFeature(WindowFeatures featureId) { return Window.RequestFeature(featureId); }
-		public void SetTitle(int titleId) { Title = GetString(titleId); }
-		public string Title { get; set; }
 
 		/// <summary>Runs the action now on the UI thread, or queues it there from another thread.</summary>
 		public void RunOnUiThread(Action action)

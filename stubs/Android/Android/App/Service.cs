@@ -20,9 +20,8 @@ namespace Android.App
 
 		public virtual void OnDestroy() { }
 
-		/// <summary>The notification is kept (the host may show it); the service runs on.</summary>
-		public void StartForeground(int id, Notification notification) { Foreground = notification; }
-		public Notification Foreground { get; private set; }
+		/// <summary>The service runs on as before: a device without a status bar shows no notification.</summary>
+		public void StartForeground(int id, Notification notification) { }
 
 		public void StopSelf() { Services.Stop(GetType()); }
 	}

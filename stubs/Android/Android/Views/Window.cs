@@ -17,18 +17,14 @@ namespace Android.Views
 		public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
 		public string Title { get; private set; }
 		public Drawable Background { get; private set; }
-		public bool NoTitle { get; private set; }
 
 		public void SetContentView(View view) { DecorView = view; }
 		public View FindViewById(int id) { return DecorView?.FindViewById(id); }
 		public void AddFlags(WindowManagerFlags flags) { Attributes.Flags |= flags; }
 		public void ClearFlags(WindowManagerFlags flags) { Attributes.Flags &= ~flags; }
 
-		public bool RequestFeature(WindowFeatures featureId)
-		{
-			NoTitle |= featureId == WindowFeatures.NoTitle;
-			return true;
-		}
+		/// <summary>Window features change nothing without drawing.</summary>
+		public bool RequestFeature(WindowFeatures featureId) { return true; }
 
 		public void SetTitle(string title) { Title = title; }
 		public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
@@ -38,7 +34,7 @@ namespace Android.Views
 	[Flags]
 	public enum WindowManagerFlags { KeepScreenOn = 0x80, Fullscreen = 0x400, ForceNotFullscreen = 0x800 }
 
-	public enum WindowFeatures { NoTitle = 1, ActionBar = 8 }
+	public enum WindowFeatures { NoTitle = 1 }
 
 	public class WindowManagerLayoutParams : ViewGroup.LayoutParams
 	{
