@@ -34,6 +34,7 @@ namespace Teldanor.MobileNav
         CheckBox chbxStandby;
 
         float oldBrightness;
+        bool saved;
 
         public event DialogAppSettingsHandler OkPressed;
 
@@ -120,7 +121,7 @@ namespace Teldanor.MobileNav
                 }
 
                 // Settings for route texts
-                if (showTextStr == "true" || showBuoyStr == null)
+                if (showTextStr == "true" || showTextStr == null)
                 {
                     chbxTexts.Checked = true;
                 }
@@ -164,8 +165,8 @@ namespace Teldanor.MobileNav
                 chbxShipInfo.Checked = false;
             }
 
-            // Settings for standby of the device
-            if (showStandby == "true" || showStandby == null)
+            // Settings for standby of the device; a missing value means off, as the activities read it
+            if (showStandby == "true")
             {
                 chbxStandby.Checked = true;
             }
@@ -323,6 +324,7 @@ namespace Teldanor.MobileNav
             prefEditor.PutString("BrightnessStr", brightness);
             // Commit writes synchronously, so the caller's OkPressed handler reads the new values.
             prefEditor.Commit();
+            saved = true;
 
             // To close and reload app
             if (OkPressed != null)
@@ -406,9 +408,10 @@ namespace Teldanor.MobileNav
         {
             base.Dispose(disposing);
         
-            // Restores the opening brightness even after a save. This touches Activity and the
-            // seekbar, which may already be gone by the time the fragment is disposed.
-            setBrightness(oldBrightness);
+            // Restores the opening brightness unless it was saved; not from the finalizer, where
+            // Activity and the seekbar may already be gone.
+            if (disposing && !saved)
+                setBrightness(oldBrightness);
         }
     }
 
