@@ -131,6 +131,12 @@ namespace Teldanor.Mobile.Simulation
         /// </summary>
         void _timer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            // Past the last position the replay ends.
+            if (currPointer >= posItems.Count)
+            {
+                StopSim();
+                return;
+            }
             currPos = posItems[currPointer];
             currPointer++;
             OnPosChanged(new EventArgs());
