@@ -1514,7 +1514,13 @@ namespace Teldanor.MobileNav
 				
 					try {
 						if (routePlan.WayPointList.Count > 0) {
-							routePlan.CalculateWayPointValues(currLat,currLon,currCOG,currSOG);
+							// The waypoint values are worked out from this fix; currLat and the
+							// others still hold the one before it.
+							if (posShip != null) {
+								routePlan.CalculateWayPointValues(posShip.Lat, posShip.Lon, posShip.Cog, posShip.Sog);
+							} else {
+								routePlan.CalculateWayPointValues(currLat,currLon,currCOG,currSOG);
+							}
 						}
 						SetNavText(posShip);
 
@@ -2531,6 +2537,12 @@ namespace Teldanor.MobileNav
                                 {aa = () =>
                                     {
                                         routePlan.WayPointList.Add(new WayPoint(coor.Latitude, coor.Longitude, routePlan.WayPointList.Count, 0, false));
+                                        // With no active waypoint, the added point becomes the active one.
+                                        if (routePlan.SelectedWayPoint == null) {
+                                            routePlan.SelectedWayPoint = routePlan.WayPointList[routePlan.WayPointList.Count - 1];
+                                            routePlan.SelectedWayPoint.Selected = true;
+                                            routePlan.LastDistanceToWayPoint = double.PositiveInfinity;
+                                        }
                                         DrawFullRoute();
                                     };}
                                 RunOnUiThread(aa);

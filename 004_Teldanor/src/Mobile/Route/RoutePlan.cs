@@ -80,8 +80,7 @@ namespace Teldanor.Mobile.Route
         {
             lock (DbHeader)
             {
-                // Names are not unique; with duplicates only the first matching header is
-                // returned.
+                // Names are unique: saving under a used name replaces that route.
                 return DbHeader.Table<routeHeader>().First(x => x.Name == name);
             }
         }
@@ -425,6 +424,14 @@ namespace Teldanor.Mobile.Route
             newHeader.Id = 0;
             newHeader.Datum = DateTime.Now;
             newHeader.Name = name;
+            // A route saved under a name already used replaces that route, as open and delete
+            // find a route by its name.
+            routeHeader existing = DbRoutes.GetHeaderObjects().FirstOrDefault(h => h.Name == name);
+            if (existing != null)
+            {
+                newHeader.Id = existing.Id;
+                DbRoutes.DeleteDetailObjects(existing.Id);
+            }
             // The header is saved first, so its Id is known before any detail row that refers to
             // it.
             int newHeaderId = DbRoutes.SaveHeaderObject(newHeader);
@@ -687,9 +694,9 @@ namespace Teldanor.Mobile.Route
                     // AddHours throws and the catch logs it.
                     minutes = distance / currSOG;
                     SelectedWayPoint.ETA = DateTime.Now.AddHours(minutes);
-                    // FromOADate treats the value as days, so 2 hours shows as two days past the
-                    // OLE epoch.
-                    SelectedWayPoint.TimeToNextWP = DateTime.FromOADate(minutes);
+                    // FromOADate counts in days, so the hours are divided by 24: 2 hours shows as
+                    // 02:00.
+                    SelectedWayPoint.TimeToNextWP = DateTime.FromOADate(minutes / 24);
                 }
                 catch (Exception ex)
                 {
