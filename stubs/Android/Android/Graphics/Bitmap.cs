@@ -22,26 +22,33 @@ namespace Android.Graphics
 		/// <summary>The file the bitmap was read from (relative to the device folder when under it), "@drawable/name" for a
 		/// drawable, null for a new one.</summary>
 		public string Source { get; }
-		/// <summary>What was drawn on it: "text 'x' at 10,20", "bitmap file at 0,0", "line ...", "circle ...".</summary>
-		public List<string> Drawn { get; } = new List<string>();
+		/// <summary>What was drawn on it, in order.</summary>
+		public List<Drawing> Drawn { get; } = new List<Drawing>();
 		/// <summary>A bitmap holds no pixels, so there is nothing to free.</summary>
 		public void Recycle() { }
 
 		public static Bitmap CreateBitmap(int width, int height, Config config) { return new Bitmap(width, height, null); }
 
-		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) { return Copy(source, width, height); }
+		/// <summary>The part from x,y: what was drawn keeps its place on the part.</summary>
+		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) { return Copy(source, width, height, -x, -y, 1); }
 
+		/// <summary>The part from x,y; the matrix's rotation is not applied to the positions.</summary>
 		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
 		{
-			return Copy(source, width, height);
+			return Copy(source, width, height, -x, -y, 1);
 		}
 
-		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) { return Copy(src, dstWidth, dstHeight); }
+		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
+		{
+			return Copy(src, dstWidth, dstHeight, 0, 0, src.Width == 0 ? 1 : (float)dstWidth / src.Width);
+		}
 
-		static Bitmap Copy(Bitmap source, int width, int height)
+		static Bitmap Copy(Bitmap source, int width, int height, float dx, float dy, float scale)
 		{
 			var copy = new Bitmap(width, height, source.Source);
-			lock (source.Drawn) copy.Drawn.AddRange(source.Drawn);
+			lock (source.Drawn)
+				foreach (var drawing in source.Drawn)
+					copy.Drawn.Add(drawing.Moved(dx, dy, scale));
 			return copy;
 		}
 
@@ -50,6 +57,37 @@ namespace Android.Graphics
 			lock (Drawn)
 				return "bitmap " + Width + "x" + Height + (Source == null ? "" : " " + Source) +
 					(Drawn.Count == 0 ? "" : " [" + string.Join("; ", Drawn) + "]");
+		}
+
+		/// <summary>One thing drawn on a bitmap: a text, a bitmap's file, a line or a circle, at a position in pixels.</summary>
+		public sealed class Drawing
+		{
+			internal Drawing(string what, float x, float y, float toX = float.NaN, float toY = float.NaN)
+			{
+				What = what;
+				X = x;
+				Y = y;
+				ToX = toX;
+				ToY = toY;
+			}
+
+			/// <summary>"text 'Name'", "bitmap file", "line" or "circle".</summary>
+			public string What { get; }
+			public float X { get; }
+			public float Y { get; }
+			/// <summary>A line's end (NaN for the others).</summary>
+			public float ToX { get; }
+			public float ToY { get; }
+
+			internal Drawing Moved(float dx, float dy, float scale)
+			{
+				return new Drawing(What, X * scale + dx, Y * scale + dy, ToX * scale + dx, ToY * scale + dy);
+			}
+
+			public override string ToString()
+			{
+				return What + (float.IsNaN(ToX) ? " at " : " ") + (int)X + "," + (int)Y + (float.IsNaN(ToX) ? "" : " to " + (int)ToX + "," + (int)ToY);
+			}
 		}
 
 		public sealed class Config
@@ -70,10 +108,11 @@ namespace Android.Graphics
 
 		public Canvas(Bitmap bitmap) { this.bitmap = bitmap; }
 
-		void Add(string drawing)
+		void Add(Bitmap.Drawing drawing)
 		{
+			var text = drawing.ToString();
 			lock (bitmap.Drawn)
-				if (!bitmap.Drawn.Contains(drawing))
+				if (!bitmap.Drawn.Exists(d => d.ToString() == text))
 					bitmap.Drawn.Add(drawing);
 		}
 
@@ -83,9 +122,9 @@ namespace Android.Graphics
 				lock (bitmap.Drawn) bitmap.Drawn.Clear();
 		}
 
-		public void DrawText(string text, float x, float y, Paint paint) { Add("text '" + text + "' at " + (int)x + "," + (int)y); }
+		public void DrawText(string text, float x, float y, Paint paint) { Add(new Bitmap.Drawing("text '" + text + "'", x, y)); }
 
-		/// <summary>Records the bitmap's file (if it came from one) and what was drawn on it.</summary>
+		/// <summary>Records the bitmap's file (if it came from one) and what was drawn on it, moved to where it is drawn.</summary>
 		public void DrawBitmap(Bitmap b, float left, float top, Paint paint)
 		{
 			if (b == bitmap)
@@ -93,18 +132,19 @@ namespace Android.Graphics
 			if (left <= 0 && top <= 0 && b.Width >= bitmap.Width && b.Height >= bitmap.Height)
 				lock (bitmap.Drawn) bitmap.Drawn.Clear();
 			if (b.Source != null)
-				Add("bitmap " + b.Source + " at " + (int)left + "," + (int)top);
-			List<string> drawn;
-			lock (b.Drawn) drawn = new List<string>(b.Drawn);
-			drawn.ForEach(Add);
+				Add(new Bitmap.Drawing("bitmap " + b.Source, left, top));
+			List<Bitmap.Drawing> drawn;
+			lock (b.Drawn) drawn = new List<Bitmap.Drawing>(b.Drawn);
+			foreach (var drawing in drawn)
+				Add(drawing.Moved(left, top, 1));
 		}
 
 		public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
 		{
-			Add("line " + (int)startX + "," + (int)startY + " to " + (int)stopX + "," + (int)stopY);
+			Add(new Bitmap.Drawing("line", startX, startY, stopX, stopY));
 		}
 
-		public void DrawCircle(float cx, float cy, float radius, Paint paint) { Add("circle at " + (int)cx + "," + (int)cy); }
+		public void DrawCircle(float cx, float cy, float radius, Paint paint) { Add(new Bitmap.Drawing("circle", cx, cy)); }
 
 		public int Save(SaveFlags flags) { return 1; }
 		public int Save() { return 1; }
