@@ -1020,9 +1020,13 @@ namespace Teldanor.MobileNav
 		
 		public void ReopenedActivitySetup(){
 			
+			// The map's navigator button brings no extras: the navigator then stays as it was.
+			if (!this.Intent.HasExtra("modechart")) {
+				return;
+			}
 			Positie pos = new Positie();
-			// These values come from the extras written by tbtnGoogleMap_Click. zoomLevel is put
-			// there as a map zoom, not as an index, yet it is assigned to scalePointer unchanged.
+			// These values come from the extras written by the map's tbtnGoogleMap_Click, which
+			// turns its map zoom back into a zoom step for scalePointer.
 			this.modeChart = (MainActivity.chartMode)this.Intent.GetIntExtra("modechart",1);
 			this.modeCourse = (MainActivity.courseMode)this.Intent.GetIntExtra("modecourse",1);
 			double lat = this.Intent.GetDoubleExtra("lat",0);
@@ -1034,6 +1038,8 @@ namespace Teldanor.MobileNav
 			pos.Lon = lon;
 			pos.Cog = rotation;
 			SetButtonState();
+			// The map's compass rotation is 360 minus its bearing; that bearing is the chart rotation.
+			this.rotation = (360 - rotation) % 360;
 			SetChartPosition(pos);
 		}
 

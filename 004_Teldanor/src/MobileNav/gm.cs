@@ -556,17 +556,27 @@ namespace Teldanor.MobileNav
         /// <param name="e"></param>
         void tbtnGoogleMap_Click(object sender, EventArgs e)
         {
+            // Without a map there is no chart position to hand over: back to the navigator as it is.
+            if (currentChartPosition == null)
+            {
+                tbtnBackToNavigaton_Click(sender, e);
+                return;
+            }
             Intent newActivity = new Intent(this, typeof(MainActivity))
                 .SetFlags(ActivityFlags.ReorderToFront);
             newActivity.PutExtra("lat", currentChartPosition.Lat);
             newActivity.PutExtra("lon", currentChartPosition.Lon);
-            // The map zoom is converted into the other chart view's zoom level, where a smaller
-            // number means closer in. The result is capped at 6. For example, map zoom 16 gives 3,
-            // and map zoom 10 gives 9, which is capped to 6.
-            int zl = (int)(19 - _map.CameraPosition.Zoom);
+            // The map zoom is converted back into the other chart view's zoom step (0..6, a smaller
+            // number means closer in), the inverse of its 19 - (int)(step * 1.3). For example, map
+            // zoom 14 gives 4, and map zoom 10 gives 7, which is capped to 6.
+            int zl = (int)Math.Ceiling((19 - _map.CameraPosition.Zoom) / 1.3);
             if (zl > 6)
             {
                 zl = 6;
+            }
+            if (zl < 0)
+            {
+                zl = 0;
             }
             newActivity.PutExtra("zoomLevel", zl);
             // This passes the on-screen compass rotation, not the map bearing.
@@ -757,9 +767,9 @@ namespace Teldanor.MobileNav
 
             np.Lat = currLat;
             np.Lon = currLon;
-            // The mirrored rotation is stored as Cog, but Heading is left at its default.
-            // SetNewChartLocation reads Heading for bearing and compass.
+            // The mirrored rotation is the heading SetNewChartLocation reads for bearing and compass.
             np.Cog = rotation;
+            np.Heading = rotation;
             np.Sog = currSOG;
            
             if (modeChart == chartMode.mChart)
@@ -795,7 +805,8 @@ namespace Teldanor.MobileNav
             newPos.Sog = currSOG;
             // The first resume after creation, and any resume without a known position, re-read
             // the intent extras. This runs after SetupMapIfNeeded, because it needs _map.
-            if ((currLat == 0 && currLon == 0) || justOpenedActivity)
+            // Without a map (no Play Services) nothing is set up; the next resume tries again.
+            if (_map != null && ((currLat == 0 && currLon == 0) || justOpenedActivity))
             {
                 ReopenedActivitySetup();
                 justOpenedActivity = false;
@@ -1137,6 +1148,9 @@ namespace Teldanor.MobileNav
         /// <param name="pos">positon of chart in lantitude and longitude</param>
         private void SetNewChartLocation(Positie pos)
         {
+            if (_map == null)
+                return;
+
             RunOnUiThread(() =>
             {
                 // Both NaN, or exactly 0/0, count as "no fix". In that case the map falls back to
@@ -1254,7 +1268,7 @@ namespace Teldanor.MobileNav
         /// <param name="pos">positon of ship in lantitude and longitude</param>
         private void SetNewShipLocation(Positie pos)
         {
-            if (pos == null)
+            if (pos == null || _map == null)
                 return;
 
             RunOnUiThread(() =>
@@ -1318,7 +1332,7 @@ namespace Teldanor.MobileNav
         /// </summary>
         private void SetupMapIfNeeded()
         {
-            if (_map == null)
+            if (_map == null && _isGooglePlayServicesInstalled)
             {
                 // When the map is still null, the fixed start position, the map settings and the
                 // ship marker options are all deferred together.
@@ -1371,7 +1385,7 @@ namespace Teldanor.MobileNav
         /// <returns></returns>
         private bool TestIfGooglePlayServicesIsInstalled()
         {
-            // The result is stored but does not stop the map from being set up.
+            // Without Play Services the map is not set up.
             int queryResult = GooglePlayServicesUtil.IsGooglePlayServicesAvailable(this);
             if (queryResult == ConnectionResult.Success)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.OS;
 using Android.Widget;
@@ -8,25 +9,30 @@ using Xamarin.InAppBilling;
 namespace Teldanor.MobileNav.PurchaseRegionApp
 {
     /// <summary>
-    /// The chart store: the region catalogue above, the purchases below. Tapping a region asks
-    /// the billing service to buy its product.
+    /// The chart store: the region catalogue above, with the owned regions marked; the owned
+    /// regions below, with their expiry. Tapping a row opens its details; tapping the open row of
+    /// the catalogue asks the billing service to buy its product.
     /// </summary>
     [Activity(Label = "PurchaseStore")]
     public class PurchaseStore : Activity
     {
         InAppBillingServiceConnection _serviceConnection;
         List<Region> regions;
+        List<Product> products;
+        ListView regionsListView;
         ListView purchasesListView;
+        int openRegionRow = -1;
 
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
 
             regions = new RegionManager().GetAllRegions();
-            var regionsListView = new ListView(this);
-            regionsListView.Adapter = new CustomAvailableListAdapter(this, regions, new List<RegionExtraInfo>(), DateTime.Today);
+            products = regions.Select(r => new Product { ProductId = r.ProductId, Title = r.title, Description = r.description }).ToList();
+            regionsListView = new ListView(this);
             regionsListView.ItemClick += regionsListView_ItemClick;
             purchasesListView = new ListView(this);
+            purchasesListView.ItemClick += purchasesListView_ItemClick;
 
             var layout = new LinearLayout(this);
             layout.AddView(regionsListView);
@@ -46,16 +52,32 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
         void ShowPurchases()
         {
             var purchases = _serviceConnection.BillingHandler.GetPurchases(ItemType.Product);
-            RunOnUiThread(() => purchasesListView.Adapter = new PurchaseAdapter(this, purchases));
+            var owned = regions.Where(r => purchases.Any(p => p.ProductId == r.ProductId)).ToList();
+            RunOnUiThread(() => {
+                regionsListView.Adapter = new CustomBuyOptionsListAdapter(this, products, purchases);
+                purchasesListView.Adapter = new CustomAvailableListAdapter(this, owned, new List<RegionExtraInfo>(), DateTime.Today);
+            });
         }
 
         void regionsListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            if (_serviceConnection.Connected)
+            var adapter = (CustomBuyOptionsListAdapter)regionsListView.Adapter;
+            if (openRegionRow != e.Position)
             {
-                Region region = regions[e.Position];
-                _serviceConnection.BillingHandler.BuyProduct(new Product { ProductId = region.ProductId, Title = region.title, Description = region.description });
+                openRegionRow = e.Position;
+                adapter.SetCurrentPositionOpen(e.Position);
+                regionsListView.InvalidateViews();
             }
+            else if (_serviceConnection.Connected)
+            {
+                _serviceConnection.BillingHandler.BuyProduct(adapter.GetItemAtPosition(e.Position));
+            }
+        }
+
+        void purchasesListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            ((CustomAvailableListAdapter)purchasesListView.Adapter).SetCurrentPositionOpen(e.Position);
+            purchasesListView.InvalidateViews();
         }
 
         protected override void OnDestroy()
