@@ -1201,15 +1201,16 @@ namespace Teldanor.MobileNav
 				// becomes 5*3600/1000 = 18.
 				posShip.Sog = location.Speed * (60.0 * 60.0) / 1000.0;
 				
-				SetNewLocation (posShip, CurrentChartCenter (), true, false);
-				// Expiry is checked only once per activity, on the first fix, using the fix's own
-				// timestamp rather than the device clock.
-				if (checkedForExpiration == false) {
+				// Expiry is checked only once per activity, on the first fix once billing is
+				// connected, using the fix's own timestamp rather than the device clock, and before
+				// the chart is drawn, so an expired region's tiles are not loaded as installed.
+				if (checkedForExpiration == false && _serviceConnection.Connected) {
 					DateTime dateToday = new System.DateTime (1970, 1, 1);
 					dateToday = dateToday.AddMilliseconds (location.Time);
 					checkExpirationDates (dateToday);
 					checkedForExpiration = true;
 				}
+				SetNewLocation (posShip, CurrentChartCenter (), true, false);
 			}
         }
 		#endregion

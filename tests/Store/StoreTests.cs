@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.StandIn;
+using Android.Views;
+using Android.Widget;
+using Teldanor.MobileNav.PurchaseRegionApp;
+using Teldanor.Tests.App;
+using Xamarin.InAppBilling;
+using Xunit;
+
+namespace Teldanor.Tests.Store
+{
+    [Collection("Device")]
+    public class StoreTests
+    {
+        static string[] Texts(View row, string idName)
+        {
+            return Device.Run(() => Device.Views(row).Where(v => Device.IdName(v.Id) == idName).Select(v => ((TextView)v).Text).ToArray());
+        }
+
+        static bool Shown(View row, string idName)
+        {
+            return Device.Run(() => Device.Views(row).Any(v => Device.IdName(v.Id) == idName));
+        }
+
+        [Fact]
+        public void StoreListsCatalogueAndPurchasesOpensDetailsAndRefusesBuying()
+        {
+            BillingHandler.ClearTestPurchases();
+            using var app = new AppRun();
+            try
+            {
+                File.WriteAllText(app.Data + "Regions.xml", "<ArrayOfRegion><Region><ProductId>nl_south</ProductId><title>Zeeland (NL)</title>" +
+                    "<experationDate>2027-12-31</experationDate></Region><Region><ProductId>nl_north</ProductId><title>Wadden (NL)</title>" +
+                    "<experationDate>2026-01-31</experationDate></Region></ArrayOfRegion>");
+                BillingHandler.AddTestPurchase("nl_north", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+                app.Tap("tbtnMenu");
+                Device.PickMenuItem("popupRegions");
+                Assert.IsType<PurchaseStore>(Device.CurrentActivity);
+                var lists = Device.Run(() => Device.Views(Device.Screen).OfType<ListView>().ToArray());
+                Assert.Equal(new[] { "Zeeland (NL)", "Wadden (NL)" }, Texts(lists[0], "regionTitle"));
+                Assert.Equal(new[] { "", "Aangekocht" }, Texts(lists[0], "regionPrice"));
+                Assert.Equal(new[] { "Wadden (NL)" }, Texts(lists[1], "regionTitle"));
+                Assert.Equal(new[] { "Expired!" }, Texts(lists[1], "regionExpiration"));
+
+                Device.Pick(lists[0], 0);
+                Assert.True(Shown(lists[0].GetChildAt(0), "detailView"));
+                Device.Pick(lists[0], 0);
+                Assert.Contains("Purchase refused: nl_south", Device.Toasts);
+                Assert.Single(new BillingHandler().GetPurchases(ItemType.Product));
+                Device.Pick(lists[1], 0);
+                Assert.True(Shown(lists[1].GetChildAt(0), "detailView"));
+
+                // Out of the charts the no-charts dialog's shop button opens the store too.
+                Device.Back();
+                Device.GiveFix(53, 6, 5, 90);
+                app.Tap("btnGoToTeldanorShopNS");
+                Assert.IsType<PurchaseStore>(Device.CurrentActivity);
+                Assert.Empty(Device.Errors);
+            }
+            finally
+            {
+                BillingHandler.ClearTestPurchases();
+            }
+        }
+    }
+}
