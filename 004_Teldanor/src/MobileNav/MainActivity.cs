@@ -2667,6 +2667,7 @@ namespace Teldanor.MobileNav
 		private void dialogPickChart_okPressed(object sender, DialogPickChartArgs args){
 
 				modeChart = chartMode.mChart; 
+				ChartButton.Checked = true;
                 var tempPosition = new Positie();
                 if (args.Position != null)
                 {

@@ -110,9 +110,8 @@ namespace Teldanor.MobileNav
             if (regionsListView.Count > 0)
             {
                 regionsListView.SetItemChecked(0, true);
-                // Maps the shown title back to its region by finding the title's index in a fresh
-                // cleaned list and using that index in regionList.
-                selectedRegion = regionList[CleanRegionTitleList(regionList).FindIndex(s => s == regionTitlesList[0])];
+                // Maps the shown title back to its region.
+                selectedRegion = RegionOfTitle(regionTitlesList[0]);
                 // OK starts enabled only if there is a region to pick, since the regions tab is
                 // the default.
                 Button_ok.Enabled = true;
@@ -134,7 +133,7 @@ namespace Teldanor.MobileNav
         {
             // e.Position indexes the possibly filtered title list, so the title is matched back to
             // find the region rather than indexing regionList directly.
-            selectedRegion = regionList[CleanRegionTitleList(regionList).FindIndex(s => s == regionTitlesList[e.Position])];
+            selectedRegion = RegionOfTitle(regionTitlesList[e.Position]);
         }
 
         void btnRegionsTab_Click(object sender, EventArgs e)
@@ -163,11 +162,11 @@ namespace Teldanor.MobileNav
                     searchText.Visibility = ViewStates.Visible;
                     regionsListView.Visibility = ViewStates.Visible;
 
-                    // Checking row 0 only marks it visually; selectedRegion is not reset here and
-                    // keeps its last value.
+                    // Row 0 is checked and selected, so the check mark and selectedRegion agree.
                     if (regionsListView.Count > 0)
                     {
                         regionsListView.SetItemChecked(0, true);
+                        selectedRegion = RegionOfTitle(regionTitlesList[0]);
                         Button_ok.Enabled = true;
                     }
                     else
@@ -188,11 +187,11 @@ namespace Teldanor.MobileNav
                     searchText.Visibility = ViewStates.Visible;
                     regionsListView.Visibility = ViewStates.Gone;
 
-                    // As with regions, only the check mark moves; place.SelectedPlace is left as
-                    // it was.
+                    // As with regions, row 0 is checked and selected.
                     if (placesListView.Count > 0)
                     {
                         placesListView.SetItemChecked(0, true);
+                        place.SelectedPlace = place.DataItems[0];
                         Button_ok.Enabled = true;
                     }
                     else
@@ -229,11 +228,13 @@ namespace Teldanor.MobileNav
                     // than changing the one the old adapter holds.
                     FilterRegions(searchText.Text);
                     regionsListView.Adapter = new AlertListViewAdapter(Activity, regionTitlesList);
+                    switchTabs(activeTab);
                     break;
                 case "places":
                     // Places filters DataItems in place, so redrawing the views is enough.
                     place.GetFilteredPlaces(searchText.Text);
                     placesListView.InvalidateViews();
+                    switchTabs(activeTab);
                     break;
                 default:
                     break;
@@ -289,6 +290,11 @@ namespace Teldanor.MobileNav
                         string lat2 = txtLat2.Text.TrimEnd().TrimStart();
                         string lon1 = txtLon1.Text.TrimEnd().TrimStart();
                         string lon2 = txtLon2.Text.TrimEnd().TrimStart();
+                        // Empty fields are marked and the dialog stays open.
+                        var emptyFields = new[] { txtLat1, txtLat2, txtLon1, txtLon2 }.Where(f => f.Text.Trim() == "").ToList();
+                        emptyFields.ForEach(f => f.Error = "Veld mag niet leeg zijn!");
+                        if (emptyFields.Count > 0)
+                            return;
                         // Minutes are parsed with the current culture, but the joined string below
                         // is parsed invariant.
                         double longMin = Convert.ToDouble(lon2);
@@ -301,8 +307,7 @@ namespace Teldanor.MobileNav
                         // Only two decimal places are kept, so the result is accurate to about 0.6
                         // minutes.
                         var latlat = lat1 + "." + latMinConv.ToString("00");
-                        // A blank or non-numeric field makes Convert throw here, before okPressed
-                        // is raised.
+                        // A non-numeric field makes Convert throw here, before okPressed is raised.
                         var poslatlon = new Position(Convert.ToDouble(latlat, CultureInfo.InvariantCulture), Convert.ToDouble(latLon, CultureInfo.InvariantCulture));
                         okPressed(this, new DialogPickChartArgs() { Position = poslatlon });
                         break;
@@ -331,6 +336,15 @@ namespace Teldanor.MobileNav
         }
 
 
+
+        /// <summary>
+        /// The region a shown title stands for: the cleaned list holds only the titles with "(",
+        /// so its index counts those regions alone.
+        /// </summary>
+        Region RegionOfTitle(string title)
+        {
+            return regionList.Where(r => r.title.IndexOf("(") > 0).ElementAt(CleanRegionTitleList(regionList).FindIndex(s => s == title));
+        }
 
         public List<string> CleanRegionTitleList(List<Region> regions)
         {
