@@ -33,7 +33,7 @@ namespace Teldanor.Tests.Store
             {
                 File.WriteAllText(app.Data + "Regions.xml", "<ArrayOfRegion><Region><ProductId>nl_south</ProductId><title>Zeeland (NL)</title>" +
                     "<experationDate>2027-12-31</experationDate></Region><Region><ProductId>nl_north</ProductId><title>Wadden (NL)</title>" +
-                    "<experationDate>2026-01-31</experationDate></Region></ArrayOfRegion>");
+                    "<experationDate>2026-01-31</experationDate><lastAvailableUpdate>2026-11-01</lastAvailableUpdate><lastUpdated>2026-01-01</lastUpdated></Region></ArrayOfRegion>");
                 BillingHandler.AddTestPurchase("nl_north", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
                 app.Tap("tbtnMenu");
                 Device.PickMenuItem("popupRegions");
@@ -43,6 +43,7 @@ namespace Teldanor.Tests.Store
                 Assert.Equal(new[] { "", "Aangekocht" }, Texts(lists[0], "regionPrice"));
                 Assert.Equal(new[] { "Wadden (NL)" }, Texts(lists[1], "regionTitle"));
                 Assert.Equal(new[] { "Expired!" }, Texts(lists[1], "regionExpiration"));
+                Assert.EndsWith("@drawable/green_refresh", Device.Run(() => Device.Views(lists[1]).Single(v => Device.IdName(v.Id) == "regionUpdateImg").Describe()));
 
                 Device.Pick(lists[0], 0);
                 Assert.True(Shown(lists[0].GetChildAt(0), "detailView"));

@@ -223,8 +223,8 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
          DateTime updateAvailable = Convert.ToDateTime(reg.lastAvailableUpdate);
          DateTime lastUpdated = Convert.ToDateTime(reg.lastUpdated);
 
-         // Returns true when the last local update is newer than the latest available update.
-         if (lastUpdated > updateAvailable)
+         // Returns true when the latest available update is newer than the last local update.
+         if (updateAvailable > lastUpdated)
          {
             return true;
          }
