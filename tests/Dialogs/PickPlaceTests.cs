@@ -15,7 +15,7 @@ namespace Teldanor.Tests.Dialogs
         internal static string[] Objects(AppRun app)
         {
             return Device.Run(() => ((BitmapDrawable)app.View<ImageView>("ImgView").Drawable).Bitmap.Drawn
-                .Where(d => !d.Contains("charts/")).Select(d => d.Replace(app.Data, "")).ToArray());
+                .Select(d => d.ToString()).Where(d => !d.Contains("charts/")).Select(d => d.Replace(app.Data, "")).ToArray());
         }
 
         /// <summary>Whether the text of this object is drawn at the centre of the 1280x800 screen.</summary>
