@@ -1864,7 +1864,7 @@ namespace Teldanor.MobileNav
 								mTextPaint.Dispose ();
 								drawBitmap.Dispose ();
 							} else {
-								tempBitmap = ReadImage ("Symbols/questionmark.png");
+								tempBitmap = ReadImage (TeldanorFolder + "Symbols/questionmark.png");
 								int top = xyDrawPoint.Y - tempBitmap.Height / 2;
 								int left = xyDrawPoint.X - tempBitmap.Width / 2;
 								tempObjectsCanvas.DrawBitmap (tempBitmap, left, top, null);
