@@ -76,6 +76,10 @@ namespace Teldanor.Tests.Route
             Device.GiveFix(ship.Latitude, ship.Longitude, 0.25f, 90);
             Assert.Equal("WP1", Text(app, "txtWP"));
             Device.Touch(chart, 300, 300);
+            // With the route toolbar hidden, a touch edits nothing.
+            app.Tap("tbtnRoutePlan");
+            Device.Touch(chart, 450, 300);
+            app.Tap("tbtnRoutePlan");
 
             // Passing the first point (on it, then moving away) takes the next.
             Device.GiveFix(points[0].Latitude, points[0].Longitude, 0.25f, 0);

@@ -613,6 +613,7 @@ namespace Teldanor.MobileNav
 			{
 				infoWindow.Visibility = ViewStates.Gone;
 				tbtnAddRoutePoint.Checked = false;
+				tbtnEditRoutePoints.Checked = false;
 			}
 		}
 		void tbtnSaveRoute_Click (object sender, EventArgs e)
