@@ -52,9 +52,9 @@ namespace Teldanor.MobileNav
 				{	
 					char[] chars = {':'};
 					
-					// Lines are split on ':' and words[1] is read, so a line without a colon
-					// throws.
+					// Lines are split on ':'; a line without a colon holds no value and is skipped.
 					string []words = line.Split(chars);
+					if (words.Length < 2) continue;
 					
 					string id = words[0];
 					string value = words[1];	
@@ -81,6 +81,7 @@ namespace Teldanor.MobileNav
 					char[] chars = {':'};
 					
 					string []words = line.Split(chars);
+					if (words.Length < 2) continue;
 					
 					string id = words[0];
 					string value = words[1];	
