@@ -54,6 +54,14 @@ namespace Teldanor.Mobile
 			});
 		}
 		
+		/// <summary>
+		/// The app is made, and so the location service started and bound, the first time Current is read.
+		/// </summary>
+		static App ()
+		{
+			current = new App ();
+		}
+
 		static App current;
 		public static App Current {
 			get { return current; }

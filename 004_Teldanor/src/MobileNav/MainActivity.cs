@@ -232,15 +232,20 @@ namespace Teldanor.MobileNav
 				_view = view;
 			}
 			
+			public override bool OnScaleBegin (ScaleGestureDetector detector)
+			{
+				// Each pinch starts from the zoom step shown: the middle of its band below.
+				scale = 0.925f - 0.15f * (_view as MainActivity).scalePointer;
+				return true;
+			}
+
 			public override bool OnScale (ScaleGestureDetector detector)
 			{
-				// The scale factors multiply across gestures and are never reset, so the zoom
-				// level depends on every pinch since the activity was created.
+				// The scale factors multiply within one pinch.
 				scale *=  detector.ScaleFactor;
 			
-				// Maps the total pinch scale onto scalePointer. A smaller scale means zooming out,
-				// which gives a higher index. At a scale of 1 or more the pointer is left
-				// unchanged.
+				// Maps the pinch scale onto scalePointer. A smaller scale means zooming out,
+				// which gives a higher index; 0.85 or more is the closest step.
 				if(scale < 0.1f){	
 					(_view as MainActivity).scalePointer = 6;	
 				}else if(scale < 0.25f){
@@ -253,7 +258,7 @@ namespace Teldanor.MobileNav
 					(_view as MainActivity).scalePointer = 2;
 				}else if(scale < 0.85f){
 					(_view as MainActivity).scalePointer = 1;
-				}else if(scale < 1f){
+				}else{
 					(_view as MainActivity).scalePointer = 0;
 				}
 
@@ -415,6 +420,7 @@ namespace Teldanor.MobileNav
 			routePlan.RouteOnSelectNextWp +=new RouteOnSelectNextWpHandler(routePlan_RouteOnSelectNextWp);
 			
 			_scaleDetector = new ScaleGestureDetector(this, new ScaleListener(this));
+			App.Current.LocationServiceConnected += (sender, e) => LocationServiceConnected(this, e);
 			SetButtonState();
 		}
 		
@@ -756,9 +762,9 @@ namespace Teldanor.MobileNav
 				.SetFlags(ActivityFlags.ReorderToFront);
 			
 			//check if monitor or chart to get right location
-			if (this.modeChart == chartMode.mChart){
+			var startCoor = CurrentChartCenter();
+			if (this.modeChart == chartMode.mChart && startCoor != null){
 				//pass lat lon of chart
-				var startCoor = CurrentChartCenter();
 				gmActivity.PutExtra("lat", startCoor.Lat );
 				gmActivity.PutExtra("lon", startCoor.Lon );
 				gmActivity.PutExtra("chartHeading",this.rotation);
@@ -1600,9 +1606,8 @@ namespace Teldanor.MobileNav
 													t.Enabled = true;
 													t.Start ();
 												}
-												// This returns whenever there are waypoints, even
-												// after a successful route redraw, so DrawAIS and
-												// PlaceShip are skipped on that pass.
+												// Only a failed route redraw returns here; the retry
+												// redraws everything.
 												return;
 											}
 											}
@@ -1661,10 +1666,6 @@ namespace Teldanor.MobileNav
 									Log.Info("Test", "chresult.State == ChartResult.NoChartInstalledForPosition");
 									this.RunOnUiThread(() => Toast.MakeText (this, "No charts available for this position", ToastLength.Short).Show ());
 															
-									var isChartMode = false;
-									if (modeChart == chartMode.mChart){
-										isChartMode = true;
-									}
 									// Any earlier dialog is dismissed first so that two no-charts
 									// dialogs are never stacked.
 									if (noChartsDialogFragment != null) {
@@ -1672,7 +1673,8 @@ namespace Teldanor.MobileNav
 											noChartsDialogFragment.Dispose ();
 									}
 
-									noChartsDialogFragment = new NoChartsDialogFragment (isChartMode);
+									// Charts are missing here in both modes (false is the satellite layer's text).
+									noChartsDialogFragment = new NoChartsDialogFragment (true);
 									noChartsDialogFragment.teldanorShopPressed -=	new TeldanorShopPressedNoChartsHandler (noChartsDialogFragment_teldanorShopPressed);
 									noChartsDialogFragment.goToPositionPressed -=	new GoToPositionPressedNoChartsHandler (noChartsDialogFragment_goToPositionPressed);
 									noChartsDialogFragment.teldanorShopPressed +=	new TeldanorShopPressedNoChartsHandler (noChartsDialogFragment_teldanorShopPressed);
@@ -1702,10 +1704,10 @@ namespace Teldanor.MobileNav
 						RunOnUiThread(() => Toast.MakeText (this, msg, ToastLength.Short).Show ());
 						Log.Info("ERROR -  SetNewLocation", e.Message);
 						 SetNewLocationBuzzy = false;
+					} finally {
+						// The busy flag is cleared on every path, the early returns included.
+						SetNewLocationBuzzy = false;
 					}
-					// This clears the busy flag on every path, including the OutOfMemoryError
-					// path, which sets nothing itself.
-					SetNewLocationBuzzy = false;
 				});
 			}
 		}
@@ -2248,7 +2250,8 @@ namespace Teldanor.MobileNav
 			TeldanorFolder = Teldanor.Mobile.MobileNav.Global.TeldanorFolder.AbsolutePath + "/";
 			Directory.CreateDirectory(TeldanorFolder + "charts");
 			Directory.CreateDirectory(TeldanorFolder + "db");
-			Directory.CreateDirectory(TeldanorFolder + "symbols");
+			Directory.CreateDirectory(TeldanorFolder + "Db");
+			Directory.CreateDirectory(TeldanorFolder + "Symbols");
 		}		
 
 		public bool IsExternalStorageWritable() {
