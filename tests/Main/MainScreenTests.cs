@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Android.Graphics.Drawables;
 using Android.StandIn;
 using Android.Views;
 using Android.Widget;
+using Teldanor.MobileNav;
+using Teldanor.MobileNav.PurchaseRegionApp;
 using Teldanor.Tests.App;
+using Xamarin.InAppBilling;
 using Xunit;
 
 namespace Teldanor.Tests.Main
@@ -16,11 +20,59 @@ namespace Teldanor.Tests.Main
     [Collection("Device")]
     public class MainScreenTests
     {
-        /// <summary>What was drawn on the chart view's bitmap.</summary>
-        static List<string> Chart(AppRun app)
+        /// <summary>The chart tiles drawn: file and top-left corner.</summary>
+        static List<(string File, int X, int Y)> Tiles(AppRun app)
         {
             var bitmap = ((BitmapDrawable)app.View<ImageView>("ImgView").Drawable).Bitmap;
-            lock (bitmap.Drawn) return bitmap.Drawn.ToList();
+            lock (bitmap.Drawn)
+                return bitmap.Drawn.Where(d => d.What.StartsWith("bitmap ") && d.What.Contains("charts/"))
+                    .Select(d => (d.What.Substring(7), (int)d.X, (int)d.Y)).ToList();
+        }
+
+        /// <summary>The tile size on screen and the chart scale of the bought tiles ("0_" for scale 0).</summary>
+        static (int Size, string Scale) Step(AppRun app)
+        {
+            var tiles = Tiles(app);
+            var xs = tiles.Select(t => t.X).Distinct().OrderBy(x => x).ToList();
+            var scales = tiles.Select(t => Path.GetFileName(t.File)).Where(f => !f.StartsWith("default")).Select(f => f.Substring(0, 2)).Distinct();
+            return (xs[1] - xs[0], scales.Single());
+        }
+
+        /// <summary>The file of the tile that covers x,y on screen.</summary>
+        static string TileAt(AppRun app, int x, int y)
+        {
+            int size = Step(app).Size;
+            return Tiles(app).Single(t => t.X <= x && x < t.X + size && t.Y <= y && y < t.Y + size).File;
+        }
+
+        /// <summary>Runs the test with the sample region bought (tiles then show their own files).</summary>
+        static void Bought(Action test)
+        {
+            BillingHandler.AddTestPurchase("nl_south", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            try { test(); }
+            finally { BillingHandler.ClearTestPurchases(); }
+        }
+
+        static bool Checked(AppRun app, string idName) { return app.View<ToggleButton>(idName).Checked; }
+
+        [Fact]
+        public void DataUnpackedOnFirstStartAndForEachNewBuildId()
+        {
+            using var app = new AppRun();
+            string regions = app.Data + "Regions.xml";
+            Assert.True(File.Exists(regions));
+            Assert.True(File.Exists(app.Data + "Db/objects.db"));
+            File.Delete(regions);
+            Device.Stop();
+            app.Start();
+            Assert.False(File.Exists(regions));
+            // Another build id unpacks again; a line without ':' is skipped.
+            File.WriteAllText(app.Data + "App_Info.ini", "[info]\nBuildId:0\n");
+            Device.Stop();
+            app.Start();
+            Assert.True(File.Exists(regions));
+            Assert.IsType<MainActivity>(Device.CurrentActivity);
+            Assert.Empty(Device.Errors);
         }
 
         [Fact]
@@ -35,16 +87,166 @@ namespace Teldanor.Tests.Main
             Assert.StartsWith("18.0", app.View<TextView>("txtSog").Text);
             Assert.Equal(DateTime.Now.Date.ToShortDateString(), app.View<TextView>("txtDateTime").Text);
             // The region is not bought: every tile shows the default image, and the screen is covered.
-            var tiles = Chart(app).Where(d => d.StartsWith("bitmap ") && d.Contains("/charts/")).ToList();
-            Assert.True(tiles.Count >= 24, string.Join("\n", tiles));
-            Assert.All(tiles, t => Assert.Contains("charts/defaults/default1.jpg", t));
+            var tiles = Tiles(app);
+            Assert.True(tiles.Count >= 24);
+            Assert.All(tiles, t => Assert.EndsWith("charts/defaults/default1.jpg", t.File));
             // Heading north-east in north-up: the ship sits low on the left, leaving the chart ahead in view.
-            var ship = app.View<ImageView>("shipImage");
-            var at = (ViewGroup.MarginLayoutParams)ship.LayoutParameters;
+            var at = (ViewGroup.MarginLayoutParams)app.View<ImageView>("shipImage").LayoutParameters;
             Assert.InRange(at.LeftMargin, 0, Device.ScreenWidth / 2);
             Assert.InRange(at.TopMargin, Device.ScreenHeight / 2, Device.ScreenHeight);
             Assert.Empty(Device.Errors);
             Assert.DoesNotContain(Device.Toasts, t => t.Contains("SetNewLocation"));
+        }
+
+        [Fact]
+        public void LocationServiceStartsWithTheAppAndLogsFixes()
+        {
+            var log = new StringWriter();
+            Device.Log = log;
+            try
+            {
+                using var app = new AppRun();
+                Func<string> text = () => { lock (log) return log.ToString(); };
+                // The service is bound from a background task: fixes are given until it logs one.
+                for (int i = 0; i < 50 && !text().Contains("Latitude is 51.5"); i++)
+                {
+                    Device.GiveFix(51.5, 4.1, 5, 45);
+                    System.Threading.Thread.Sleep(100);
+                }
+                Assert.Contains("D/debug: Latitude is 51.5", text());
+                Assert.Contains("D/debug: Bearing is 45", text());
+            }
+            finally { Device.Log = TextWriter.Null; }
+        }
+
+        [Fact]
+        public void ZoomStepsToBothEndsAndPinch()
+        {
+            Bought(() =>
+            {
+                using var app = new AppRun();
+                Device.GiveFix(51.5, 4.1, 5, 0);
+                Assert.Equal((200, "0_"), Step(app));
+                app.Tap("tbtnZoomOut");
+                Assert.Equal((200, "1_"), Step(app));
+                app.Tap("tbtnZoomOut");
+                Assert.Equal((200, "2_"), Step(app));
+                Assert.False(app.View<ToggleButton>("tbtnZoomOut").Enabled);
+                foreach (int size in new[] { 200, 200, 300, 400, 500, 600 })
+                {
+                    app.Tap("tbtnZoomIn");
+                    Assert.Equal(size, Step(app).Size);
+                }
+                Assert.False(app.View<ToggleButton>("tbtnZoomIn").Enabled);
+                Assert.True(app.View<ToggleButton>("tbtnZoomOut").Enabled);
+                // Each pinch starts from the step shown: out to 300 px tiles, then in again to the closest step.
+                var chart = app.View<ImageView>("OvlView");
+                Device.Pinch(chart, 640, 400, 0.5f);
+                Assert.Equal(300, Step(app).Size);
+                Device.Pinch(chart, 640, 400, 2f);
+                Assert.Equal((600, "0_"), Step(app));
+                Assert.Empty(Device.Errors);
+            });
+        }
+
+        [Fact]
+        public void ModesCompassAndRotation()
+        {
+            using var app = new AppRun();
+            Device.GiveFix(51.5, 4.1, 5, 45);
+            var compass = app.View<ImageView>("compassArrow");
+            Func<string> face = () => ((BitmapDrawable)app.View<ImageView>("CompassBackground").Drawable).Bitmap.Source;
+            Assert.False(app.View<ToggleButton>("tbtnRotateLeft").Enabled);
+            app.Tap("compassArrow");
+            Assert.Equal(-45f, compass.Rotation);
+            Assert.Equal("@drawable/CompassBackgroundSouth", face());
+            app.Tap("compassArrow");
+            Assert.Equal(0f, compass.Rotation);
+            Assert.Equal("@drawable/CompassBackgroundNorth", face());
+
+            app.Tap("btn_chart");
+            Assert.True(Checked(app, "btn_chart"));
+            Assert.False(Checked(app, "btn_monitor"));
+            app.Tap("tbtnRotateLeft");
+            Assert.Equal(-15f, compass.Rotation);
+            app.Tap("tbtnRotateRight");
+            app.Tap("tbtnRotateRight");
+            Assert.Equal(15f, compass.Rotation);
+            app.Tap("tbtnCenter");
+            Assert.True(Checked(app, "tbtnCenter") && Checked(app, "btn_chart"));
+
+            // Into monitor mode: the rotation buttons go off, and north-up flips to course-up.
+            app.Tap("btn_monitor");
+            Assert.True(Checked(app, "btn_monitor"));
+            Assert.False(Checked(app, "btn_chart") || Checked(app, "tbtnCenter"));
+            Assert.False(app.View<ToggleButton>("tbtnRotateRight").Enabled);
+            Assert.Equal("@drawable/CompassBackgroundSouth", face());
+            Assert.Empty(Device.Errors);
+        }
+
+        [Fact]
+        public void TouchInChartModeMovesTheCentreThere()
+        {
+            Bought(() =>
+            {
+                using var app = new AppRun();
+                Device.GiveFix(51.5, 4.1, 5, 0);
+                app.Tap("btn_chart");
+                app.Tap("tbtnCenter");
+                string touched = TileAt(app, 700, 560);
+                Assert.DoesNotContain("default", touched);
+                Device.Touch(app.View<ImageView>("OvlView"), 700, 560);
+                Assert.Equal(touched, TileAt(app, Device.ScreenWidth / 2, Device.ScreenHeight / 2));
+                Assert.NotEqual(touched, TileAt(app, 700, 560));
+                Assert.Empty(Device.Errors);
+            });
+        }
+
+        [Fact]
+        public void NoChartsDialogAndItsButtons()
+        {
+            using var app = new AppRun();
+            Device.GiveFix(10, 10, 5, 45);
+            Assert.Equal("There is no chart for this position.", app.View<TextView>("txtNoChartsMessage").Text);
+            app.Tap("btnGoToTeldanorShopNS");
+            Assert.IsType<PurchaseStore>(Device.CurrentActivity);
+            // Back on the main screen the redraw asks again.
+            Device.Back();
+            app.Tap("btnGoToPositionNS");
+            Assert.NotNull(app.View<Button>("choosechartdialog_ok"));
+            Device.Back();
+            app.Tap("btn_monitor");
+            app.Tap("btn_monitor");
+            Device.GiveFix(10, 10, 5, 45);
+            app.Tap("btnCancelNS");
+            lock (Device.Dialogs) Assert.Empty(Device.Dialogs);
+            Assert.Empty(Device.Errors);
+        }
+
+        [Fact]
+        public void GoogleMapFromChartModeWithoutCentre()
+        {
+            using var app = new AppRun();
+            app.Tap("btn_chart");
+            Device.Back();
+            app.Tap("tbtnGm");
+            Assert.IsType<gm>(Device.CurrentActivity);
+        }
+
+        [Fact]
+        public void HelpAndExit()
+        {
+            using var app = new AppRun();
+            app.Tap("tbtnMenu");
+            Device.PickMenuItem("popupHelp");
+            app.Tap("btnDismiss");
+            lock (Device.Dialogs) Assert.Empty(Device.Dialogs);
+            Device.Back();
+            app.Tap("Button2");
+            Assert.IsType<MainActivity>(Device.CurrentActivity);
+            Device.Back();
+            app.Tap("Button1");
+            lock (Device.Activities) Assert.Empty(Device.Activities);
         }
     }
 }
