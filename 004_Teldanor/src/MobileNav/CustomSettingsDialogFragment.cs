@@ -106,8 +106,7 @@ namespace Teldanor.MobileNav
             // Stored as a 0.1..1.0 fraction; a missing key keeps the current window brightness.
             string brightness = prefs.GetString(@"BrightnessStr", null);
 
-            // If local map (chartMap)
-            if (mapShown == "local")
+            // Read for both maps: the Google map shows them disabled, and its save keeps them
             {
                 // Settings for route buoys
                 if (showBuoyStr == "true" || showBuoyStr == null)
