@@ -8,8 +8,8 @@ using System;
 namespace Teldanor.MobileNav
 {
     /// <summary>
-    /// Programs the transponder and listens for its sentences over a TCP link to port 53001 on the
-    /// device itself.
+    /// Programs the transponder and listens for its sentences over a TCP link to the given host and
+    /// port (port 53001 on the device itself).
     /// </summary>
     public class AisTransponderComm
     {
@@ -24,7 +24,7 @@ namespace Teldanor.MobileNav
         public TCIPComm tcpComm;
         private TransponderType transponderType;
 
-        public AisTransponderComm(AisVoyage aisVoyage)
+        public AisTransponderComm(AisVoyage aisVoyage, string host = "localhost", int port = 53001)
         {
             this.aisVoyage = aisVoyage;
             AisTransponder = new AisTransponderManager();
@@ -34,13 +34,13 @@ namespace Teldanor.MobileNav
             // down.
             AisTransponder.WriteNmea += SendDataToTransponder;
             tcpComm = new TCIPComm();
-            tcpComm.Port = 53001;
-            tcpComm.Host = "localhost";
+            tcpComm.Port = port;
+            tcpComm.Host = host;
             tcpComm.NmeaReceived += tcpComm_NmeaReceived;
-            // Connect returns false on failure and that result is ignored here. ReceiveData is
-            // never started here, so NmeaReceived only fires if the owner runs
-            // tcpComm.ReceiveData.
-            tcpComm.Connect();
+            // Connect returns false on failure; then the owner finds tcpComm not connected. The
+            // reader runs until the transponder is silent for about 10 seconds.
+            if (tcpComm.Connect())
+                new System.Threading.Thread(tcpComm.ReceiveData) { IsBackground = true }.Start();
         }
         /// <summary>
         /// Maps the stored transponder name to its type. An unknown or null name falls back to
@@ -112,7 +112,8 @@ namespace Teldanor.MobileNav
             AisTransponder.TransponderSettings.ExternalAntennaFromStarboard = 0;
             AisTransponder.TransponderSettings.InternalAntennaFromBack = 0;
             AisTransponder.TransponderSettings.InternalAntennaFromStarboard = 0;
-            AisTransponder.TransponderSettings.ReportingRate = Teldanor.AIS.Types.ReportingRate.Normal;
+            Teldanor.AIS.Types.ReportingRate reportingRate;
+            AisTransponder.TransponderSettings.ReportingRate = Enum.TryParse(aisVoyage.ReportingRate, out reportingRate) ? reportingRate : Teldanor.AIS.Types.ReportingRate.Normal;
 
             try
             {
@@ -145,7 +146,8 @@ namespace Teldanor.MobileNav
         private void Parse(String p)
         {
 
-            var line = "";
+            // The sentence name: "$PIWWSSD,..." gives "PIWWSSD".
+            var line = p.Trim().TrimStart('$', '!').Split(',', '*')[0];
 
             if (line == "PIWWSSD")
             {
@@ -153,7 +155,7 @@ namespace Teldanor.MobileNav
             else if (line == "PIWWVSD")
             {
             }           
-            else if (line.Substring(line.Length - 3) == "VSD")
+            else if (line.EndsWith("VSD"))
             {
             }
             else if (line == "PNAUSCA")
@@ -176,7 +178,7 @@ namespace Teldanor.MobileNav
             {
                 //Ignore this line.
             }
-            else if (line.Substring(line.Length - 3) == "SSD")
+            else if (line.EndsWith("SSD"))
             {
             }
             else if (line == "PNAUDAC")
@@ -186,7 +188,7 @@ namespace Teldanor.MobileNav
             else if (line == "PIWWIVD")
             {
             }
-            else if (line.Substring(line.Length - 3) == "PSTT")
+            else if (line.EndsWith("PSTT"))
             {
             }
             else if (line == "PL3A")

@@ -1015,7 +1015,10 @@ namespace Teldanor.MobileNav
 			// Reloading purchases on resume picks up regions bought in the store activity.
 			SetInstalledRegions();
 			GetAppSettings ();
-			SetNewLocationCriteria(Accuracy.Fine, Power.Medium);
+			// While the AIS service is bound its VDO gives the position.
+			if (!aisServiceIsBound) {
+				SetNewLocationCriteria(Accuracy.Fine, Power.Medium);
+			}
 
 			// Without AIS the chart is redrawn at once from the last known position. With AIS, the
 			// next VDO message does it.
@@ -2819,7 +2822,14 @@ namespace Teldanor.MobileNav
 		}
 
 		void MainActivity_EndService (object sender)
-		{	RunOnUiThread(() => Toast.MakeText (this, "Data sent to transponder!", ToastLength.Short).Show());	
+		{	var service = (AisTransponderService)sender;
+			// A reload (Update) refills the voyage dialog, which also stops its progress bar.
+			if (service.Update) {
+				service.Update = false;
+				RunOnUiThread(() => customAisVoyageSettingsDialog.initializeSettings());
+			} else {
+				RunOnUiThread(() => Toast.MakeText (this, service.Sent ? "Data sent to transponder!" : "No connection with the transponder!", ToastLength.Short).Show());
+			}
 		}
 
 		void aisTransponderServiceConnection_ServiceDisConnection (object sender)
@@ -2868,7 +2878,7 @@ namespace Teldanor.MobileNav
 		/// </summary>
 		private void StartAisService ()
 		{
-			string folder = this.TeldanorFolder + "db/";
+			string folder = this.TeldanorFolder + "Db/";
 			
 			
 			aisService = new Intent(this, typeof(AisService));
@@ -2917,6 +2927,8 @@ namespace Teldanor.MobileNav
 		{
 			this.RunOnUiThread(()=> {
 				Toast.MakeText (this, args.Message, ToastLength.Short).Show();
+				// AIS stays off until switched on again, also on the next resume.
+				global::Android.App.Application.Context.GetSharedPreferences("MyAisAppSettings", FileCreationMode.Private).Edit().PutBoolean("aisActive", false).Commit();
 				if (aisServiceIsBound == true && aisServiceBinder != null) {
 					StopAisService();
 				}
@@ -2952,6 +2964,12 @@ namespace Teldanor.MobileNav
 					aisServiceBinder.GetAisService().StopAis();			
 					aisServiceBinder.GetAisService().VDOReceived -= MainActivity_VDOReceived;
 					aisServiceBinder.GetAisService().TCIPCommError -= MainActivity_TCIPCommError;
+				}
+				this.UnbindService (aisServiceConnection);
+				if (aisTransponderServiceConnection != null) {
+					this.UnbindService (aisTransponderServiceConnection);
+					aisTransponderServiceConnection = null;
+					aisTransponderService = null;
 				}
 				aisServiceConnection.Dispose();	
 				aisServiceConnection = null;
@@ -3009,9 +3027,10 @@ namespace Teldanor.MobileNav
 				Port = 53000;
 			} else {
 				this.Host = prefs.GetString("host", hostDefault);
-				this.Port = Convert.ToInt32(prefs.GetString("port", port));
+				// Text that is no number gives the default.
+				this.Port = int.TryParse(prefs.GetString("port", port), out int p) ? p : 10110;
 			}
-			this.Range = Convert.ToInt32 (prefs.GetString ("range", "100"));
+			this.Range = int.TryParse(prefs.GetString ("range", "100"), out int r) ? r : 100;
 			this.AllowVDO = prefs.GetBoolean("allowVDO", true);
 			this.AllowVDM = prefs.GetBoolean("allowVDM", true);
 			this.AisActive = prefs.GetBoolean("aisActive", false);
@@ -3040,6 +3059,9 @@ namespace Teldanor.MobileNav
 			this.AisActive = (sender as AisSettingsDialogFragment).IsAisActive;
 			GetAisSettings ();
 			if (this.AisActive) {
+				if (aisTransponderService == null) {
+					this.StartAisTransponderService ();
+				}
 				if (aisService == null) {
 					this.StartAisService ();
 				} else {

@@ -135,6 +135,12 @@ namespace Teldanor.Mobile.AIS
         {
 
             Log.Debug("AisService", "AisService started");
+            // A sticky restart brings no intent and so no settings: the activity starts it again.
+            if (intent == null)
+            {
+                StopSelf();
+                return StartCommandResult.NotSticky;
+            }
             port = intent.GetIntExtra("port", 0);
             host = intent.GetStringExtra("host");
             range = intent.GetIntExtra("range", 10);
@@ -182,7 +188,7 @@ namespace Teldanor.Mobile.AIS
             {
 
                 // StartReading blocks until the link ends. The loop then reconnects straight away,
-                // and a failed connect retries with no delay.
+                // and a failed connect retries after a second.
                 while (doStuffFlag)
                 {
 
@@ -197,10 +203,12 @@ namespace Teldanor.Mobile.AIS
                     }
                     else
                     {
-                        if (TCIPCommError != null)
+                        // A lost link has already been reported by the status event, which stops the loop.
+                        if (TCIPCommError != null && doStuffFlag)
                         {
                             TCIPCommError(this, new TCIPCommErrorEventArgs() { Message = "No Connection with AIS Host!!!" });
                         }
+                        SystemClock.Sleep(1000);
                     }
                 }
                 return;
@@ -213,14 +221,18 @@ namespace Teldanor.Mobile.AIS
 
         }
         /// <summary>
-        /// Losing the connection stops the whole service rather than letting the reader loop retry.
+        /// Losing the connection stops the whole service rather than letting the reader loop retry,
+        /// and tells the bound clients.
         /// </summary>
         private void receiver_NmeaReceivedStatus(Object sender, NmeaReceivedStatusEventArgs args)
         {
             Status = args.Status;
             if (receiver.TCIPConnection.Status == TCIPCommStatus.cmNoConnection)
             {
+                bool running = doStuffFlag;
                 StopAis();
+                if (running && TCIPCommError != null)
+                    TCIPCommError(this, new TCIPCommErrorEventArgs() { Message = "No Connection with AIS Host!!!" });
             }
         }
         private void receiver_NmeaVDMReceived(Object sender, NmeaMessIdReceivedEventArgs args)
@@ -269,11 +281,13 @@ namespace Teldanor.Mobile.AIS
         }
         /// <summary>
         /// Range is compared in kilometres. With Range 10, a target 12.3 km from the own vessel is
-        /// left out.
+        /// left out. Before an own-ship VDO every target is kept.
         /// </summary>
         private bool CheckRange(AIS_NMEA item)
         {
             bool returnValue = true;
+            if (receiver.Vdo == null)
+                return true;
             Position pos = new Position(item.Latitude, item.Longitude);
             Position vdo = new Position(receiver.Vdo.Latitude, receiver.Vdo.Longitude);
             var distance = posHandler.CalculateDistance(pos, vdo, DistanceType.Kilometers);

@@ -51,6 +51,11 @@ namespace Teldanor.Mobile.AIS
 			set {this.update = value;}
 		}
 
+		/// <summary>
+		/// Whether the last write reached the transponder; read by EndService listeners.
+		/// </summary>
+		public bool Sent { get; private set; }
+
 		public AisTransponderService()
 		{
 			binder = new AisTransponderServiceBinder(this);
@@ -65,17 +70,17 @@ namespace Teldanor.Mobile.AIS
 
 		/// <summary>
 		/// Each call replaces the communicator and runs PushData on a new background thread, so
-		/// EndService is raised on that thread, not the UI thread.
+		/// EndService is raised on that thread, not the UI thread. Sent tells whether it was sent.
 		/// </summary>
 		public void WriteToTransponder()
 		{	
-			this.aisTransponderComm = new AisTransponderComm(this.aisVoyageData);
+			this.aisTransponderComm = new AisTransponderComm(this.aisVoyageData, this.host, this.port);
 
 			this.doStuffFlag = true;
 
 			var thread = new Thread(delegate()
 				{
-					this.aisTransponderComm.PushData();
+					this.Sent = this.aisTransponderComm.tcpComm.IsConnected && this.aisTransponderComm.PushData();
 
 					this.doStuffFlag = true;
 
@@ -90,19 +95,22 @@ namespace Teldanor.Mobile.AIS
 		}
 
 		/// <summary>
-		/// Polling runs on its own thread with no end event, and a later call replaces the
-		/// communicator the earlier thread still holds.
+		/// Polling runs on its own thread and raises EndService when done, and a later call replaces
+		/// the communicator the earlier thread still holds.
 		/// </summary>
 		internal void ReadFromTransponder ()
 		{
-			this.aisTransponderComm = new AisTransponderComm(this.aisVoyageData);
+			this.aisTransponderComm = new AisTransponderComm(this.aisVoyageData, this.host, this.port);
 
 			this.doStuffFlag = true;
 
 			var thread = new Thread(delegate()
 				{
 					this.aisTransponderComm.PollForData();
-
+					if (this.EndService != null)
+					{
+						this.EndService (this);
+					}
 				});
 			thread.Start();
 					
@@ -128,6 +136,11 @@ namespace Teldanor.Mobile.AIS
 		{
 			Android.Util.Log.Debug("AisTransponderService", "AisTransponderService started");
 
+			// A sticky restart brings no intent: the settings of the last start stay.
+			if (intent == null)
+			{
+				return StartCommandResult.Sticky;
+			}
 			// A missing port extra gives 0 and a missing update extra gives false.
 			this.port = intent.GetIntExtra ("port", 0);
 			this.host = intent.GetStringExtra ("host");

@@ -99,8 +99,9 @@ namespace Teldanor.Mobile.AIS
 
             bEndRead = false;
             // A prior Quit or DisConnect has no effect once this starts, because bEndRead is reset
-            // to false here.
-            stream = client.GetStream();
+            // to false here. A link closed meanwhile ends the read at once.
+            try { stream = client.GetStream(); }
+            catch (Exception) { return; }
 
             while (bEndRead == false)
             {
