@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Android.StandIn;
+using Android.Views;
+using Android.Widget;
+using Teldanor.Tests.App;
+using Xamarin.InAppBilling;
+using Xunit;
+
+namespace Teldanor.Tests.Ais
+{
+    /// <summary>
+    /// The AIS path through the app: the test plays the transponder on loopback with the AIS
+    /// device stand-in and its sample sentences (own ship 244670001 at 51.5 N 4.1 E, 5 kn).
+    /// </summary>
+    [Collection("Device")]
+    public class AisTests
+    {
+        static readonly string[] Sample = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/AisDevice/sample.nmea"));
+
+        /// <summary>The app with the "ais" purchase and the device serving the sample; all ended on Dispose.</summary>
+        sealed class AisRun : IDisposable
+        {
+            readonly CancellationTokenSource stop = new CancellationTokenSource(TimeSpan.FromSeconds(90));
+            public readonly StringWriter Config = new StringWriter();
+            public readonly AppRun App;
+
+            public AisRun(bool purchase = true)
+            {
+                if (purchase)
+                    BillingHandler.AddTestPurchase("ais", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+                App = new AppRun();
+            }
+
+            public int Serve(int port = 0)
+            {
+                port = port == 0 ? FreePort() : port;
+                AisDevice.Program.ServeSentences(port, Sample, 500, TextWriter.Null, stop.Token);
+                return port;
+            }
+
+            public void ServeConfig() { AisDevice.Program.ServeConfiguration(53001, Config, stop.Token); }
+
+            /// <summary>AIS switched on in the settings dialog: 127.0.0.1 at the port, or the FT312D bridge.</summary>
+            public void Connect(int port, string range = "2", bool ft312d = false)
+            {
+                App.Tap("tbtnAIS");
+                Device.Type(App.View<EditText>("txtHostAis"), "127.0.0.1");
+                Device.Type(App.View<EditText>("txtPortAis"), port.ToString());
+                Device.Type(App.View<EditText>("txtAisRange"), range);
+                Device.Run(() => { App.View<CheckBox>("chkbxAisActive").Checked = true; App.View<CheckBox>("chkbxAndroidAccessoryFT312D").Checked = ft312d; });
+                App.Tap("btnSaveAisSettings");
+            }
+
+            public void Dispose()
+            {
+                App.Dispose();
+                stop.Cancel();
+                BillingHandler.ClearTestPurchases();
+            }
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static bool Until(Func<bool> done, int seconds = 15)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!Device.Run(done))
+            {
+                if (DateTime.UtcNow > end)
+                    return false;
+                Thread.Sleep(100);
+            }
+            return true;
+        }
+
+        static string Text(string idName) { return Device.Run(() => ((TextView)Device.Find(idName))?.Text); }
+
+        static bool Toast(string text) { lock (Device.Toasts) return Device.Toasts.Contains(text); }
+
+        [Fact]
+        public void AisButtonsHiddenWithoutPurchase()
+        {
+            using var run = new AisRun(purchase: false);
+            Assert.Null(Device.Find("tbtnAIS"));
+            Assert.Null(Device.Find("tbtnAisInfo"));
+        }
+
+        [Fact]
+        public void OwnShipPositionComesFromVdo()
+        {
+            using var run = new AisRun();
+            run.Connect(run.Serve());
+            Assert.True(Until(() => Text("txtLat") == "51° 30' 00.00\" N"), Device.Describe());
+            Assert.Equal("004° 06' 00.00\" E", Text("txtLon"));
+            Assert.Equal("9.3 km/h", Text("txtSog"));
+            Assert.Equal("90.0 º", Text("txtCog"));
+        }
+
+        [Fact]
+        public void RefusedConnectionShowsErrorAndSwitchesAisOff()
+        {
+            using var run = new AisRun();
+            run.Connect(FreePort());
+            Assert.True(Until(() => Toast("No Connection with AIS Host!!!")), Device.Describe());
+            Device.WaitIdle();
+            Thread.Sleep(1500);
+            lock (Device.Toasts) Assert.Single(Device.Toasts, "No Connection with AIS Host!!!");
+            Assert.Contains("periaisdisabled", Device.Describe());
+            Assert.False(Device.Run(() => Android.App.Application.Context.GetSharedPreferences("MyAisAppSettings", Android.Content.FileCreationMode.Private).GetBoolean("aisActive", true)));
+            Assert.Empty(Device.Errors);
+        }
+    }
+}
