@@ -137,6 +137,50 @@ namespace Teldanor.Tests.Ais
             Assert.Empty(Device.Errors);
         }
 
+        static void OpenVoyageDialog(AisRun run)
+        {
+            run.App.Tap("tbtnMenu");
+            Device.PickMenuItem("popupVoyageData");
+        }
+
+        [Fact]
+        public void VoyageDataIsSentAsTheChosenBrandWritesItAndReloadPollsTheTransponder()
+        {
+            using var run = new AisRun();
+            run.Serve(53000);
+            run.Connect(0, ft312d: true);
+            Assert.True(Until(() => Text("txtLat") != ""), Device.Describe());
+
+            // Filled from the own ship's static data (VDO message 5).
+            OpenVoyageDialog(run);
+            Assert.Equal(new[] { "244670001", "PD4567", "ZEEAREND" }, new[] { Text("txtMMSI"), Text("txtCallSign"), Text("txtShipName") });
+            Device.Type(run.App.View<EditText>("txtENI"), "02345678");
+            Device.Pick(run.App.View<Spinner>("spTransponder"), 5);
+            run.App.Tap("btnVoyageTab");
+            string eta = Text("txtEta");
+            run.App.Tap("txtEta");
+            run.App.Tap("btnDateTimePickerOk");
+            Assert.Equal(eta, Text("txtEta"));
+            // No transponder listening: not sent.
+            run.App.Tap("btnOkAisVoyageSettings");
+            Assert.True(Until(() => Toast("No connection with the transponder!")));
+
+            run.ServeConfig();
+            OpenVoyageDialog(run);
+            run.App.Tap("btnOkAisVoyageSettings");
+            Assert.True(Until(() => Toast("Data sent to transponder!") && run.Config.ToString().Contains("PIWWSSD")), run.Config.ToString());
+            Assert.Equal(new[] { "$CCSSD,PD4567,ZEEAREND,,0,,0,0,AI*6E  checksum ok", "$CCSSD,PD4567,ZEEAREND,,0,,0,0,GP*71  checksum ok",
+                "$CCVSD,79,2.60,0,VLISSINGEN,163000.00,14,7,0,0*49  checksum ok", "$PIWWIVD,0,0,0,2.60,0.00,0,0,0,0*5A  checksum ok",
+                "$PIWWSSD,02345678,8000,60.00,0.00,0,0,0*76  checksum ok" }, run.Config.ToString().Split(Environment.NewLine).Take(5));
+
+            // Reload: SAAB's queries go out and the form is filled again.
+            OpenVoyageDialog(run);
+            run.App.Tap("imgReload");
+            Assert.True(Until(() => run.Config.ToString().Contains("$PSTT,101,143") && Device.Find("imgReload") != null), run.Config.ToString());
+            Assert.Null(Device.Find("pgbLoadingData"));
+            Assert.Empty(Device.Errors);
+        }
+
         [Fact]
         public void RefusedConnectionShowsErrorAndSwitchesAisOff()
         {
