@@ -88,9 +88,9 @@ namespace Teldanor.Tests.Ais
         static string Text(string idName) { return Device.Run(() => ((TextView)Device.Find(idName))?.Text); }
 
         /// <summary>What the AIS overlay shows: its drawings, one an entry.</summary>
-        static string[] Overlay()
+        static Android.Graphics.Bitmap.Drawing[] Overlay()
         {
-            return Device.Run(() => (((ImageView)Device.Find("OvlAIS")).Drawable as Android.Graphics.Drawables.BitmapDrawable)?.Bitmap.Drawn.ToArray() ?? new string[0]);
+            return Device.Run(() => (((ImageView)Device.Find("OvlAIS")).Drawable as Android.Graphics.Drawables.BitmapDrawable)?.Bitmap.Drawn.ToArray() ?? new Android.Graphics.Bitmap.Drawing[0]);
         }
 
         static bool Toast(string text) { lock (Device.Toasts) return Device.Toasts.Contains(text); }
@@ -121,15 +121,15 @@ namespace Teldanor.Tests.Ais
             run.Connect(run.Serve());
             // Range 2 km: the class A and B targets about 0.8 km off are drawn, with SOG in km/h;
             // the one 4.4 km off is not.
-            Assert.True(Until(() => Overlay().Any(d => d.StartsWith("text 'SCHELDEMEEUW / 7.8 km/h / 200.0"))), string.Join("\n", Overlay()));
-            Assert.Contains(Overlay(), d => d.StartsWith("text 'OOSTERLICHT / 14.8 km/h / 45.0"));
-            Assert.DoesNotContain(Overlay(), d => d.Contains("KREEKRAK") || d.Contains("244670004"));
+            Assert.True(Until(() => Overlay().Any(d => d.What.StartsWith("text 'SCHELDEMEEUW / 7.8 km/h / 200.0"))), string.Join("\n", Overlay().Select(d => d.What)));
+            Assert.Contains(Overlay(), d => d.What.StartsWith("text 'OOSTERLICHT / 14.8 km/h / 45.0"));
+            Assert.DoesNotContain(Overlay(), d => d.What.Contains("KREEKRAK") || d.What.Contains("244670004"));
 
             run.App.Tap("tbtnAisInfo");
-            Assert.True(Until(() => Overlay().Any(d => d.StartsWith("text 'OOSTERLICHT"))));
+            Assert.True(Until(() => Overlay().Any(d => d.What.StartsWith("text 'OOSTERLICHT"))));
             var drawn = Overlay();
-            var at = drawn[Array.FindIndex(drawn, d => d.StartsWith("text 'OOSTERLICHT")) - 1].Split(' ').Last().Split(',');
-            Device.Touch(Device.Find("OvlView"), float.Parse(at[0]), float.Parse(at[1]));
+            var ship = drawn[Array.FindIndex(drawn, d => d.What.StartsWith("text 'OOSTERLICHT")) - 1];
+            Device.Touch(Device.Find("OvlView"), ship.X, ship.Y);
             string screen = Device.Describe();
             string dialog = screen.Substring(screen.IndexOf("\ndialog") + 1);
             Assert.Contains("244670002 | OOSTERLICHT | ROTTERDAM", dialog);
