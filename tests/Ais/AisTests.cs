@@ -46,13 +46,13 @@ namespace Teldanor.Tests.Ais
             public void ServeConfig() { AisDevice.Program.ServeConfiguration(53001, Config, stop.Token); }
 
             /// <summary>AIS switched on in the settings dialog: 127.0.0.1 at the port, or the FT312D bridge.</summary>
-            public void Connect(int port, string range = "2", bool ft312d = false)
+            public void Connect(int port, string range = "2", bool ft312d = false, bool vdo = true)
             {
                 App.Tap("tbtnAIS");
                 Device.Type(App.View<EditText>("txtHostAis"), "127.0.0.1");
                 Device.Type(App.View<EditText>("txtPortAis"), port.ToString());
                 Device.Type(App.View<EditText>("txtAisRange"), range);
-                Device.Run(() => { App.View<CheckBox>("chkbxAisActive").Checked = true; App.View<CheckBox>("chkbxAndroidAccessoryFT312D").Checked = ft312d; });
+                Device.Run(() => { App.View<CheckBox>("chkbxAisActive").Checked = true; App.View<CheckBox>("chkbxAndroidAccessoryFT312D").Checked = ft312d; App.View<CheckBox>("chkbxAllowVDO").Checked = vdo; });
                 App.Tap("btnSaveAisSettings");
             }
 
@@ -137,6 +137,15 @@ namespace Teldanor.Tests.Ais
             Assert.Empty(Device.Errors);
         }
 
+        [Fact]
+        public void TargetsAreDrawnWithoutAnOwnShipVdo()
+        {
+            using var run = new AisRun();
+            Device.GiveFix(51.5, 4.1, 0, 0);
+            run.Connect(run.Serve(), vdo: false);
+            Assert.True(Until(() => Overlay().Any(d => d.What.StartsWith("text 'OOSTERLICHT"))), Device.Describe());
+        }
+
         static void OpenVoyageDialog(AisRun run)
         {
             run.App.Tap("tbtnMenu");
@@ -185,7 +194,8 @@ namespace Teldanor.Tests.Ais
         public void RefusedConnectionShowsErrorAndSwitchesAisOff()
         {
             using var run = new AisRun();
-            run.Connect(FreePort());
+            // A range that is no number gives the default.
+            run.Connect(FreePort(), range: "2 km");
             Assert.True(Until(() => Toast("No Connection with AIS Host!!!")), Device.Describe());
             Device.WaitIdle();
             Thread.Sleep(1500);

@@ -833,7 +833,8 @@ namespace Teldanor.MobileNav
 
 		void GetOwnShipValues()
 		{
-			if (aisServiceIsBound) {
+			// Before the first own-ship VDO there is nothing to copy.
+			if (aisServiceIsBound && aisServiceBinder.GetAisService().AisVDOData() != null) {
 				if (savedAisVoyage == null ){
 					savedAisVoyage = new AisVoyage();
 				} 
