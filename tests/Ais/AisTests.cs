@@ -61,6 +61,9 @@ namespace Teldanor.Tests.Ais
                 App.Dispose();
                 stop.Cancel();
                 BillingHandler.ClearTestPurchases();
+                // The next test starts with no toasts; Describe then counts from none.
+                lock (Device.Toasts) Device.Toasts.Clear();
+                Device.Describe();
             }
         }
 
