@@ -13,7 +13,7 @@ namespace AndroidHost
 	static class Program
 	{
 		const string Commands = "commands: show | tap ID | type ID TEXT | pick ID POSITION | menu ITEM-ID"
-			+ " | button positive|negative|neutral|ID | touch ID X Y | pinch ID X Y SCALE"
+			+ " | button positive|negative|ID | touch ID X Y | pinch ID X Y SCALE"
 			+ " | fix LAT LON SPEED COURSE | back | wait MS | quit";
 
 		static int errorsShown;
@@ -109,12 +109,12 @@ namespace AndroidHost
 			Device.PickMenuItem(name);
 		}
 
-		/// <summary>A button of the top dialog: positive, negative, neutral (the platform's button1..3) or by id name.</summary>
+		/// <summary>A button of the top dialog: positive, negative (the platform's button1 and button2) or by id name.</summary>
 		static void Button(string which)
 		{
 			if (Device.Run(() => Device.Dialogs.Count) == 0)
 				throw new ArgumentException("no dialog open");
-			var name = which == "positive" ? "button1" : which == "negative" ? "button2" : which == "neutral" ? "button3" : which;
+			var name = which == "positive" ? "button1" : which == "negative" ? "button2" : which;
 			Device.Tap(Device.Find(name) ?? throw new ArgumentException("no button " + which + " in the dialog"));
 		}
 

@@ -349,6 +349,10 @@ namespace Android.StandIn
 				var activity = CurrentActivity;
 				text.AppendLine("activity " + activity?.GetType().Name);
 				Describe(activity?.Window.DecorView, "  ", text);
+				if (activity is Android.Support.V4.App.FragmentActivity fragments)
+					foreach (var map in fragments.SupportFragmentManager.Fragments.OfType<Android.Gms.Maps.SupportMapFragment>())
+						if (map.Map != null)
+							text.AppendLine("  " + map.Map.Describe().Replace("\n", "\n  "));
 				foreach (var dialog in ShownDialogs())
 				{
 					text.AppendLine("dialog " + dialog.Window.Title);

@@ -2,6 +2,7 @@
 // the map keeps its markers, camera and map type so that a host can list them.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Android.Gms.Maps.Model;
 using Android.StandIn;
 
@@ -32,6 +33,19 @@ namespace Android.Gms.Maps
 		}
 
 		public event EventHandler<CameraChangeEventArgs> CameraChange;
+
+		/// <summary>The map as text for a host: type, camera, and each shown marker.</summary>
+		public string Describe()
+		{
+			var c = CameraPosition;
+			var text = string.Format(CultureInfo.InvariantCulture, "map type {0} camera {1:0.#####},{2:0.#####} zoom {3:0.#} bearing {4:0.#}",
+				MapType, c.Target.Latitude, c.Target.Longitude, c.Zoom, c.Bearing);
+			foreach (var m in Markers)
+				if (m.Visible)
+					text += string.Format(CultureInfo.InvariantCulture, "\nmarker \"{0}\" {1:0.#####},{2:0.#####} rotation {3:0.#}",
+						m.Title, m.Position.Latitude, m.Position.Longitude, m.Rotation);
+			return text;
+		}
 
 		/// <summary>Moves the camera at once; CameraChange follows on the UI thread, as on a device.</summary>
 		public void MoveCamera(CameraUpdate update)
