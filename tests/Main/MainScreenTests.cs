@@ -94,6 +94,11 @@ namespace Teldanor.Tests.Main
             var at = (ViewGroup.MarginLayoutParams)app.View<ImageView>("shipImage").LayoutParameters;
             Assert.InRange(at.LeftMargin, 0, Device.ScreenWidth / 2);
             Assert.InRange(at.TopMargin, Device.ScreenHeight / 2, Device.ScreenHeight);
+            // A fix at rest is kept too: the next redraw shows it, not the fix before.
+            Device.GiveFix(51.52, 4.13, 0, 90);
+            app.Tap("tbtnZoomIn");
+            Assert.Equal("51° 31' 12.00\" N", app.View<TextView>("txtLat").Text);
+            Assert.StartsWith("90.0", app.View<TextView>("txtCog").Text);
             Assert.Empty(Device.Errors);
             Assert.DoesNotContain(Device.Toasts, t => t.Contains("SetNewLocation"));
         }

@@ -1541,6 +1541,12 @@ namespace Teldanor.MobileNav
 							}
 						}
 						SetNavText(posShip);
+						if (posShip != null) {
+							this.currLat = posShip.Lat;
+							this.currLon = posShip.Lon;
+							this.currCOG = posShip.Cog;
+							this.currSOG = posShip.Sog;
+						}
 
 						// Without force or a first position, the chart is only redrawn when the
 						// ship moves faster than 0.2 (km/h, as OnLocationChanged converts it).
@@ -1567,15 +1573,7 @@ namespace Teldanor.MobileNav
 							 shipcog = posShip.Cog;
 							}
 
-								// The ship values are stored after this call, so currCOG still
-								// holds the previous course while the chart is being fetched.
 								var chResult = chartController.GetChartsLatLon (chartLatLon, posLatLon, display, this.rotation, shipcog, force, drawscale [scalePointer]);
-							if (posShip != null) {
-								this.currLat = posShip.Lat;
-								this.currLon = posShip.Lon;
-								this.currCOG = posShip.Cog;
-								this.currSOG = posShip.Sog;
-							}
 							if (chResult != null) {
 								Positie newPos = new Positie();
 								newPos.Lat = chResult.CurrentPosition.Latitude;
