@@ -186,6 +186,9 @@ namespace Teldanor.Tests.Main
             Assert.False(Checked(app, "btn_chart") || Checked(app, "tbtnCenter"));
             Assert.False(app.View<ToggleButton>("tbtnRotateRight").Enabled);
             Assert.Equal("@drawable/CompassBackgroundSouth", face());
+            // Monitor off goes back to chart mode.
+            app.Tap("btn_monitor");
+            Assert.True(Checked(app, "btn_chart"));
             Assert.Empty(Device.Errors);
         }
 

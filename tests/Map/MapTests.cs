@@ -48,10 +48,13 @@ namespace Teldanor.Tests.Map
             app.Tap("btnSaveSettings");
             Assert.Null(Device.Find("relativeLayoutMap2"));
 
+            app.Tap("toggleMonitor");
+            Assert.False(app.View<ToggleButton>("toggleChart").Checked);
             app.Tap("tbtnMenu");
             Device.PickMenuItem("menu_goto");
             app.Tap("choosechartdialog_ok");
             Assert.Equal((51.5, 4.1), (map.CameraPosition.Target.Latitude, map.CameraPosition.Target.Longitude));
+            Assert.True(app.View<ToggleButton>("toggleChart").Checked && !app.View<ToggleButton>("toggleMonitor").Checked);
 
             app.Tap("tbtnGoogleMap");
             Assert.IsType<MainActivity>(Device.CurrentActivity);

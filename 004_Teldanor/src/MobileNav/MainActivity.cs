@@ -951,6 +951,7 @@ namespace Teldanor.MobileNav
 		void MonitorButton_Click(object sender, EventArgs e)
 		{
 				if (MonitorButton.Checked == false){
+					ChartButton.Checked = true;
 					modeChart = chartMode.mChart;
 					CompassBackground.SetImageResource(Resource.Drawable.CompassBackgroundSouth);
 				}else{

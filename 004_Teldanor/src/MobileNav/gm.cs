@@ -1087,6 +1087,7 @@ namespace Teldanor.MobileNav
         {
             if (mode == "chart")
             {
+                ChartButton.Checked = true;
                 MonitorButton.Checked = false;
                 CenterButton.Checked = true;
                 RotateLeftState.Visibility = ViewStates.Visible;
@@ -1099,6 +1100,7 @@ namespace Teldanor.MobileNav
             }
             else if (mode == "ship")
             {
+                ChartButton.Checked = false;
                 MonitorButton.Checked = true;
                 CenterButton.Checked = false;
                 RotateLeftState.Visibility = ViewStates.Invisible;
