@@ -19,7 +19,8 @@ namespace ChartDll.Mobile
         public event ChartMapReady OnChartMapReady;
 
         private List<string> _installedRegions = new List<string>();
-        public List<string> InstalledRegions { get { return _installedRegions; } set { _installedRegions = value; } }
+        // Installed regions are read when a block loads, so a change drops the blocks read: the next draw reads them again.
+        public List<string> InstalledRegions { get { return _installedRegions; } set { if (!value.SequenceEqual(_installedRegions)) { activeChartItems.Clear(); } _installedRegions = value; } }
 
 
         public global::Mobile.ChartRegionsDB.ChartRegionsController DBChartRegionsController = new ChartRegionsController();

@@ -62,5 +62,30 @@ namespace Teldanor.Tests.Store
                 BillingHandler.ClearTestPurchases();
             }
         }
+
+        [Fact]
+        public void TilesReadBeforeTheExpiryIsFoundGoAtTheNextDraw()
+        {
+            BillingHandler.AddTestPurchase("nl_south", DaysAgo(400));
+            try
+            {
+                using var app = new AppRun();
+                // A go-to before the first fix reads the block while the region still counts.
+                app.Tap("tbtnMenu");
+                Device.PickMenuItem("popupGoTo");
+                app.Tap("btnChartTabLatLon");
+                foreach (var (id, value) in new[] { ("lat1", "51"), ("lat2", "30"), ("lon1", "4"), ("lon2", "6") })
+                    Device.Type(app.View<EditText>(id), value);
+                app.Tap("choosechartdialog_ok");
+                Assert.True(TilesShown(app));
+                Device.GiveFix(51.5, 4.1, 5, 90);
+                app.Tap("tbtnRotateRight");
+                Assert.False(TilesShown(app));
+            }
+            finally
+            {
+                BillingHandler.ClearTestPurchases();
+            }
+        }
     }
 }
