@@ -188,7 +188,7 @@ namespace Teldanor.Mobile.AIS
             if (course != null)
             {
                 target.Cog = course.Cog;
-                target.Sog = course.AisSog == (ushort)AisSOGlimits.SOGNotAvailable ? 102.3 : course.AisSog / 10.0 * KnotsToKmh;
+                target.Sog = course.AisSog == (ushort)AisSOGlimits.SOGNotAvailable ? 102.3 : course.Sog * KnotsToKmh;
             }
             var heading = message as AAISShipPositionMessage;
             if (heading != null)
