@@ -21,7 +21,7 @@ namespace Teldanor.Tests.Dialogs
         /// <summary>Whether the text of this object is drawn at the centre of the 1280x800 screen.</summary>
         static bool AtCentre(AppRun app, string name)
         {
-            var at = Objects(app).Single(d => d.StartsWith("text '" + name + "'")).Split(" at ")[1].Split(',').Select(int.Parse).ToArray();
+            var at = Objects(app).Single(d => d.StartsWith("text '" + name + "'")).Split(" at ")[1].Split(" ")[0].Split(',').Select(int.Parse).ToArray();
             return System.Math.Abs(at[0] - 640) <= 1 && System.Math.Abs(at[1] - 400) <= 1;
         }
 

@@ -32,10 +32,14 @@ namespace Android.Graphics
 		/// <summary>The part from x,y: what was drawn keeps its place on the part.</summary>
 		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) { return Copy(source, width, height, -x, -y, 1); }
 
-		/// <summary>The part from x,y; the matrix's rotation is not applied to the positions.</summary>
+		/// <summary>The part from x,y drawn through the matrix's rotation: it records the angle, not applied to the positions.</summary>
 		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
 		{
-			return Copy(source, width, height, -x, -y, 1);
+			var part = new Bitmap(width, height, null);
+			var canvas = new Canvas(part);
+			canvas.Rotate(m.Rotation);
+			canvas.DrawBitmap(source, -x, -y, null);
+			return part;
 		}
 
 		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
@@ -59,7 +63,8 @@ namespace Android.Graphics
 					(Drawn.Count == 0 ? "" : " [" + string.Join("; ", Drawn) + "]");
 		}
 
-		/// <summary>One thing drawn on a bitmap: a text, a bitmap's file, a line or a circle, at a position in pixels.</summary>
+		/// <summary>One thing drawn on a bitmap: a text, a bitmap's file, a line or a circle, at a position in pixels, and the
+		/// angle of the rotation it was drawn through.</summary>
 		public sealed class Drawing
 		{
 			internal Drawing(string what, float x, float y, float toX = float.NaN, float toY = float.NaN)
@@ -78,15 +83,20 @@ namespace Android.Graphics
 			/// <summary>A line's end (NaN for the others).</summary>
 			public float ToX { get; }
 			public float ToY { get; }
+			/// <summary>A text's size (NaN for the others).</summary>
+			public float TextSize { get; internal set; } = float.NaN;
+			/// <summary>Degrees, 0 when not drawn through a rotation.</summary>
+			public float Angle { get; internal set; }
 
 			internal Drawing Moved(float dx, float dy, float scale)
 			{
-				return new Drawing(What, X * scale + dx, Y * scale + dy, ToX * scale + dx, ToY * scale + dy);
+				return new Drawing(What, X * scale + dx, Y * scale + dy, ToX * scale + dx, ToY * scale + dy) { TextSize = TextSize * scale, Angle = Angle };
 			}
 
 			public override string ToString()
 			{
-				return What + (float.IsNaN(ToX) ? " at " : " ") + (int)X + "," + (int)Y + (float.IsNaN(ToX) ? "" : " to " + (int)ToX + "," + (int)ToY);
+				return What + (float.IsNaN(ToX) ? " at " : " ") + (int)X + "," + (int)Y + (float.IsNaN(ToX) ? "" : " to " + (int)ToX + "," + (int)ToY)
+					+ (float.IsNaN(TextSize) ? "" : " size " + TextSize) + (Angle == 0 ? "" : " rotated " + Angle);
 			}
 		}
 
@@ -99,17 +109,21 @@ namespace Android.Graphics
 	}
 
 	/// <summary>
-	/// Records each text and bitmap drawn on its bitmap, with its position. The same drawing twice is kept once (it
-	/// gives the same pixels); a bitmap that covers the whole canvas replaces what was there.
+	/// Records each text and bitmap drawn on its bitmap, with its position and the angle the canvas is rotated by. The
+	/// same drawing twice is kept once (it gives the same pixels); a bitmap that covers the whole canvas replaces what
+	/// was there.
 	/// </summary>
 	public class Canvas : Java.Lang.Object
 	{
 		readonly Bitmap bitmap;
+		readonly Stack<float> saved = new Stack<float>();
+		float angle;
 
 		public Canvas(Bitmap bitmap) { this.bitmap = bitmap; }
 
 		void Add(Bitmap.Drawing drawing)
 		{
+			drawing.Angle += angle;
 			var text = drawing.ToString();
 			lock (bitmap.Drawn)
 				if (!bitmap.Drawn.Exists(d => d.ToString() == text))
@@ -122,7 +136,7 @@ namespace Android.Graphics
 				lock (bitmap.Drawn) bitmap.Drawn.Clear();
 		}
 
-		public void DrawText(string text, float x, float y, Paint paint) { Add(new Bitmap.Drawing("text '" + text + "'", x, y)); }
+		public void DrawText(string text, float x, float y, Paint paint) { Add(new Bitmap.Drawing("text '" + text + "'", x, y) { TextSize = paint.TextSize }); }
 
 		/// <summary>Records the bitmap's file (if it came from one) and what was drawn on it, moved to where it is drawn.</summary>
 		public void DrawBitmap(Bitmap b, float left, float top, Paint paint)
@@ -146,11 +160,11 @@ namespace Android.Graphics
 
 		public void DrawCircle(float cx, float cy, float radius, Paint paint) { Add(new Bitmap.Drawing("circle", cx, cy)); }
 
-		public int Save(SaveFlags flags) { return 1; }
-		public int Save() { return 1; }
-		public void Rotate(float degrees, float px, float py) { }
-		public void Rotate(float degrees) { }
-		public void Restore() { }
+		public int Save(SaveFlags flags) { return Save(); }
+		public int Save() { saved.Push(angle); return saved.Count; }
+		public void Rotate(float degrees, float px, float py) { Rotate(degrees); }
+		public void Rotate(float degrees) { angle += degrees; }
+		public void Restore() { angle = saved.Pop(); }
 	}
 
 	[Flags]

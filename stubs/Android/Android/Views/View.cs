@@ -94,6 +94,8 @@ namespace Android.Views
 				text += " (disabled)";
 			if (Rotation != 0)
 				text += " rotated " + Rotation;
+			if (LayoutParameters is ViewGroup.MarginLayoutParams m)
+				text += " margins " + m.LeftMargin + "," + m.TopMargin + "," + m.RightMargin + "," + m.BottomMargin;
 			return BackgroundResource == 0 ? text : text + " background " + Res.Name("Drawable", BackgroundResource);
 		}
 	}
