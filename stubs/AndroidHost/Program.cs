@@ -13,10 +13,12 @@ namespace AndroidHost
 	static class Program
 	{
 		const string Commands = "commands: show | tap ID | type ID TEXT | pick ID POSITION | menu ITEM-ID"
-			+ " | button positive|negative|ID | touch ID X Y | pinch ID X Y SCALE"
-			+ " | fix LAT LON SPEED COURSE | back | wait MS | quit";
+			+ " | button positive|negative|ID | touch ID X Y | drag ID X1 Y1 X2 Y2 | pinch ID X Y SCALE"
+			+ " | fix LAT LON SPEED COURSE | log | back | wait MS | quit   (ID: an id name, or Class[:N] for a view with no id)";
 
 		static int errorsShown;
+		/// <summary>What the app logged since the last "log".</summary>
+		static readonly StringWriter log = new StringWriter();
 
 		static int Main(string[] args)
 		{
@@ -31,6 +33,7 @@ namespace AndroidHost
 				}
 			}
 			Console.WriteLine("device folder " + Device.Folder);
+			Device.Log = log;
 			Device.Start(typeof(Teldanor.MobileNav.MainActivity).Assembly);
 			ShowErrors();
 			bool echo = Console.IsInputRedirected;
@@ -62,17 +65,28 @@ namespace AndroidHost
 				case "type": Device.Type(View(w) as EditText ?? throw new ArgumentException("not a text field"), w.Length > 2 ? w[2] : ""); break;
 				case "pick":
 					var list = View(w);
-					if (!(list is ListView || list is Spinner))
-						throw new ArgumentException("not a list or spinner");
+					if (!(list is ListView || list is Spinner || list is SeekBar))
+						throw new ArgumentException("not a list, spinner or seek bar");
 					Device.Pick(list, (int)Number(w, 2));
 					break;
 				case "menu": Menu(Arg(w, 1)); break;
 				case "button": Button(Arg(w, 1)); break;
 				case "touch": Device.Touch(View(w), (float)Number(Args(w), 2), (float)Number(Args(w), 3)); break;
+				case "drag":
+					var d = Args(w);
+					Device.Drag(View(w), (float)Number(d, 2), (float)Number(d, 3), (float)Number(d, 4), (float)Number(d, 5));
+					break;
 				case "pinch": Device.Pinch(View(w), (float)Number(Args(w), 2), (float)Number(Args(w), 3), (float)Number(Args(w), 4)); break;
 				case "fix":
 					var f = Args(w);
 					Device.GiveFix(Number(f, 1), Number(f, 2), (float)Number(f, 3), (float)Number(f, 4));
+					break;
+				case "log":
+					lock (log)
+					{
+						Console.Write(log);
+						log.GetStringBuilder().Clear();
+					}
 					break;
 				case "back": Device.Back(); break;
 				case "wait":
@@ -95,7 +109,7 @@ namespace AndroidHost
 
 		static double Number(string[] w, int i) { return double.Parse(Arg(w, i), CultureInfo.InvariantCulture); }
 
-		/// <summary>The shown view on top (the top dialog, else the activity) with the id name of the command.</summary>
+		/// <summary>The shown view on top (the top dialog, else the activity) with the id name (or class name) of the command.</summary>
 		static View View(string[] w)
 		{
 			var name = Arg(w, 1);

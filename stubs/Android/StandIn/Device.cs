@@ -241,10 +241,17 @@ namespace Android.StandIn
 			}
 		}
 
-		/// <summary>The first shown view on top (dialog, else activity) whose id name is this (case ignored), or null.</summary>
+		/// <summary>
+		/// The first shown view on top (dialog, else activity) whose id name is this (case ignored), or else the shown view
+		/// with no id whose class is named so, "Class:N" for the N-th (from 0) of them; null if none.
+		/// </summary>
 		public static View Find(string idName)
 		{
-			return Run(() => Views(Screen).FirstOrDefault(v => string.Equals(IdName(v.Id), idName, StringComparison.OrdinalIgnoreCase)));
+			var name = idName.Split(':');
+			int n = name.Length > 1 ? int.Parse(name[1]) : 0;
+			return Run(() => Views(Screen).FirstOrDefault(v => string.Equals(IdName(v.Id), idName, StringComparison.OrdinalIgnoreCase))
+				?? Views(Screen).Where(v => IdName(v.Id) == null && string.Equals(v.GetType().Name, name[0], StringComparison.OrdinalIgnoreCase))
+					.ElementAtOrDefault(n));
 		}
 
 		/// <summary>The view and its shown descendants, depth first.</summary>
@@ -278,13 +285,17 @@ namespace Android.StandIn
 			WaitIdle();
 		}
 
-		/// <summary>Picks an item of a list (ItemClick) or of a spinner (ItemSelected).</summary>
+		/// <summary>Picks an item of a list (ItemClick) or of a spinner (ItemSelected), or slides a seek bar to the position.</summary>
 		public static void Pick(View view, int position)
 		{
+			if (!view.Enabled)
+				throw new InvalidOperationException("The view is disabled.");
 			Run(() =>
 			{
 				if (view is Spinner spinner)
 					spinner.SetSelection(position);
+				else if (view is SeekBar seekBar)
+					seekBar.Progress = position;
 				else
 				{
 					var list = (ListView)view;
