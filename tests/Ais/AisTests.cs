@@ -45,6 +45,14 @@ namespace Teldanor.Tests.Ais
 
             public void ServeConfig() { AisDevice.Program.ServeConfiguration(53001, Config, stop.Token); }
 
+            /// <summary>The sample served on the FT312D bridge's port, AIS on, the own ship shown.</summary>
+            public void ConnectBridge()
+            {
+                Serve(53000);
+                Connect(0, ft312d: true);
+                Assert.True(Until(() => Text("txtLat") != ""), Device.Describe());
+            }
+
             /// <summary>AIS switched on in the settings dialog: 127.0.0.1 at the port, or the FT312D bridge.</summary>
             public void Connect(int port, string range = "2", bool ft312d = false, bool vdo = true)
             {
@@ -155,13 +163,17 @@ namespace Teldanor.Tests.Ais
             Device.PickMenuItem("popupVoyageData");
         }
 
+        /// <summary>Waits until Reload has filled the dialog again: about 10 s, until the transponder is silent.</summary>
+        static bool Reloaded()
+        {
+            return Until(() => Device.Find("imgReload") != null, 30);
+        }
+
         [Fact]
-        public void VoyageDataIsSentAsTheChosenBrandWritesItAndReloadPollsTheTransponder()
+        public void VoyageDataIsSentAsTheChosenBrandWritesItAndReloadReadsItBack()
         {
             using var run = new AisRun();
-            run.Serve(53000);
-            run.Connect(0, ft312d: true);
-            Assert.True(Until(() => Text("txtLat") != ""), Device.Describe());
+            run.ConnectBridge();
 
             // Filled from the own ship's static data (VDO message 5).
             OpenVoyageDialog(run);
@@ -185,11 +197,40 @@ namespace Teldanor.Tests.Ais
                 "$CCVSD,79,2.60,0,VLISSINGEN,163000.00,14,7,0,0*49  checksum ok", "$PIWWIVD,0,0,0,2.60,0.00,0,0,0,0*5A  checksum ok",
                 "$PIWWSSD,02345678,8000,60.00,0.00,0,0,0*76  checksum ok" }, run.Config.ToString().Split(Environment.NewLine).Take(5));
 
-            // Reload: SAAB's queries go out and the form is filled again.
+            // Two fields changed, then Reload: SAAB's queries are answered with what was programmed.
             OpenVoyageDialog(run);
+            Device.Type(run.App.View<EditText>("txtCallSign"), "PA1111");
+            Device.Type(run.App.View<EditText>("txtENI"), "09999999");
             run.App.Tap("imgReload");
-            Assert.True(Until(() => run.Config.ToString().Contains("$PSTT,101,143") && Device.Find("imgReload") != null), run.Config.ToString());
+            Assert.True(Reloaded(), run.Config.ToString());
             Assert.Null(Device.Find("pgbLoadingData"));
+            Assert.Contains("$AIAIQ,SSD*", run.Config.ToString());
+            Assert.Contains("answer $AISSD,PD4567,ZEEAREND,,0,,0,0,GP*", run.Config.ToString());
+            Assert.Equal(new[] { "PD4567", "02345678" }, new[] { Text("txtCallSign"), Text("txtENI") });
+            Assert.Empty(Device.Errors);
+        }
+
+        [Fact]
+        public void ReloadLeavesTheFieldsOfAReplyThatCannotBeReadAsTheyWere()
+        {
+            using var run = new AisRun();
+            run.ConnectBridge();
+            run.ServeConfig();
+            // The transponder holds an SSD and the empty $PIWWSSD that SAAB's poll clears it with.
+            using (var client = new TcpClient("127.0.0.1", 53001))
+            {
+                client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes("$CCSSD,PA1111,NOORDSTER,,0,,0,0,GP*3A\r\n$PIWWSSD,,,,,,,*71\r\n"));
+                Assert.True(Until(() => run.Config.ToString().Contains("$PIWWSSD,,,,,,,*71")));
+            }
+
+            OpenVoyageDialog(run);
+            Device.Pick(run.App.View<Spinner>("spTransponder"), 5);
+            Device.Type(run.App.View<EditText>("txtENI"), "02345678");
+            run.App.Tap("imgReload");
+            Assert.True(Reloaded(), run.Config.ToString());
+            Assert.Contains("answer $PIWWSSD,,,,,,,*71", run.Config.ToString());
+            // The brand polled stays.
+            Assert.Equal(new[] { "PA1111", "NOORDSTER", "02345678", "SAAB" }, new[] { Text("txtCallSign"), Text("txtShipName"), Text("txtENI"), Device.Run(() => run.App.View<Spinner>("spTransponder").SelectedItem.ToString()) });
             Assert.Empty(Device.Errors);
         }
 

@@ -4,6 +4,7 @@ using Teldanor.AIS.Types;
 using Teldanor.Mobile.AIS;
 using Teldanor.MobileNav.AIS;
 using System;
+using System.Globalization;
 
 namespace Teldanor.MobileNav
 {
@@ -23,6 +24,7 @@ namespace Teldanor.MobileNav
         public AisTransponderManager AisTransponder;
         public TCIPComm tcpComm;
         private TransponderType transponderType;
+        private System.Threading.Thread reader;
 
         public AisTransponderComm(AisVoyage aisVoyage, string host = "localhost", int port = 53001)
         {
@@ -40,7 +42,10 @@ namespace Teldanor.MobileNav
             // Connect returns false on failure; then the owner finds tcpComm not connected. The
             // reader runs until the transponder is silent for about 10 seconds.
             if (tcpComm.Connect())
-                new System.Threading.Thread(tcpComm.ReceiveData) { IsBackground = true }.Start();
+            {
+                reader = new System.Threading.Thread(tcpComm.ReceiveData) { IsBackground = true };
+                reader.Start();
+            }
         }
         /// <summary>
         /// Maps the stored transponder name to its type. An unknown or null name falls back to
@@ -81,6 +86,28 @@ namespace Teldanor.MobileNav
             
             // Admin mode is set before the settings are filled in.
             AisTransponder.TransponderAdminMode = true;
+            SettingsFromVoyage();
+
+            try
+            {
+                // Failures are logged and reported only as false, so callers never see the
+                // exception.
+                AisTransponder.ProgramTransponder(true); // true=Active transponder
+                return true;
+            }
+            catch(Exception ex)
+            {
+                Log.Info("AisTransponderStringBuilder", ex.Message);
+
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Fills the transponder settings from the voyage.
+        /// </summary>
+        private void SettingsFromVoyage()
+        {
             AisTransponder.TransponderSettings.AirDraught = aisVoyage.AirDraught;
             AisTransponder.TransponderSettings.BlueSign = aisVoyage.StatusBlueSign;
             AisTransponder.TransponderSettings.CallSign = aisVoyage.CallSign;
@@ -114,20 +141,6 @@ namespace Teldanor.MobileNav
             AisTransponder.TransponderSettings.InternalAntennaFromStarboard = 0;
             Teldanor.AIS.Types.ReportingRate reportingRate;
             AisTransponder.TransponderSettings.ReportingRate = Enum.TryParse(aisVoyage.ReportingRate, out reportingRate) ? reportingRate : Teldanor.AIS.Types.ReportingRate.Normal;
-
-            try
-            {
-                // Failures are logged and reported only as false, so callers never see the
-                // exception.
-                AisTransponder.ProgramTransponder(true); // true=Active transponder
-                return true;
-            }
-            catch(Exception ex)
-            {
-                Log.Info("AisTransponderStringBuilder", ex.Message);
-
-                return false;
-            }
         }
 
         internal void PollForData()
@@ -135,28 +148,96 @@ namespace Teldanor.MobileNav
             // Re-initialises with the mapped type on every poll, so a changed Transponder name
             // takes effect.
             AisTransponder.InitTransponder(SetTransponderType(aisVoyage.Transponder));
+            // The replies are read over the voyage's own values, so a field nothing answers stays.
+            SettingsFromVoyage();
+            AisTransponder.TransponderSettingsRemote = AisTransponder.TransponderSettings;
             AisTransponder.PollTransponderData();
+        }
+
+        /// <summary>
+        /// Waits until the transponder has fallen silent (the reader ends about 10 seconds after the
+        /// last reply), takes its replies over and copies them into the voyage, the reverse of
+        /// SettingsFromVoyage.
+        /// </summary>
+        internal void PullData()
+        {
+            if (reader != null)
+                reader.Join();
+            AisTransponder.TransponderSettingsTakeOverRemote();
+            var settings = AisTransponder.TransponderSettings;
+            aisVoyage.AirDraught = settings.AirDraught;
+            aisVoyage.StatusBlueSign = settings.BlueSign;
+            aisVoyage.CallSign = settings.CallSign;
+            aisVoyage.MMSI = Convert.ToInt32(settings.MMSI);
+            aisVoyage.ShipTypeEri = settings.ShipTypeInland;
+            aisVoyage.ShipTypeImo = settings.ShipType;
+            aisVoyage.ShipName = settings.ShipName;
+            aisVoyage.Length = settings.ShipLength;
+            aisVoyage.Beam = settings.ShipBeam;
+            aisVoyage.Crew = settings.PersonsOnBoard.Crew;
+            aisVoyage.Passengers = settings.PersonsOnBoard.Passengers;
+            aisVoyage.SupportingPersonnel = settings.PersonsOnBoard.Staff;
+            aisVoyage.NavStat = settings.NavigationStatus;
+            aisVoyage.HazardousCargo = settings.HazardousCargo;
+            // A voyage without an ETA went out as the "not available" ETA, month 0.
+            aisVoyage.ETA = settings.ETA.Month == 0 ? null : settings.ETA;
+            aisVoyage.AssistingTugs = settings.AssistingTugs;
+            aisVoyage.ENI = settings.ERI;
+            aisVoyage.Destination = settings.Destination;
+            aisVoyage.Loaded = settings.Loaded;
+            aisVoyage.Draught = settings.Draught;
+            aisVoyage.ReportingRate = settings.ReportingRate.ToString();
         }
 
         void tcpComm_NmeaReceived(object sender, NmeaReceivedEventArgs args)
         {
-            Parse(args.NmeaSentence);
+            try
+            {
+                Parse(args.NmeaSentence);
+            }
+            catch (Exception ex)
+            {
+                // A reply that cannot be read leaves its fields as they were: Parse hands the
+                // remote settings over only once the whole reply is read.
+                Log.Info("AisTransponderStringBuilder", ex.Message);
+            }
         }
 
+        /// <summary>
+        /// Reads a reply's fields into the remote settings, the inverse of what the transponder
+        /// library writes for that sentence.
+        /// </summary>
         private void Parse(String p)
         {
 
             // The sentence name: "$PIWWSSD,..." gives "PIWWSSD".
             var line = p.Trim().TrimStart('$', '!').Split(',', '*')[0];
+            // f[1] is the first field after the name.
+            var f = p.Trim().Split('*')[0].Split(',');
+            var remote = new TransponderData();
+            remote.FromOther(AisTransponder.TransponderSettingsRemote);
 
             if (line == "PIWWSSD")
             {
+                remote.ERI = f[1];
+                remote.ShipTypeInland = Convert.ToInt32(f[2]);
+                remote.ShipLength = Convert.ToDouble(f[3], CultureInfo.InvariantCulture);
+                remote.ShipBeam = Convert.ToDouble(f[4], CultureInfo.InvariantCulture);
             }
             else if (line == "PIWWVSD")
             {
+                // The transponder library writes $PIWWVSD only with empty fields, to clear them:
+                // there is nothing to read.
             }           
             else if (line.EndsWith("VSD"))
             {
+                remote.ShipType = Convert.ToInt32(f[1]);
+                remote.Draught = Convert.ToDouble(f[2], CultureInfo.InvariantCulture);
+                // f[3], the persons on board, is the sum of the counts $PIWWIVD carries. Alphatron
+                // pads the destination with '@'.
+                remote.Destination = f[4].TrimEnd('@');
+                remote.ETA = new ETA(Convert.ToInt16(f[6]), Convert.ToInt16(f[7]), Convert.ToInt16(f[5].Substring(0, 2)), Convert.ToInt16(f[5].Substring(2, 2)));
+                remote.NavigationStatus = (Teldanor.AIS.Types.NavigationalStatus)Convert.ToByte(f[8]);
             }
             else if (line == "PNAUSCA")
             {
@@ -180,6 +261,23 @@ namespace Teldanor.MobileNav
             }
             else if (line.EndsWith("SSD"))
             {
+                remote.CallSign = f[1];
+                remote.ShipName = f[2];
+                // The antenna offsets: f[8] "AI" for the internal antenna, "GP" for the external.
+                if (f[8] == "AI")
+                {
+                    remote.InternalAntennaFromBow = Offset(f[3]);
+                    remote.InternalAntennaFromBack = Offset(f[4]);
+                    remote.InternalAntennaFromPortBeam = Offset(f[5]);
+                    remote.InternalAntennaFromStarboard = Offset(f[6]);
+                }
+                else
+                {
+                    remote.ExternalAntennaFromBow = Offset(f[3]);
+                    remote.ExternalAntennaFromBack = Offset(f[4]);
+                    remote.ExternalAntennaFromPortBeam = Offset(f[5]);
+                    remote.ExternalAntennaFromStarboard = Offset(f[6]);
+                }
             }
             else if (line == "PNAUDAC")
             {
@@ -187,13 +285,38 @@ namespace Teldanor.MobileNav
             }
             else if (line == "PIWWIVD")
             {
+                remote.ReportingRate = (Teldanor.AIS.Types.ReportingRate)Convert.ToInt32(f[1]);
+                remote.HazardousCargo = (Teldanor.AIS.Types.HazardousCargo)Convert.ToInt32(f[2]);
+                remote.Loaded = (LoadStatus)Convert.ToInt32(f[3]);
+                remote.Draught = Convert.ToDouble(f[4], CultureInfo.InvariantCulture);
+                remote.AirDraught = Convert.ToDouble(f[5], CultureInfo.InvariantCulture);
+                remote.AssistingTugs = Convert.ToInt16(f[6]);
+                remote.PersonsOnBoard.Crew = Convert.ToInt32(f[7]);
+                remote.PersonsOnBoard.Passengers = Convert.ToInt32(f[8]);
+                remote.PersonsOnBoard.Staff = Convert.ToInt32(f[9]);
             }
             else if (line.EndsWith("PSTT"))
             {
+                // SAAB writes $PSTT only as commands, which carry no settings: nothing to read.
             }
             else if (line == "PL3A")
             {
+                // L3 writes the MMSI as $PL3A,MMSI,<mmsi>.
+                if (f[1] == "MMSI")
+                {
+                    remote.MMSI = Convert.ToInt32(f[2]).ToString();
+                }
             }
+
+            AisTransponder.TransponderSettingsRemote = remote;
+        }
+
+        /// <summary>
+        /// An antenna offset of an SSD reply; an empty field is no offset.
+        /// </summary>
+        private static double? Offset(string field)
+        {
+            return field == "" ? (double?)null : Convert.ToDouble(field, CultureInfo.InvariantCulture);
         }
 
         private void SendDataToTransponder(String line)

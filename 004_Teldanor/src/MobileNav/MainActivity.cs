@@ -887,6 +887,8 @@ namespace Teldanor.MobileNav
 		void customAisVoyageSettingsDialog_LoadAisVoyageSettingsPressed (object sender, DialogAisVoyageArgs args)
 		{
 			savedAisVoyage = args.aisVoyage;
+			// The dialog is refilled from the voyage the replies are read into.
+			customAisVoyageSettingsDialog.aisVoyage = savedAisVoyage;
 			aisTransponderServiceBinder.GetAisTransponderService().AisVoyageData = savedAisVoyage;
 			aisTransponderServiceBinder.GetAisTransponderService().Update =  true;
 			aisTransponderServiceBinder.GetAisTransponderService().ReadFromTransponder();

@@ -95,8 +95,8 @@ namespace Teldanor.Mobile.AIS
 		}
 
 		/// <summary>
-		/// Polling runs on its own thread and raises EndService when done, and a later call replaces
-		/// the communicator the earlier thread still holds.
+		/// Polling runs on its own thread and raises EndService once the replies are read into the
+		/// voyage, and a later call replaces the communicator the earlier thread still holds.
 		/// </summary>
 		internal void ReadFromTransponder ()
 		{
@@ -107,6 +107,7 @@ namespace Teldanor.Mobile.AIS
 			var thread = new Thread(delegate()
 				{
 					this.aisTransponderComm.PollForData();
+					this.aisTransponderComm.PullData();
 					if (this.EndService != null)
 					{
 						this.EndService (this);
