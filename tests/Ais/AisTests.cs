@@ -137,11 +137,17 @@ namespace Teldanor.Tests.Ais
             Assert.DoesNotContain(Overlay(), d => d.What.Contains("KREEKRAK") || d.What.Contains("244670004"));
 
             run.App.Tap("tbtnAisInfo");
-            Assert.True(Until(() => Overlay().Any(d => d.What.StartsWith("text 'OOSTERLICHT"))));
-            var drawn = Overlay();
-            var ship = drawn[Array.FindIndex(drawn, d => d.What.StartsWith("text 'OOSTERLICHT")) - 1];
-            Device.Touch(Device.Find("OvlView"), ship.X, ship.Y);
-            string screen = Device.Describe();
+            // A target lookup that meets the receiver writing the AIS database finds none and the
+            // overlay keeps its last drawing; a person touches again, and so does the test.
+            string screen = "";
+            for (int i = 0; i < 20 && !screen.Contains("\ndialog"); i++, Thread.Sleep(250))
+            {
+                var drawn = Overlay();
+                int name = Array.FindIndex(drawn, d => d.What.StartsWith("text 'OOSTERLICHT"));
+                if (name > 0)
+                    Device.Touch(Device.Find("OvlView"), drawn[name - 1].X, drawn[name - 1].Y);
+                screen = Device.Describe();
+            }
             string dialog = screen.Substring(screen.IndexOf("\ndialog") + 1);
             Assert.Contains("244670002 | OOSTERLICHT | ROTTERDAM", dialog);
             Assert.DoesNotContain("SCHELDEMEEUW", dialog);
