@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Android.StandIn;
@@ -38,7 +37,7 @@ namespace Teldanor.Tests.Ais
 
             public int Serve(int port = 0)
             {
-                port = port == 0 ? FreePort() : port;
+                port = port == 0 ? Loopback.FreePort() : port;
                 AisDevice.Program.ServeSentences(port, Sample, 500, TextWriter.Null, stop.Token);
                 return port;
             }
@@ -73,15 +72,6 @@ namespace Teldanor.Tests.Ais
                 lock (Device.Toasts) Device.Toasts.Clear();
                 Device.Describe();
             }
-        }
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static bool Until(Func<bool> done, int seconds = 15)
@@ -245,7 +235,7 @@ namespace Teldanor.Tests.Ais
         {
             using var run = new AisRun();
             // A range that is no number gives the default.
-            run.Connect(FreePort(), range: "2 km");
+            run.Connect(Loopback.FreePort(), range: "2 km");
             Assert.True(Until(() => Toast("No Connection with AIS Host!!!")), Device.Describe());
             Device.WaitIdle();
             Thread.Sleep(1500);

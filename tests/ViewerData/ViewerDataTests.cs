@@ -1,9 +1,9 @@
 using System;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using ParseViewerData;
+using Teldanor.Tests.App;
 using Xunit;
 
 namespace Teldanor.Tests.ViewerData
@@ -14,15 +14,6 @@ namespace Teldanor.Tests.ViewerData
             + "<Scale>25000</Scale><Rotation>12.5</Rotation></ChartInfo><ShipInfo><MMSI>205123456</MMSI><Name>TEST SHIP</Name>"
             + "<Latitude>51.5012</Latitude><Longitude>4.1034</Longitude><COG>45.5</COG></ShipInfo>"
             + "<Charts><string>chart_a.png</string><string>chart_b.png</string></Charts></Viewer>";
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
 
         /// <summary>Serves the snapshot at Info/480/800 and 404 elsewhere.</summary>
         static HttpListener Serve(int port)
@@ -48,7 +39,7 @@ namespace Teldanor.Tests.ViewerData
         [Fact]
         public void FetchesSnapshotFromAddressAndReportsTimeout()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             using var listener = Serve(port);
             var parser = new global::ParseViewerData.ParseViewerData { ViewerAddress = "127.0.0.1:" + port };
             var data = parser.GetViewerData(480, 800);
@@ -75,7 +66,7 @@ namespace Teldanor.Tests.ViewerData
             receiver.ViewerAddress = "http://127.0.0.1:" + port;
             receiver.SetScreenDimension(480, 800);
             Assert.Equal((1, 0), (received, timeouts));
-            receiver.ViewerAddress = "127.0.0.1:" + FreePort();
+            receiver.ViewerAddress = "127.0.0.1:" + Loopback.FreePort();
             receiver.SetScreenDimension(480, 800);
             Assert.Equal((1, 1), (received, timeouts));
         }
