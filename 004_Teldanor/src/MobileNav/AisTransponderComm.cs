@@ -229,7 +229,7 @@ namespace Teldanor.MobileNav
                 // The transponder library writes $PIWWVSD only with empty fields, to clear them:
                 // there is nothing to read.
             }           
-            else if (line.EndsWith("VSD"))
+            else if (line.Substring(line.Length - 3) == "VSD")
             {
                 remote.ShipType = Convert.ToInt32(f[1]);
                 remote.Draught = Convert.ToDouble(f[2], CultureInfo.InvariantCulture);
@@ -259,7 +259,7 @@ namespace Teldanor.MobileNav
             {
                 //Ignore this line.
             }
-            else if (line.EndsWith("SSD"))
+            else if (line.Substring(line.Length - 3) == "SSD")
             {
                 remote.CallSign = f[1];
                 remote.ShipName = f[2];
@@ -295,9 +295,8 @@ namespace Teldanor.MobileNav
                 remote.PersonsOnBoard.Passengers = Convert.ToInt32(f[8]);
                 remote.PersonsOnBoard.Staff = Convert.ToInt32(f[9]);
             }
-            else if (line.EndsWith("PSTT"))
+            else if (line.Substring(line.Length - 3) == "PSTT")
             {
-                // SAAB writes $PSTT only as commands, which carry no settings: nothing to read.
             }
             else if (line == "PL3A")
             {
