@@ -66,9 +66,12 @@ namespace Teldanor.Tests.Nmea
             Assert.Equal(AisTypeOfElectronicPositionFixingDevice.GPS, m.PositionFixingDevice);
             Assert.Equal(AisDTEFlag.Available, m.Dte);
 
-            // Part 2 of 3 lost: parts 1 and 3 give no message.
+            // Part 2 of 3 lost: parts 1 and 3 give no message, as VDM or VDO.
             Assert.Null(parser.ParseVDM(Type5[0]));
             Assert.Null(parser.ParseVDM(Type5[2]));
+            var vdo = new AISParser();
+            Assert.Null(vdo.ParseVDO("!AIVDO,3,1,5,A,53`l7@02;=`10C7;?@0pu8@h,0*1E"));
+            Assert.Null(vdo.ParseVDO("!AIVDO,3,3,5,A,N6DSm51DQ0C@00000000000,2*03"));
 
             // The last part's fill bits count: message 26's communication state is the last 20
             // bits before them.
@@ -78,6 +81,11 @@ namespace Teldanor.Tests.Nmea
             Assert.Equal(14, m26.BinaryDataSlot1.Length);
             Assert.Equal(new byte[] { 0xAB, 0xCD, 0 }, m26.BinaryDataSlot1.Take(3));
             Assert.Null(m26.BinaryDataSlot2);
+            // A second slot is the 224 bits after the first.
+            m26 = Vdm<AisMessage_26>(parser, "!AIVDM,1,1,,A,J02E342ck@000000000000000B=000000000000008<3T,2*78");
+            Assert.Equal(28, m26.BinaryDataSlot2.Length);
+            Assert.Equal(new byte[] { 0x12, 0x34, 0 }, m26.BinaryDataSlot2.Take(3));
+            Assert.Null(m26.BinaryDataSlot3);
         }
 
         [Fact]
