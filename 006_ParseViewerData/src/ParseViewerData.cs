@@ -24,8 +24,7 @@ namespace ParseViewerData
         public ViewerData GetViewerData(int width, int height)
         {
             ViewerData viewerdata = new ViewerData();
-            // Room for three chart names only; a fourth Charts child throws, and the catch turns
-            // that into WrongAddress.
+            // Room for at least three chart names; a reply with more gets room for each below.
             viewerdata.Charts = new string[3];
             try
             {
@@ -128,7 +127,8 @@ namespace ParseViewerData
                             break;
                     }
                 }
-                // Chart names are stored in document order, up to three.
+                // Chart names are stored in document order, all of them.
+                viewerdata.Charts = new string[Math.Max(3, stockElements.Elements().Count())];
                 int i = 0;
                 foreach (XElement el in stockElements.Elements())
                 {
@@ -145,8 +145,7 @@ namespace ParseViewerData
         }
 
         /// <summary>
-        /// Returns every chart name from ViewerAddress without the three-entry limit; exceptions
-        /// are not caught.
+        /// Returns every chart name from ViewerAddress as a list; exceptions are not caught.
         /// </summary>
         public List<string> GetImage(int width, int height)
         {

@@ -48,17 +48,20 @@ namespace ParseViewerData
 
         public void SetScreenDimension(int width, int height)
         {
-            // The timer is stopped so a poll for the old size does not run while this one fetches
-            // for the new size.
+            // The timer is stopped, and a poll already running is waited for, so a poll for the old
+            // size does not run while this one fetches for the new size.
             _timer.Stop();
-            _width = width;
-            _height = height;
-            GetViewerData();
+            lock (_parseViewerData)
+            {
+                _width = width;
+                _height = height;
+                GetViewerData();
+            }
             _timer.Start();
         }
         void _timer_Elapsed(object sender, EventArgs e)
         {
-            GetViewerData();
+            lock (_parseViewerData) GetViewerData();
 
         }
 

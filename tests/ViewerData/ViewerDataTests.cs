@@ -16,7 +16,7 @@ namespace Teldanor.Tests.ViewerData
             + "<Charts><string>chart_a.png</string><string>chart_b.png</string></Charts></Viewer>";
 
         /// <summary>Serves the snapshot at Info/480/800 and 404 elsewhere.</summary>
-        static HttpListener Serve(int port)
+        static HttpListener Serve(int port, string snapshot = Snapshot)
         {
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -27,7 +27,7 @@ namespace Teldanor.Tests.ViewerData
                 {
                     HttpListenerContext ctx;
                     try { ctx = listener.GetContext(); } catch { return; }
-                    byte[] body = Encoding.UTF8.GetBytes(Snapshot);
+                    byte[] body = Encoding.UTF8.GetBytes(snapshot);
                     if (ctx.Request.Url.AbsolutePath == "/Info/480/800") ctx.Response.OutputStream.Write(body, 0, body.Length);
                     else ctx.Response.StatusCode = 404;
                     ctx.Response.Close();
@@ -69,6 +69,16 @@ namespace Teldanor.Tests.ViewerData
             receiver.ViewerAddress = "127.0.0.1:" + Loopback.FreePort();
             receiver.SetScreenDimension(480, 800);
             Assert.Equal((1, 1), (received, timeouts));
+        }
+
+        [Fact]
+        public void KeepsEveryChartNameOfAReply()
+        {
+            int port = Loopback.FreePort();
+            using var listener = Serve(port, Snapshot.Replace("</Charts>", "<string>chart_c.png</string><string>chart_d.png</string></Charts>"));
+            var data = new global::ParseViewerData.ParseViewerData { ViewerAddress = "127.0.0.1:" + port }.GetViewerData(480, 800);
+            Assert.Equal(Status.Succes, data.Status);
+            Assert.Equal(new[] { "chart_a.png", "chart_b.png", "chart_c.png", "chart_d.png" }, data.Charts);
         }
 
         [Fact]
