@@ -193,12 +193,6 @@ namespace Teldanor.Ecdis.Primitives
                     compRes = _scale.CompareTo(pos._scale);
                     if (compRes == 0) { 
                         compRes = _range.CompareTo(pos._range);
-                        if (compRes == 0)
-                        {
-                            // When every field matches, the result is 0 only for range-based
-                            // positions (range not zero). Scale-based ones return 1.
-                            compRes = (_range != 0) ? 0 : 1;
-                        }
                     }}}}
                 return compRes;
 

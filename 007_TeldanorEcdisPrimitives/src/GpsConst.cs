@@ -191,9 +191,10 @@ namespace Teldanor.Ecdis.Primitives
                     double y = Math.Sin(lon) * Math.Cos(lat2Radian);
                     double x = Math.Cos(lat1Radian) * Math.Sin(lat2Radian) - Math.Sin(lat1Radian) * Math.Cos(lat2Radian) * Math.Cos(lon);
                     startBearing = (Math.Atan2(y, x) * 180.0 / Math.PI + 360.0) % 360.0;
-                    // This is the start bearing turned by 180 degrees, kept in [0, 360). A start
-                    // of 90 gives 270.
-                    endBearing = (Math.Atan2(y, x) * 180.0 / Math.PI + 180.0) % 360.0;
+                    // The heading on arrival: the bearing from the end back to the start, turned by
+                    // 180 degrees, kept in [0, 360). Due east along the equator gives 90.
+                    endBearing = (Math.Atan2(-Math.Sin(lon) * Math.Cos(lat1Radian), Math.Cos(lat2Radian) * Math.Sin(lat1Radian) -
+                                  Math.Sin(lat2Radian) * Math.Cos(lat1Radian) * Math.Cos(lon)) * 180.0 / Math.PI + 180.0) % 360.0;
                     success = true;
                 }
                 catch (Exception)

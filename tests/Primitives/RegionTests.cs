@@ -37,6 +37,7 @@ namespace Teldanor.Tests.Primitives
             Assert.True(new ChartSize(1, 1, 1, 1, 1, 1).CompareTo(new ChartSize(1, 1, 1, 1, 1, 2)) < 0);
             Assert.Equal(0, new ChartSize(1, 2, 3, 4, 5, 6).CompareTo(new ChartSize(1, 2, 3, 4, 5, 6)));
             Assert.Throws<ArgumentException>(() => new ChartSize().CompareTo("x"));
+            Assert.Equal(0, new ChartPosition(51.5, 4.1, 0, 25000).CompareTo(new ChartPosition(51.5, 4.1, 0, 25000)));
 
             Assert.False(AisConst.ValidLon(AisConst.LonNotDefined));
             Assert.False(AisConst.ValidCOG(AisConst.COGNotDefined));
