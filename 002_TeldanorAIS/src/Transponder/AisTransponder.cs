@@ -395,7 +395,7 @@ namespace Teldanor.AIS.Transponder
                 nmeaString += (("*" + String.Format("{0:X2}", checkSum) + "\r\n"));
             }
             // Send string up
-            WriteNmeaHandler(nmeaString);
+            WriteNmeaHandler?.Invoke(nmeaString);
         }
 
         /// <summary>

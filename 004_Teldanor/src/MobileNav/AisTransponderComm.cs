@@ -229,7 +229,7 @@ namespace Teldanor.MobileNav
                 // The transponder library writes $PIWWVSD only with empty fields, to clear them:
                 // there is nothing to read.
             }           
-            else if (line.Substring(line.Length - 3) == "VSD")
+            else if (line.EndsWith("VSD"))
             {
                 remote.ShipType = Convert.ToInt32(f[1]);
                 remote.Draught = Convert.ToDouble(f[2], CultureInfo.InvariantCulture);
@@ -259,7 +259,7 @@ namespace Teldanor.MobileNav
             {
                 //Ignore this line.
             }
-            else if (line.Substring(line.Length - 3) == "SSD")
+            else if (line.EndsWith("SSD"))
             {
                 remote.CallSign = f[1];
                 remote.ShipName = f[2];
@@ -295,7 +295,7 @@ namespace Teldanor.MobileNav
                 remote.PersonsOnBoard.Passengers = Convert.ToInt32(f[8]);
                 remote.PersonsOnBoard.Staff = Convert.ToInt32(f[9]);
             }
-            else if (line.Substring(line.Length - 3) == "PSTT")
+            else if (line.EndsWith("PSTT"))
             {
             }
             else if (line == "PL3A")
