@@ -791,11 +791,11 @@ namespace ChartDll.Mobile
             }
             //check new
             double CogToUse = -999;
-            // In non-free modes originalCog is cast to double, so a null course throws here. The
+            // In non-free modes originalCog is used; a null course stays -999, no course. The
             // value -999 is passed through as-is.
             if (displayState != ChartDisplayState.Free)
             {
-                CogToUse = (double)originalCog;
+                CogToUse = originalCog ?? CogToUse;
             }
             ChartItem foundItem = FindChartItem(Lat, Lon, scale, CogToUse);
             if (foundItem == null)

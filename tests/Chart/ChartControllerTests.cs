@@ -41,6 +41,10 @@ namespace Teldanor.Tests.Chart
             var moved = new LatLonPoint(51.5005, 4.1005);
             Assert.Equal(ChartResult.SameChart, c.GetChartsLatLon(moved, moved, ChartDisplayState.BackToNormal, 0, 45, false, 0).State);
             Assert.Equal((53.0, 714.0), (book.RelativeOffsetX, book.RelativeOffsetY));
+            // North-up asked for without a course is planned as with course -999, no course.
+            var noCourse = c.GetChartsLatLon(P, P, ChartDisplayState.BackToNormal, 0, null, true, 0);
+            book = c.GetChartsLatLon(P, P, ChartDisplayState.BackToNormal, 0, -999, true, 0);
+            Assert.Equal((book.ChartOffsetX, book.ChartOffsetY, book.Images[0, 0]), (noCourse.ChartOffsetX, noCourse.ChartOffsetY, noCourse.Images[0, 0]));
 
             book = c.GetChartsLatLon(P, P, ChartDisplayState.CourseUp, 0, 90, true, 0);
             Assert.Equal((8, 8), (book.Images.GetLength(0), book.Images.GetLength(1)));
