@@ -25,8 +25,8 @@ namespace Mobile.ChartRegionsDB
 				var mapString = Path + "/MiniRegions.xml";
 				if (File.Exists(mapString))
 				{
-					_headRegions.DropTable();
-					SaveMiniRegionXmlToDb(mapString);
+					// A file that cannot be read rolls the table back, so the regions stored before stay.
+					_headRegions.Db.RunInTransaction(() => { _headRegions.DropTable(); SaveMiniRegionXmlToDb(mapString); });
 					File.Delete(mapString);
 				}
 			}
@@ -188,9 +188,10 @@ namespace Mobile.ChartRegionsDB
 			}
 			var path = _region.GetRegionFolder();
 
+			DBChartRegions _dbChartRegions = null;
 			try
 			{
-				var _dbChartRegions = new DBChartRegions(Path + "/charts/" + path + "/DB/", scale);
+				_dbChartRegions = new DBChartRegions(Path + "/charts/" + path + "/DB/", scale);
 				// A scale database that still needs its data is treated as having no chart.
 				if (_dbChartRegions.NeedInsert)
 				{
@@ -201,11 +202,11 @@ namespace Mobile.ChartRegionsDB
 
 				return new ChartRegionResult { ChartBlock = chartBlock, XIndex = _region.Xindex, YIndex = _region.Yindex };
 			}
-			catch (Exception ex)
+			finally
 			{
-				
+				// The connection serves this lookup alone; an error reaches the caller.
+				_dbChartRegions?.Db.Close();
 			}
-			return null;
 		}
 
 		public void InsertRegionXmls(List<string> regionsFolder, string packageName)
@@ -228,8 +229,14 @@ namespace Mobile.ChartRegionsDB
 
 				// The package name is passed where the region name is expected, so each block
 				// records the package that supplied it.
-				SaveRegionXmlToDb(_dbChartRegions, packageName, Path + "/charts/" + regionName + "/regions/"+scale+"_ChartRegions.xml", scale);
-				_dbChartRegions.Db.Close();
+				try
+				{
+					SaveRegionXmlToDb(_dbChartRegions, packageName, Path + "/charts/" + regionName + "/regions/"+scale+"_ChartRegions.xml", scale);
+				}
+				finally
+				{
+					_dbChartRegions.Db.Close();
+				}
 		}
 
 		public void SaveMiniRegionXmlToDb(string path)
@@ -314,6 +321,7 @@ namespace Mobile.ChartRegionsDB
 					// Collects the updated block entries from every scale of every listed head
 					// region.
 					updatedChartBlocks.AddRange(dbChartRegions.RemoveRegion(regionId, scale, headRegion));
+					dbChartRegions.Db.Close();
 				}
 			}
 

@@ -9,6 +9,10 @@ namespace Teldanor.Tests.Chart
     [Collection("Chart")]
     public class ChartRegionsTests
     {
+        // Files under the sample's charts folder that the process holds open, as Linux lists them.
+        static int OpenChartFiles(ChartSample s) => !Directory.Exists("/proc/self/fd") ? 0 :
+            new DirectoryInfo("/proc/self/fd").GetFileSystemInfos().Count(f => (f.LinkTarget ?? "").StartsWith(s.Root + "charts/"));
+
         [Fact]
         public void ImportsHeadRegionIndex()
         {
@@ -17,6 +21,10 @@ namespace Teldanor.Tests.Chart
             var row = new DBHeadRegions(sample.Root).Db.Table<HeadRegion>().Single();
             Assert.Equal((1, 52.0, 51.0, 5.0, 3.0, 7, 12), (row.Id, row.LatNorth, row.LatSouth, row.LonEast, row.LonWest, row.Xindex, row.Yindex));
             Assert.False(File.Exists(sample.Root + "MiniRegions.xml"));
+            // A mini region file cut short keeps the regions read before.
+            File.WriteAllText(sample.Root + "MiniRegions.xml", "<MiniRegions><MiniRegion><LatNorth>52.0");
+            new ChartRegionsController { Path = sample.Root }.OpenDb();
+            Assert.Equal(7, new DBHeadRegions(sample.Root).Db.Table<HeadRegion>().Single().Xindex);
 
             // S7: a root that never had MiniRegions.xml gives no chart instead of a missing table.
             using var fresh = new ChartSample(false);
@@ -45,6 +53,8 @@ namespace Teldanor.Tests.Chart
             Assert.Equal("block_1", result.ChartBlock.FileName);
             Assert.Equal(ChartSample.Head, result.GetPath());
             Assert.Null(regions.GetChartBlock(10, 10, 0, new ChartSelectorCondition(-999)));
+            // Each lookup closes the scale database it opened.
+            Assert.Equal(0, OpenChartFiles(sample));
         }
 
         [Fact]
@@ -73,6 +83,7 @@ namespace Teldanor.Tests.Chart
             Assert.Equal(202, names.Count);
             Assert.Contains(ChartSample.Head + "/regions/0_block_2.xml", names);
             Assert.Contains(ChartSample.Head + "/charts/509/10/0_00000005090000001009.jpg", names);
+            Assert.Equal(0, OpenChartFiles(sample));
             // S9: block_3 belongs to r10 only and stays.
             var left = new DBChartRegions(sample.Root + "charts/" + ChartSample.Head + "/DB/", 0).Db.Table<ChartBlock>().Single();
             Assert.Equal("block_3", left.FileName);
