@@ -189,9 +189,6 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
          }
 
 
-         // Always disables the update button, after every earlier enable and disable.
-         btnUpdateRegion.Enabled = false;
-
          return item;
 
 
