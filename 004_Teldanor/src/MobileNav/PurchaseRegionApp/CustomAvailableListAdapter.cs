@@ -205,8 +205,8 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
          List<int> images = new List<int> { Resource.Drawable.eusrc, Resource.Drawable.baltic_sea, Resource.Drawable.us_gulf_w, Resource.Drawable.us_east_coast, Resource.Drawable.us_gulf_e, Resource.Drawable.florida_keys, Resource.Drawable.us_west_coast,
             Resource.Drawable.mediterranean_e, Resource.Drawable.puerto_rico, Resource.Drawable.charleston, Resource.Drawable.miami, Resource.Drawable.namerica, Resource.Drawable.ny, Resource.Drawable.hawaii, Resource.Drawable.sf}; 
          Random rnd = new Random();
-         // Next(1, 15) yields 1 to 14, so the first image in the list is never chosen.
-         int randomNumber = rnd.Next(1, 15);
+         // Next(0, 15) yields 0 to 14, so any of the 15 images can be chosen.
+         int randomNumber = rnd.Next(0, 15);
          return images[randomNumber];
       }
 
