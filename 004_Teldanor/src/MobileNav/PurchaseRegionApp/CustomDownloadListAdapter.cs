@@ -222,8 +222,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
             return title;
         }
         /// <summary>
-        /// This version draws an index from 0 to 13, so bg_new can be picked but list_icon_14 never
-        /// is.
+        /// This version draws an index from 0 to 14, so bg_new and list_icon_14 can both be picked.
         /// </summary>
         public int GetRandomListImage()
         {
@@ -250,7 +249,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
 
 
             System.Random random = new System.Random();
-            int index = random.Next(0, 14); // creates a number between 0 and 13
+            int index = random.Next(0, 15); // creates a number between 0 and 14
 
             return list[index];
 
