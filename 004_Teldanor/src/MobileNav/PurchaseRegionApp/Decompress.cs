@@ -52,8 +52,9 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
                     else
                     {
 
-                        // Assumes the parent folder already exists; a file entry listed before its
-                        // folder entry makes this throw.
+                        // The parent folder is made first: a file entry may come before its folder
+                        // entry, or with no folder entry at all.
+                        _dirChecker(ze.Name.Substring(0, ze.Name.LastIndexOf('/') + 1));
                         FileOutputStream fout = new FileOutputStream(_entryPath(ze.Name));
                         byte[] buffer = new byte[1024*4];
                         int len;
@@ -70,8 +71,8 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
 
                 }
                
-                zin.Dispose();
                 zin.Close();
+                zin.Dispose();
 
                 result.success = true;
 
@@ -128,6 +129,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
                     else
                     {
 
+                        _dirChecker(ze.Name.Substring(0, ze.Name.LastIndexOf('/') + 1));
                         FileOutputStream fout = new FileOutputStream(_entryPath(ze.Name));
                         byte[] buffer = new byte[1024*4];
                         int len;
