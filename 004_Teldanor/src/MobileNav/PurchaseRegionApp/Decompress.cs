@@ -33,6 +33,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
         /// </summary>
         public async Task<UnzipDirResult> unzip(Stream strm){
             UnzipDirResult result = new UnzipDirResult();
+            FileOutputStream fout = null;
 
             try
             {
@@ -55,7 +56,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
                         // The parent folder is made first: a file entry may come before its folder
                         // entry, or with no folder entry at all.
                         _dirChecker(ze.Name.Substring(0, ze.Name.LastIndexOf('/') + 1));
-                        FileOutputStream fout = new FileOutputStream(_entryPath(ze.Name));
+                        fout = new FileOutputStream(_entryPath(ze.Name));
                         byte[] buffer = new byte[1024*4];
                         int len;
                         while ((len = zin.Read(buffer)) != -1)
@@ -82,6 +83,11 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
             catch (Exception e)
             {
                 result.success = false;
+                // Closes the file of the entry being copied; closing a closed one does nothing.
+                if (fout != null)
+                {
+                    fout.Close();
+                }
 
                 return result;
             }
@@ -96,10 +102,11 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
         public async Task<UnzipDirResult> unzip()
         {
             UnzipDirResult result = new UnzipDirResult();
+            FileOutputStream fout = null;
 
             try
             {
-                FileStream fin = System.IO.File.OpenRead(_zipFile);
+                using FileStream fin = System.IO.File.OpenRead(_zipFile);
               
                 ZipInputStream zin = new ZipInputStream(fin);
                 ZipEntry ze = null;
@@ -130,7 +137,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
                     {
 
                         _dirChecker(ze.Name.Substring(0, ze.Name.LastIndexOf('/') + 1));
-                        FileOutputStream fout = new FileOutputStream(_entryPath(ze.Name));
+                        fout = new FileOutputStream(_entryPath(ze.Name));
                         byte[] buffer = new byte[1024*4];
                         int len;
                         while ((len = zin.Read(buffer)) != -1)
@@ -153,6 +160,11 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
             catch (Exception e)
             {
                 result.success = false;
+                // Closes the file of the entry being copied; closing a closed one does nothing.
+                if (fout != null)
+                {
+                    fout.Close();
+                }
 
                 return result;
             }
