@@ -76,6 +76,23 @@ namespace Teldanor.Tests.Main
         }
 
         [Fact]
+        public void DataUnpackedAgainAfterAFailedUnpack()
+        {
+            using var app = new AppRun(start: false);
+            // A file where a chart folder goes makes the unpack fail partway.
+            string blocked = app.Data + "charts/0012_0007";
+            Directory.CreateDirectory(app.Data + "charts");
+            File.WriteAllText(blocked, "");
+            app.Start();
+            Assert.IsType<MainActivity>(Device.CurrentActivity);
+            Device.Stop();
+            File.Delete(blocked);
+            app.Start();
+            Assert.True(File.Exists(blocked + "/charts/503/10/0_00000005030000001004.jpg"));
+            Assert.True(File.Exists(app.Data + "Db/objects.db"));
+        }
+
+        [Fact]
         public void FixShowsPositionAndChartWithShip()
         {
             using var app = new AppRun();

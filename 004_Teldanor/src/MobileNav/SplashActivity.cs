@@ -30,7 +30,9 @@ namespace Teldanor.MobileNav
 				// The bundled archive unpacks into the root folder plus a trailing slash.
 				Stream sr = this.Assets.Open("App_Data.zip");
 
-				unZipper.unzip(sr);
+				// The info file is unpacked first: after a failed unpack it goes, so the next start unpacks again.
+				if (unZipper.unzip(sr).Result.success == false)
+					File.Delete(pathToNewFolder + "App_Info.ini");
 			}
 	
 			this.StartActivity(typeof(MainActivity));
