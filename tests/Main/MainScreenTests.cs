@@ -249,6 +249,23 @@ namespace Teldanor.Tests.Main
         }
 
         [Fact]
+        public void RetriesOfFailedRedrawsEnd()
+        {
+            using var app = new AppRun();
+            // A chart tile that cannot be read fails every redraw, and each failure is retried.
+            File.Delete(app.Data + "charts/defaults/default1.jpg");
+            Device.GiveFix(51.5, 4.1, 5, 45);
+            app.Tap("tbtnZoomOut");
+            app.Tap("tbtnZoomIn");
+            Func<int> failed = () => { lock (Device.Toasts) return Device.Toasts.Count(t => t.Contains("RedrawChart")); };
+            System.Threading.Thread.Sleep(3000);
+            int count = failed();
+            Assert.True(count > 0);
+            System.Threading.Thread.Sleep(1500);
+            Assert.Equal(count, failed());
+        }
+
+        [Fact]
         public void GoogleMapFromChartModeWithoutCentre()
         {
             using var app = new AppRun();

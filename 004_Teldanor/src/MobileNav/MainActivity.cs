@@ -1396,6 +1396,8 @@ namespace Teldanor.MobileNav
 				}
 				if (tempRouteBitmap != null){
 					tempRouteBitmap.Dispose();
+					// The retry makes a new bitmap.
+					tempRouteBitmap = null;
 				}
 				System.GC.Collect();
 				System.GC.WaitForPendingFinalizers();
@@ -1608,6 +1610,7 @@ namespace Teldanor.MobileNav
 													t.Elapsed += delegate {
 														t_Elapsed (posShip, posChart, showShip, openDialogOnNoCharts, force, retry);
 													};
+													t.AutoReset = false;
 													t.Enabled = true;
 													t.Start ();
 												}
@@ -1623,6 +1626,7 @@ namespace Teldanor.MobileNav
 												t.Elapsed += delegate {
 													t_Elapsed (posShip, posChart, showShip, openDialogOnNoCharts, force, retry);
 												};
+												t.AutoReset = false;
 												t.Enabled = true;
 												t.Start ();
 											}
@@ -1649,6 +1653,7 @@ namespace Teldanor.MobileNav
 											t.Elapsed += delegate {
 												t_Elapsed (posShip, posChart, showShip, openDialogOnNoCharts, force, retry);
 											};
+											t.AutoReset = false;
 											t.Enabled = true;
 											t.Start ();
 										}
@@ -1659,6 +1664,7 @@ namespace Teldanor.MobileNav
 										t_Elapsed (posShip, posChart, showShip, openDialogOnNoCharts, force, retry);
 									};
 
+									t.AutoReset = false;
 									t.Enabled = true;
 									t.Start ();
 								}
@@ -1734,8 +1740,9 @@ namespace Teldanor.MobileNav
 			}
 		}
 		/// <summary>
-		/// Called on a timer thread. It stops the shared timer, asks for garbage collection to free
-		/// bitmap memory, and then retries with retry+1.
+		/// Called on a timer thread, once for each retry timer (they do not repeat). It stops the
+		/// shared timer, asks for garbage collection to free bitmap memory, and then retries with
+		/// retry+1.
 		/// </summary>
 		void t_Elapsed(Positie posShip, Positie posChart, bool showShip, bool openDialogOnNoCharts, bool force, int retry)
 		{
