@@ -244,5 +244,22 @@ namespace Teldanor.Tests.Ais
             Assert.False(Device.Run(() => Android.App.Application.Context.GetSharedPreferences("MyAisAppSettings", Android.Content.FileCreationMode.Private).GetBoolean("aisActive", true)));
             Assert.Empty(Device.Errors);
         }
+
+        [Fact]
+        public void SavingTheSettingsAgainWhileOnBindsTheTransponderServiceAgain()
+        {
+            using var run = new AisRun();
+            var log = new StringWriter();
+            Device.Log = log;
+            run.Connect(run.Serve());
+            Assert.True(Until(() => Text("txtLat") != ""), Device.Describe());
+            // Saved again while on: AIS restarts, and with it the transponder service it stops.
+            run.App.Tap("tbtnAIS");
+            run.App.Tap("btnSaveAisSettings");
+            string[] transponder;
+            lock (log) transponder = log.ToString().Split(Environment.NewLine).Where(l => l.StartsWith("D/AisTransponderService:")).ToArray();
+            Assert.Equal("D/AisTransponderService: AisTransponderService started", transponder.Last());
+            Assert.Empty(Device.Errors);
+        }
     }
 }

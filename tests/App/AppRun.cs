@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Android.StandIn;
 using Android.Views;
 using Teldanor.MobileNav;
@@ -15,7 +16,8 @@ namespace Teldanor.Tests.App
     }
 
     /// <summary>
-    /// The app started from its launcher on a fresh device folder, as a person starts it; ended on Dispose.
+    /// The app started from its launcher on a fresh device folder, as a person starts it; ended on
+    /// Dispose, which also ends the device's log.
     /// </summary>
     sealed class AppRun : IDisposable
     {
@@ -43,6 +45,7 @@ namespace Teldanor.Tests.App
         public void Dispose()
         {
             Device.Stop();
+            Device.Log = TextWriter.Null;
             Device.Folder = oldFolder;
             Folder.Dispose();
         }

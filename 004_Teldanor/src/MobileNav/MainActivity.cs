@@ -3074,9 +3074,11 @@ namespace Teldanor.MobileNav
 				if (aisService == null) {
 					this.StartAisService ();
 				} else {
-					// Restarting an existing service picks up a changed host, port or range.
+					// Restarting an existing service picks up a changed host, port or range. The
+					// stop also unbinds the transponder service, so it is bound again.
 					StopAisService ();
 					this.StartAisService ();
+					this.StartAisTransponderService ();
 				}
 				TurnOnAis ();
 			} else {

@@ -176,15 +176,18 @@ namespace Teldanor.Mobile.AIS
             // Sticky asks Android to restart the service after it is killed.
             return StartCommandResult.Sticky;
         }
+        private Thread th;
         /// <summary>
-        /// Starts a new reader thread on each call, and each thread runs until doStuffFlag is
-        /// cleared.
+        /// Starts the reader thread, which runs until doStuffFlag is cleared. A reader still
+        /// running is kept and takes the settings at its next connect: one thread uses the receiver.
         /// </summary>
         public void DoStuff()
         {
             receiver.Range = range;
             doStuffFlag = true;
-            Thread th = new Thread(() =>
+            if (th != null && th.IsAlive)
+                return;
+            th = new Thread(() =>
             {
 
                 // StartReading blocks until the link ends. The loop then reconnects straight away,
