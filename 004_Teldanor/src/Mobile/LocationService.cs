@@ -37,11 +37,13 @@ namespace Teldanor.Mobile
 				Accuracy = Accuracy.NoRequirement,
 				PowerRequirement = Power.NoRequirement
 			};
-			// Passing true limits the choice to providers that are currently enabled.
+			// Passing true limits the choice to providers that are currently enabled; with none
+			// enabled there is none, and nothing is asked for.
 			string locationProvider = locMgr.GetBestProvider (criteriaForLocationService, true);
 			// Asks for fixes every 2000 ms with a 0 m minimum distance, so updates keep coming
 			// while the vessel is stationary.
-			locMgr.RequestLocationUpdates (locationProvider, 2000, 0, this);
+			if (locationProvider != null)
+				locMgr.RequestLocationUpdates (locationProvider, 2000, 0, this);
 		}
 
 		#region ILocationListener implementation
