@@ -226,7 +226,9 @@ namespace Teldanor.MobileNav
         {
             // Only the normal and satellite map types are toggled. Any other type leaves the map
             // and icon unchanged. In both cases the marker is then redrawn with the current
-            // options.
+            // options. Without a map there is nothing to switch.
+            if (_map == null)
+                return;
             switch (_map.MapType)
             {
                 case GoogleMap.MapTypeNormal:
@@ -532,8 +534,11 @@ namespace Teldanor.MobileNav
 
             modeChart = chartMode.mChart;
 
-            _map.UiSettings.RotateGesturesEnabled = true;
-            _map.UiSettings.ScrollGesturesEnabled = true;
+            if (_map != null)
+            {
+                _map.UiSettings.RotateGesturesEnabled = true;
+                _map.UiSettings.ScrollGesturesEnabled = true;
+            }
         }
 
         /// <summary>
@@ -1093,8 +1098,12 @@ namespace Teldanor.MobileNav
                 RotateLeftState.Visibility = ViewStates.Visible;
                 RotateRightState.Visibility = ViewStates.Visible;
                 modeChart = chartMode.mChart;
-                _map.UiSettings.RotateGesturesEnabled = true;
-                _map.UiSettings.ScrollGesturesEnabled = true;
+                // Without a map yet, SetupMapIfNeeded sets the gestures of the mode.
+                if (_map != null)
+                {
+                    _map.UiSettings.RotateGesturesEnabled = true;
+                    _map.UiSettings.ScrollGesturesEnabled = true;
+                }
                 compassBackground.SetImageResource(Resource.Drawable.compass_in);
 
             }
@@ -1106,8 +1115,11 @@ namespace Teldanor.MobileNav
                 RotateLeftState.Visibility = ViewStates.Invisible;
                 RotateRightState.Visibility = ViewStates.Invisible;
                 modeChart = chartMode.mMonitor;
-                _map.UiSettings.RotateGesturesEnabled = false;
-                _map.UiSettings.ScrollGesturesEnabled = false;
+                if (_map != null)
+                {
+                    _map.UiSettings.RotateGesturesEnabled = false;
+                    _map.UiSettings.ScrollGesturesEnabled = false;
+                }
 
                 // Returning to ship mode always resets the zoom to 14.
                 zoomLevel = 14;
@@ -1156,8 +1168,7 @@ namespace Teldanor.MobileNav
             RunOnUiThread(() =>
             {
                 // Both NaN, or exactly 0/0, count as "no fix". In that case the map falls back to
-                // a fixed position at zoom 6. The caller's Positie object itself is modified, and
-                // it also becomes currentChartPosition.
+                // a fixed position at zoom 6. The caller's Positie object itself is modified.
                 if ((Double.IsNaN(pos.Lat) && (Double.IsNaN(pos.Lon))) || (pos.Lat == 0 && pos.Lon == 0))
                 {
                     //Set your location to a default position
@@ -1166,9 +1177,9 @@ namespace Teldanor.MobileNav
                     pos.Lat = positieAmsterdam.Latitude;
                     pos.Lon = positieAmsterdam.Longitude;
                 }
-                // This same object is later updated in place by _map_CameraChange, so pan and zoom
-                // handlers read the camera's latest target from it.
-                currentChartPosition = pos;
+                // A copy, later updated in place by _map_CameraChange, so pan and zoom handlers read
+                // the camera's latest target from it while camera moves leave the caller's fix.
+                currentChartPosition = new Positie() { Lat = pos.Lat, Lon = pos.Lon, Cog = pos.Cog, Sog = pos.Sog, Heading = pos.Heading };
                 LatLng pos2 = new LatLng(pos.Lat, pos.Lon);
                 CameraPosition.Builder builder = CameraPosition.InvokeBuilder();
                 builder.Target(pos2);
