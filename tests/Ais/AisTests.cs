@@ -165,6 +165,24 @@ namespace Teldanor.Tests.Ais
             return Until(() => Device.Find("imgReload") != null, 30);
         }
 
+        /// <summary>
+        /// AIS on through the bridge, the transponder holding these sentences as the last of their
+        /// kinds, and the voyage dialog open with SAAB picked and an ENI.
+        /// </summary>
+        static void OpenVoyageDialogOnSaab(AisRun run, string held)
+        {
+            run.ConnectBridge();
+            run.ServeConfig();
+            using (var client = new TcpClient("127.0.0.1", 53001))
+            {
+                client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes(held));
+                Assert.True(Until(() => run.Config.ToString().Contains(held.TrimEnd().Split("\r\n").Last())));
+            }
+            OpenVoyageDialog(run);
+            Device.Pick(run.App.View<Spinner>("spTransponder"), 5);
+            Device.Type(run.App.View<EditText>("txtENI"), "02345678");
+        }
+
         [Fact]
         public void VoyageDataIsSentAsTheChosenBrandWritesItAndReloadReadsItBack()
         {
@@ -210,23 +228,60 @@ namespace Teldanor.Tests.Ais
         public void ReloadLeavesTheFieldsOfAReplyThatCannotBeReadAsTheyWere()
         {
             using var run = new AisRun();
-            run.ConnectBridge();
-            run.ServeConfig();
             // The transponder holds an SSD and the empty $PIWWSSD that SAAB's poll clears it with.
-            using (var client = new TcpClient("127.0.0.1", 53001))
-            {
-                client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes("$CCSSD,PA1111,NOORDSTER,,0,,0,0,GP*3A\r\n$PIWWSSD,,,,,,,*71\r\n"));
-                Assert.True(Until(() => run.Config.ToString().Contains("$PIWWSSD,,,,,,,*71")));
-            }
-
-            OpenVoyageDialog(run);
-            Device.Pick(run.App.View<Spinner>("spTransponder"), 5);
-            Device.Type(run.App.View<EditText>("txtENI"), "02345678");
+            OpenVoyageDialogOnSaab(run, "$CCSSD,PA1111,NOORDSTER,,0,,0,0,GP*3A\r\n$PIWWSSD,,,,,,,*71\r\n");
             run.App.Tap("imgReload");
             Assert.True(Reloaded(), run.Config.ToString());
             Assert.Contains("answer $PIWWSSD,,,,,,,*71", run.Config.ToString());
             // The brand polled stays.
             Assert.Equal(new[] { "PA1111", "NOORDSTER", "02345678", "SAAB" }, new[] { Text("txtCallSign"), Text("txtShipName"), Text("txtENI"), Device.Run(() => run.App.View<Spinner>("spTransponder").SelectedItem.ToString()) });
+            Assert.Empty(Device.Errors);
+        }
+
+        [Fact]
+        public void ReloadWithClearedFieldsAnEtaHour24AndAnUnlistedReportingRateFillsTheDialogAndOkSaves()
+        {
+            using var run = new AisRun();
+            // The transponder holds an ETA at hour 24, the not-available hour, and a reporting rate the list lacks.
+            OpenVoyageDialogOnSaab(run, "$CCVSD,79,2.60,0,VLISSINGEN,240000.00,14,7,0,0*4B\r\n$PIWWIVD,1,0,0,2.60,0.00,0,0,0,0*5B\r\n");
+            Device.Type(run.App.View<EditText>("txtMMSI"), "");
+            run.App.Tap("btnVoyageTab");
+            Device.Type(run.App.View<EditText>("txtDraught"), "");
+            run.App.Tap("imgReload");
+            Assert.True(Reloaded(), run.Config.ToString());
+            Assert.Equal("2.6", Text("txtDraught"));
+            run.App.Tap("btnShipSettingsTab");
+            Assert.Equal("Normal", Device.Run(() => run.App.View<Spinner>("spRepRate").SelectedItem?.ToString()));
+            run.App.Tap("btnOkAisVoyageSettings");
+            Assert.Null(Device.Find("btnOkAisVoyageSettings"));
+            Assert.Empty(Device.Errors);
+        }
+
+        [Fact]
+        public void VoyageIsSavedAsShownOnALocaleWithADecimalCommaAndItsInlandShipTypeIsShownAgain()
+        {
+            using var run = new AisRun();
+            run.ConnectBridge();
+            var culture = Device.Run(() => System.Globalization.CultureInfo.CurrentCulture);
+            Device.Run(() => System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("nl-NL"));
+            try
+            {
+                OpenVoyageDialog(run);
+                Device.Type(run.App.View<EditText>("txtENI"), "02345678");
+                Device.Pick(run.App.View<Spinner>("spShipTypeEri"), 3);
+                run.App.Tap("btnVoyageTab");
+                Assert.Equal("2.6", Text("txtDraught"));
+                run.App.Tap("btnOkAisVoyageSettings");
+                Assert.Equal(2.6f, Device.Run(() => Android.App.Application.Context.GetSharedPreferences("AisVoyageSettings", Android.Content.FileCreationMode.Private).GetFloat("draught", 0)));
+
+                // The own ship's data carries no inland type: the saved one is shown.
+                OpenVoyageDialog(run);
+                Assert.Equal("Pleasure craft", Device.Run(() => run.App.View<Spinner>("spShipTypeEri").SelectedItem.ToString()));
+            }
+            finally
+            {
+                Device.Run(() => System.Globalization.CultureInfo.CurrentCulture = culture);
+            }
             Assert.Empty(Device.Errors);
         }
 

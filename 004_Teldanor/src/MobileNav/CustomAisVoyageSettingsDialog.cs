@@ -95,7 +95,7 @@ namespace Teldanor.MobileNav
 
         /// <summary>
         /// This is static, so each dialog created replaces the connection held for all instances.
-        /// Each OnCreateView opens a fresh connection.
+        /// Each OnCreateView closes the one held and opens a fresh connection.
         /// </summary>
         internal static SQLiteConnection aisTypesDB;
 
@@ -215,6 +215,11 @@ namespace Teldanor.MobileNav
 
             dir.Mkdirs();
             dirDB.Mkdirs();
+
+            if (aisTypesDB != null)
+            {
+                aisTypesDB.Close();
+            }
 
             // CreateTable only creates missing tables, so an existing database keeps its rows. On
             // a fresh database all lists come back empty and the spinners have no items.
@@ -361,9 +366,15 @@ namespace Teldanor.MobileNav
 
             if (aisVoyage.Transponder != null)
             {
-                // FindIndex returns -1 when the voyage's transponder is not in the list. Unlike
-                // the preference branch, -1 is passed straight to SetSelection here.
+                // FindIndex returns -1 when the voyage's transponder is not in the list. As in
+                // the preference branch, the first entry is selected then.
                 var transponder = transponderNames.FindIndex(x => x.Equals(aisVoyage.Transponder));
+
+                if (transponder == -1)
+                {
+                    transponder = 0;
+                }
+
                 spTransponder.SetSelection(transponder);
             }
             else
@@ -419,9 +430,14 @@ namespace Teldanor.MobileNav
 
             if (!String.IsNullOrEmpty(aisVoyage.ReportingRate))
             {
-                // Same as the transponder: only the preference branch falls back to index 0 when
-                // the name is not found.
+                // Same as the transponder: a name that is not found falls back to index 0.
                 var repRate = reportingRateNames.FindIndex(x => x.Equals(aisVoyage.ReportingRate));
+
+                if (repRate == -1)
+                {
+                    repRate = 0;
+                }
+
                 spRepRate.SetSelection(repRate);
             }
             else
@@ -438,23 +454,22 @@ namespace Teldanor.MobileNav
 
             if (aisVoyage.Draught != 0)
             {
-                // Uses current-culture formatting. saveSettings and settingsToObject parse these
-                // fields with the invariant culture, so on a locale with a decimal comma, a value
-                // such as 2,5 does not read back as 2.5.
-                txtDraught.Text = aisVoyage.Draught.ToString();
+                // Written with the invariant culture, as saveSettings and settingsToObject parse
+                // these fields, so 2.5 reads back as 2.5 also on a locale with a decimal comma.
+                txtDraught.Text = aisVoyage.Draught.ToString(CultureInfo.InvariantCulture);
             }
             else
             {
-                txtDraught.Text = draught.ToString();
+                txtDraught.Text = draught.ToString(CultureInfo.InvariantCulture);
             }
 
             if (aisVoyage.AirDraught != 0)
             {
-                txtAirdraught.Text = aisVoyage.AirDraught.ToString();
+                txtAirdraught.Text = aisVoyage.AirDraught.ToString(CultureInfo.InvariantCulture);
             }
             else
             {
-                txtAirdraught.Text = airDraught.ToString();
+                txtAirdraught.Text = airDraught.ToString(CultureInfo.InvariantCulture);
             }
 
             // This indexes the spinner directly by the enum's numeric value. It assumes the
@@ -504,8 +519,7 @@ namespace Teldanor.MobileNav
             }
             else
             {
-                // The preference holds a spinner position (see saveSettings), but it is compared
-                // here against row ids. The two agree only when the ids equal the positions.
+                // The preference holds a row id (see saveSettings).
                 var imoStr = (from stil in shipTypeImoList where stil.id == System.Convert.ToInt32(shipTypeImoInt) select stil.Description).FirstOrDefault();
 
                 var shipTypeImo = shipTypeImoListDescriptions.FindIndex(x => x.Equals(imoStr));
@@ -593,10 +607,12 @@ namespace Teldanor.MobileNav
                 txtDestination.Text = destination;
             }
 
-            if (aisVoyage.ETA != null)
+            // AIS ETA carries no year, so the current year is assumed. An ETA that is no date in
+            // it, as one with the not-available month 0, day 0, hour 24 or minute 60, or 29
+            // February in a non-leap year, counts as not set.
+            if (aisVoyage.ETA != null && aisVoyage.ETA.Month >= 1 && aisVoyage.ETA.Month <= 12 && aisVoyage.ETA.Day >= 1
+                && aisVoyage.ETA.Day <= DateTime.DaysInMonth(DateTime.Today.Year, aisVoyage.ETA.Month) && aisVoyage.ETA.Hour < 24 && aisVoyage.ETA.Minutes < 60)
             {
-                // AIS ETA carries no year, so the current year is assumed. Month 2, Day 29 in a
-                // non-leap year makes the DateTime constructor throw.
                 var etaTime = new DateTime(DateTime.Today.Year, aisVoyage.ETA.Month, aisVoyage.ETA.Day, aisVoyage.ETA.Hour, aisVoyage.ETA.Minutes, 0);
                 txtEta.Text = etaTime.ToString();
             }
@@ -610,20 +626,20 @@ namespace Teldanor.MobileNav
 
             if (aisVoyage.Length != 0)
             {
-                txtLength.Text = aisVoyage.Length.ToString();
+                txtLength.Text = aisVoyage.Length.ToString(CultureInfo.InvariantCulture);
             }
             else
             {
-                txtLength.Text = length.ToString();
+                txtLength.Text = length.ToString(CultureInfo.InvariantCulture);
             }
 
             if (aisVoyage.Beam != 0)
             {
-                txtBeam.Text = aisVoyage.Beam.ToString();
+                txtBeam.Text = aisVoyage.Beam.ToString(CultureInfo.InvariantCulture);
             }
             else
             {
-                txtBeam.Text = beam.ToString();
+                txtBeam.Text = beam.ToString(CultureInfo.InvariantCulture);
             }
         }
 
@@ -656,10 +672,10 @@ namespace Teldanor.MobileNav
             prefEditor.PutInt("navStat", spNavStat.SelectedItemPosition);
             prefEditor.PutInt("assTugs", System.Convert.ToInt32(txtAssistingTugs.Text));
             prefEditor.PutString("blueSign", txtStatusBlueSign.Text);
-            // This stores the spinner position, not the row id. initializeSettings compares the
-            // stored value against ids.
-            prefEditor.PutInt("shipTypeImo", spShipTypeImo.SelectedItemPosition);
-            prefEditor.PutInt("shipTypeEri", spShipTypeEri.SelectedItemPosition);
+            // The ship types are stored as row ids, which initializeSettings looks up, not as
+            // spinner positions.
+            prefEditor.PutInt("shipTypeImo", savedAisVoyage.ShipTypeImo);
+            prefEditor.PutInt("shipTypeEri", savedAisVoyage.ShipTypeEri);
             prefEditor.PutInt("hazardousCargo", spHazardousCargo.SelectedItemPosition);
             prefEditor.PutInt("loaded", spLoaded.SelectedItemPosition);
             prefEditor.PutInt("crew", System.Convert.ToInt32(txtCrew.Text));
@@ -675,25 +691,25 @@ namespace Teldanor.MobileNav
 
         /// <summary>
         /// Snapshots the form into a new AisVoyage. It throws on non-numeric MMSI, draught, air
-        /// draught or tugs text, and on empty spinners. Empty crew, personnel, passenger, length
-        /// and beam fields are tolerated.
+        /// draught or tugs text, and on empty spinners. Empty fields are tolerated, as 0 or the
+        /// AisVoyage default, since a reload runs without validation.
         /// </summary>
         public void settingsToObject()
         {
             savedAisVoyage = new AisVoyage();
 
-            savedAisVoyage.MMSI = System.Convert.ToInt32(txtMMSI.Text);
+            savedAisVoyage.MMSI = txtMMSI.Text == "" ? 0 : System.Convert.ToInt32(txtMMSI.Text);
             savedAisVoyage.ENI = txtENI.Text;
             savedAisVoyage.CallSign = txtCallSign.Text;
             savedAisVoyage.ShipName = txtShipName.Text;
             savedAisVoyage.Transponder = spTransponder.SelectedItem.ToString();
             savedAisVoyage.ReportingRate = spRepRate.SelectedItem.ToString();
-            savedAisVoyage.Draught = System.Convert.ToDouble(txtDraught.Text, CultureInfo.InvariantCulture);
-            savedAisVoyage.AirDraught = System.Convert.ToDouble(txtAirdraught.Text, CultureInfo.InvariantCulture);
+            savedAisVoyage.Draught = txtDraught.Text == "" ? 0 : System.Convert.ToDouble(txtDraught.Text, CultureInfo.InvariantCulture);
+            savedAisVoyage.AirDraught = txtAirdraught.Text == "" ? 0 : System.Convert.ToDouble(txtAirdraught.Text, CultureInfo.InvariantCulture);
             // The position is narrowed to a byte, then cast to the enum. This assumes the spinner
             // order matches the enum values.
             savedAisVoyage.NavStat = (Teldanor.AIS.Types.NavigationalStatus)(byte)spNavStat.SelectedItemPosition;
-            savedAisVoyage.AssistingTugs = Convert.ToInt32(txtAssistingTugs.Text, CultureInfo.InvariantCulture);
+            savedAisVoyage.AssistingTugs = txtAssistingTugs.Text == "" ? 0 : Convert.ToInt32(txtAssistingTugs.Text, CultureInfo.InvariantCulture);
             // The blue sign is copied from the incoming voyage, not from the text view. The "N/A"
             // display text never reaches the object.
             savedAisVoyage.StatusBlueSign = aisVoyage.StatusBlueSign;
