@@ -75,6 +75,34 @@ namespace Teldanor.Tests.Dialogs
         }
 
         [Fact]
+        public void LatLonTabWorksWithoutRegionsMarksWhatIsNoNumberAndReadsMinutesWithAPointOnACommaLocale()
+        {
+            using var app = StartAtWidestScale();
+            File.WriteAllText(app.Data + "Regions.xml", "<ArrayOfRegion></ArrayOfRegion>");
+            var culture = Device.Run(() => System.Globalization.CultureInfo.CurrentCulture);
+            Device.Run(() => System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("nl-NL"));
+            try
+            {
+                OpenGoTo(app);
+                app.Tap("btnChartTabLatLon");
+                Device.Type(app.View<EditText>("lat1"), "51");
+                Device.Type(app.View<EditText>("lat2"), "31.5");
+                Device.Type(app.View<EditText>("lon1"), "4");
+                Device.Type(app.View<EditText>("lon2"), "7,5x");
+                app.Tap("choosechartdialog_ok");
+                Assert.Equal("Geen geldig getal!", app.View<EditText>("lon2").Error);
+                Device.Type(app.View<EditText>("lon2"), "7.5");
+                app.Tap("choosechartdialog_ok");
+                Assert.True(AtCentre(app, "Oosterschelde"));
+            }
+            finally
+            {
+                Device.Run(() => System.Globalization.CultureInfo.CurrentCulture = culture);
+            }
+            Assert.Empty(Device.Errors);
+        }
+
+        [Fact]
         public void RegionsTabPicksTheRegionShownAlsoWithTitlesLeftOutAndAfterFiltering()
         {
             using var app = StartAtWidestScale();

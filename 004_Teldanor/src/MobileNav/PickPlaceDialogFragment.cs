@@ -210,9 +210,10 @@ namespace Teldanor.MobileNav
                     placesListView.Visibility = ViewStates.Gone;
                     regionsListView.Visibility = ViewStates.Gone;
                     GoToLatLonContainer.Visibility = ViewStates.Visible;
-                    // The search box is hidden because lat/lon has nothing to filter; OK is left
-                    // in whatever enabled state the previous tab set.
+                    // The search box is hidden because lat/lon has nothing to filter; OK is
+                    // enabled, as the typed position does not depend on a list.
                     searchText.Visibility = ViewStates.Gone;
+                    Button_ok.Enabled = true;
                     break;
             }
 
@@ -290,24 +291,24 @@ namespace Teldanor.MobileNav
                         string lat2 = txtLat2.Text.TrimEnd().TrimStart();
                         string lon1 = txtLon1.Text.TrimEnd().TrimStart();
                         string lon2 = txtLon2.Text.TrimEnd().TrimStart();
-                        // Empty fields are marked and the dialog stays open.
-                        var emptyFields = new[] { txtLat1, txtLat2, txtLon1, txtLon2 }.Where(f => f.Text.Trim() == "").ToList();
-                        emptyFields.ForEach(f => f.Error = "Veld mag niet leeg zijn!");
-                        if (emptyFields.Count > 0)
+                        // Empty fields, and degrees that are no whole number or minutes that are
+                        // no number with a decimal point, are marked and the dialog stays open.
+                        var wrongFields = new[] { txtLat1, txtLon1 }.Where(f => !int.TryParse(f.Text.Trim(), out _))
+                            .Concat(new[] { txtLat2, txtLon2 }.Where(f => !double.TryParse(f.Text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out _))).ToList();
+                        wrongFields.ForEach(f => f.Error = f.Text.Trim() == "" ? "Veld mag niet leeg zijn!" : "Geen geldig getal!");
+                        if (wrongFields.Count > 0)
                             return;
-                        // Minutes are parsed with the current culture, but the joined string below
-                        // is parsed invariant.
-                        double longMin = Convert.ToDouble(lon2);
+                        // Minutes are parsed invariant, as the joined string below is.
+                        double longMin = Convert.ToDouble(lon2, CultureInfo.InvariantCulture);
                         // Minutes become hundredths of a degree, truncated: 30 minutes gives 50,
                         // so 52 and 30 becomes "52.50".
                         int longMinConv = (int)((longMin / 60) * 100);
                         var latLon = lon1 + "." + longMinConv.ToString("00");
-                        double latMin = Convert.ToDouble(lat2);
+                        double latMin = Convert.ToDouble(lat2, CultureInfo.InvariantCulture);
                         int latMinConv = (int)((latMin / 60) * 100);
                         // Only two decimal places are kept, so the result is accurate to about 0.6
                         // minutes.
                         var latlat = lat1 + "." + latMinConv.ToString("00");
-                        // A non-numeric field makes Convert throw here, before okPressed is raised.
                         var poslatlon = new Position(Convert.ToDouble(latlat, CultureInfo.InvariantCulture), Convert.ToDouble(latLon, CultureInfo.InvariantCulture));
                         okPressed(this, new DialogPickChartArgs() { Position = poslatlon });
                         break;
