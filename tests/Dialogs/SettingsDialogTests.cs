@@ -66,5 +66,17 @@ namespace Teldanor.Tests.Dialogs
             Device.Run(() => dialog.Dispose());
             Assert.Equal(0.1f, Brightness());
         }
+
+        [Fact]
+        public void MapViewSettingsMadeAgainAfterARotationKeepTheChartSettingsDisabled()
+        {
+            using var app = new AppRun();
+            app.Tap("tbtnGm");
+            app.Tap("tbtnMenu");
+            Device.PickMenuItem("menu_settings");
+            Device.Recreate(((FragmentActivity)Device.CurrentActivity).SupportFragmentManager.Fragments.OfType<DialogFragment>().Single());
+            Assert.Equal("False False False", string.Join(" ", app.View<View>("SettingsShowBuoys").Enabled, app.View<View>("SettingsShowText").Enabled, app.View<View>("TextSize").Enabled));
+            Assert.Empty(Device.Errors);
+        }
     }
 }

@@ -44,15 +44,25 @@ namespace Teldanor.MobileNav
         /// </summary>
         private String mapShown = "local";
 
+        /// <summary>
+        /// The frameless style is set here, before the dialog is created.
+        /// </summary>
         public CustomSettingsDialogFragment()
         {
+            SetStyle(Android.Support.V4.App.DialogFragment.StyleNoFrame, Android.Resource.Style.Theme);
         }
 
-        public CustomSettingsDialogFragment(String mapShown)
+        public CustomSettingsDialogFragment(String mapShown) : this()
         {
             this.mapShown = mapShown;
         }
         
+        public override void OnSaveInstanceState(Bundle outState)
+        {
+            outState.PutString("mapShown", mapShown);
+            base.OnSaveInstanceState(outState);
+        }
+
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -61,8 +71,7 @@ namespace Teldanor.MobileNav
 
             if (savedInstanceState != null)
             {
-                // The restore reads "mapShown", but OnSaveInstanceState is not overridden in this
-                // class, so whether it is ever stored depends on other code.
+                // A fragment made again after a rotation reads the map OnSaveInstanceState stored.
                 mapShown = savedInstanceState.GetString("mapShown");
             }
 
@@ -398,7 +407,6 @@ namespace Teldanor.MobileNav
             // A transparent background together with the frameless style lets the layout draw its
             // own frame.
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-            SetStyle(Android.Support.V4.App.DialogFragment.StyleNoFrame, Android.Resource.Style.Theme);
 
             base.OnResume();
         }

@@ -38,16 +38,33 @@ namespace Teldanor.MobileNav
         public event GoToPositionPressedNoChartsHandler goToPositionPressed;
 
         /// <summary>
-        /// The fragment keeps the mode only in a field set by this constructor, so if the fragment
-        /// is recreated from saved state the mode is not restored.
+        /// The system makes the fragment again with this constructor after a rotation or a process
+        /// restore; the mode then comes from the saved state. The style is set here, before the
+        /// dialog is created.
         /// </summary>
-        public NoChartsDialogFragment(bool chartModeOn)
+        public NoChartsDialogFragment()
+        {
+            SetStyle(Android.Support.V4.App.DialogFragment.StyleNormal, Android.Resource.Style.ThemeDeviceDefaultDialog);
+        }
+
+        public NoChartsDialogFragment(bool chartModeOn) : this()
         {
             this.ChartModeOn = chartModeOn;
         }
 
+        public override void OnSaveInstanceState(Bundle outState)
+        {
+            outState.PutBoolean("chartModeOn", ChartModeOn);
+            base.OnSaveInstanceState(outState);
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (savedInstanceState != null)
+            {
+                ChartModeOn = savedInstanceState.GetBoolean("chartModeOn");
+            }
+
             //Set the title for this dialog
             string dialogTitle = GetString(Resource.String.NoCharts_title);
             Dialog.Window.SetTitle(dialogTitle);
@@ -95,18 +112,21 @@ namespace Teldanor.MobileNav
 
         void btnGoToPositionNS_Click(object sender, EventArgs e)
         {
-            // Raises the event with no null check, so a caller that shows this dialog has to
-            // subscribe to goToPositionPressed first.
-            goToPositionPressed(this);
+            // A fragment the system made again has no subscriber.
+            if (goToPositionPressed != null)
+            {
+                goToPositionPressed(this);
+            }
 
             Dismiss();
         }
 
         void btnGoToTeldanorShopNS_Click(object sender, EventArgs e)
         {
-            // Same rule as above: teldanorShopPressed needs a subscriber before this button is
-            // pressed.
-            teldanorShopPressed(this);
+            if (teldanorShopPressed != null)
+            {
+                teldanorShopPressed(this);
+            }
 
             Dismiss();
         }
@@ -115,10 +135,6 @@ namespace Teldanor.MobileNav
         {
             // Sets the width of the dialog window to the amount of space provided by the three buttons
             Dialog.Window.SetLayout(WindowManagerLayoutParams.WrapContent, WindowManagerLayoutParams.WrapContent);
-
-            // The style is set here, after the dialog already exists, so it is not applied to the
-            // window that is already showing.
-            SetStyle(Android.Support.V4.App.DialogFragment.StyleNormal, Android.Resource.Style.ThemeDeviceDefaultDialog);
 
             base.OnResume();
         }

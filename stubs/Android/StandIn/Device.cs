@@ -10,6 +10,8 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Locations;
+using Android.OS;
+using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
 
@@ -345,6 +347,27 @@ namespace Android.StandIn
 				view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
 			});
 			WaitIdle();
+		}
+
+		/// <summary>
+		/// Makes a shown dialog fragment again, as the system does after a rotation or a process restore: it saves its
+		/// state and closes, and a new one of its class, made with the constructor without arguments, is shown with
+		/// that state. Handlers set on the old one are not carried over. Returns the new fragment.
+		/// </summary>
+		public static DialogFragment Recreate(DialogFragment fragment)
+		{
+			DialogFragment made = null;
+			Run(() =>
+			{
+				var state = new Bundle();
+				fragment.OnSaveInstanceState(state);
+				var manager = fragment.FragmentManager;
+				fragment.Dismiss();
+				made = (DialogFragment)Activator.CreateInstance(fragment.GetType());
+				made.Show(manager, fragment.Tag, state);
+			});
+			WaitIdle();
+			return made;
 		}
 
 		/// <summary>

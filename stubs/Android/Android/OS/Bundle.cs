@@ -17,6 +17,8 @@ namespace Android.OS
 
 		public void PutString(string key, string value) { Put(key, value); }
 		public string GetString(string key) { return Get<string>(key, null); }
+		public void PutBoolean(string key, bool value) { Put(key, value); }
+		public bool GetBoolean(string key) { return Get(key, false); }
 	}
 
 	public interface IBinder

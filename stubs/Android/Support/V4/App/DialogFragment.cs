@@ -2,6 +2,7 @@
 namespace Android.Support.V4.App
 {
 	using Android.App;
+	using Android.OS;
 	using Android.StandIn;
 	using Android.Views;
 
@@ -27,13 +28,19 @@ namespace Android.Support.V4.App
 		/// </summary>
 		public void Show(FragmentManager manager, string tag)
 		{
+			Show(manager, tag, null);
+		}
+
+		/// <summary>Shows the fragment with the state a fragment of its class saved (Device.Recreate).</summary>
+		internal void Show(FragmentManager manager, string tag, Bundle savedInstanceState)
+		{
 			Tag = tag;
 			Device.Post(() =>
 			{
 				Activity = manager.Activity;
 				Dialog = new Dialog(Activity, theme);
 				Dialog.DismissEvent += (sender, e) => Dismiss();
-				View view = OnCreateView(Activity.LayoutInflater, null, null);
+				View view = OnCreateView(Activity.LayoutInflater, null, savedInstanceState);
 				if (view != null)
 					Dialog.SetContentView(view);
 				manager.Add(this);
