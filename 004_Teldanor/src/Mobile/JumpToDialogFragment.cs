@@ -26,6 +26,14 @@ namespace Teldanor.Mobile
         public event DialogEventHandler Dismissed;
         public event DialogEventHandler OkPressed;
 
+        /// <summary>
+        /// The style is set here, before the dialog is created.
+        /// </summary>
+        public JumpToDialogFragment()
+        {
+            SetStyle((int)DialogFragmentStyle.Normal, 16974126);
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             Dialog.Window.SetTitle("Jump to");
@@ -48,7 +56,6 @@ namespace Teldanor.Mobile
             // wrap-content. The transparent background leaves only the inflated layout visible.
             Dialog.Window.SetLayout(WindowManagerLayoutParams.WrapContent, WindowManagerLayoutParams.WrapContent);
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-            SetStyle((int)DialogFragmentStyle.Normal, 16974126);
             base.OnResume();
         }
 

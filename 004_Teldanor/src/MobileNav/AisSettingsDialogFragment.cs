@@ -39,6 +39,13 @@ namespace Teldanor.MobileNav
 		private CheckBox chkbxAndroidAccessoryFT312D;
         private TextView aisSettingsEmptyFields;
 
+        /// <summary>
+        /// The style is set here, before the dialog is created.
+        /// </summary>
+        public AisSettingsDialogFragment()
+        {
+            SetStyle((int)DialogFragmentStyle.NoFrame, 16973829); //overriding the default theme
+        }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -147,8 +154,6 @@ namespace Teldanor.MobileNav
         {
             Dialog.Window.SetLayout(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-            // The theme change comes after the view has been created.
-            SetStyle((int)DialogFragmentStyle.NoFrame, 16973829); //overriding the default theme
             base.OnResume();
         }
 

@@ -70,10 +70,10 @@ namespace Teldanor.MobileNav
 			dtpDate = view.FindViewById<DatePicker>(Resource.Id.dtpDateRoute);
             tmpTime = view.FindViewById<TimePicker>(Resource.Id.tmpTime);
 
-            if (dtpDate != null)
+            if (dateTime != DateTime.MinValue)
             {
-                // Seeds both pickers from the dateTime property, so the caller has to set it
-                // before the dialog is shown or the pickers show DateTime's default value.
+                // Seeds both pickers from the dateTime property; one the caller did not set
+                // starts them at today.
                 dtpDate.DateTime = dateTime;
                 tmpTime.CurrentHour = new Java.Lang.Integer(dateTime.Hour);
                 tmpTime.CurrentMinute = new Java.Lang.Integer(dateTime.Minute);

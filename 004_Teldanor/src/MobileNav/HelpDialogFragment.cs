@@ -24,6 +24,14 @@ namespace Teldanor.MobileNav
     {
         private Button Button_Dismiss;
 
+        /// <summary>
+        /// The style is set here, before the dialog is created.
+        /// </summary>
+        public HelpDialogFragment()
+        {
+            SetStyle(Android.Support.V4.App.DialogFragment.StyleNormal, Android.Resource.Style.ThemeDeviceDefaultDialog);
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             
@@ -46,8 +54,6 @@ namespace Teldanor.MobileNav
             // Wrap-content sizing is applied on every resume so the window fits the layout rather
             // than the theme's default width.
             Dialog.Window.SetLayout(WindowManagerLayoutParams.WrapContent, WindowManagerLayoutParams.WrapContent);
-
-            SetStyle(Android.Support.V4.App.DialogFragment.StyleNormal, Android.Resource.Style.ThemeDeviceDefaultDialog);
 
             base.OnResume();
         }
