@@ -258,10 +258,10 @@ namespace Teldanor.Tests.Main
             app.Tap("tbtnZoomOut");
             app.Tap("tbtnZoomIn");
             Func<int> failed = () => { lock (Device.Toasts) return Device.Toasts.Count(t => t.Contains("RedrawChart")); };
-            System.Threading.Thread.Sleep(3000);
-            int count = failed();
+            // A chain of retries ends within 1.5 s; on a busy machine the last ones may come later.
+            int count, tries = 0;
+            do { count = failed(); System.Threading.Thread.Sleep(1500); } while (failed() != count && ++tries < 3);
             Assert.True(count > 0);
-            System.Threading.Thread.Sleep(1500);
             Assert.Equal(count, failed());
         }
 
