@@ -103,12 +103,13 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
         {
             UnzipDirResult result = new UnzipDirResult();
             FileOutputStream fout = null;
+            ZipInputStream zin = null;
 
             try
             {
                 using FileStream fin = System.IO.File.OpenRead(_zipFile);
               
-                ZipInputStream zin = new ZipInputStream(fin);
+                zin = new ZipInputStream(fin);
                 ZipEntry ze = null;
              
                 while ((ze = zin.NextEntry) != null)
@@ -160,10 +161,15 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
             catch (Exception e)
             {
                 result.success = false;
-                // Closes the file of the entry being copied; closing a closed one does nothing.
+                // Closes the file of the entry being copied and the archive; closing a closed one
+                // does nothing.
                 if (fout != null)
                 {
                     fout.Close();
+                }
+                if (zin != null)
+                {
+                    zin.Close();
                 }
 
                 return result;
