@@ -27,8 +27,8 @@ namespace Teldanor.Tools.NMEA
         {
 
             // Until a parser sets them, Cog reads 360.0 and Sog reads 102.3.
-            AisCog = 3600;
-            AisSog = 1023;
+            AisCog = (ushort)AisCOGlimits.COGNotAvailable;
+            AisSog = (ushort)AisSOGlimits.SOGNotAvailable;
         }
 
        

@@ -14,7 +14,7 @@ namespace Teldanor.Tools.NMEA
             : base()
         {
             // 511 is the TrueHeading default until a parser sets one.
-            TrueHeading = 511;
+            TrueHeading = (ushort)AisTrueHeadinglimits.HEANotAvailable;
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Teldanor.Tools.NMEA
         public AHeadingMessage (ACourseSpeedMessage source) :
             base(source) //base target constructor
         {
-            TrueHeading = 511;
+            TrueHeading = (ushort)AisTrueHeadinglimits.HEANotAvailable;
         }
 
 
