@@ -97,7 +97,7 @@ namespace Teldanor.Tools.NMEA
             result.ClassBDSCFlag = (AisClassBDSCFlag)StringHelper.GetByte(msgBytes, 143, 143);
             result.ClassBBandFlag = (AisClassBBandFlag)StringHelper.GetByte(msgBytes, 144, 144);
             result.ClassBMessage22Flag = (AisClassBMessage22Flag)StringHelper.GetByte(msgBytes, 145, 145);
-            result.ModeFlag = (AisAssignedModeFlag)(byte)StringHelper.GetUInt(msgBytes, 146, 146);
+            result.ModeFlag = (AisAssignedModeFlag)StringHelper.GetUInt(msgBytes, 146, 146);
             result.RaimFlag = (AisRAIMFlag)StringHelper.GetByte(msgBytes, 147, 147);
             // The selector bit at 148 is stored beside the state that follows it. Nothing here
             // uses it to decode CommunicationState.

@@ -85,7 +85,7 @@ namespace Teldanor.Tools.NMEA {
             m.TimeStamp = (byte)StringHelper.GetUInt(msgBytes, 137, 142);
             m.BlueSign = (AisBlueSign)StringHelper.GetUInt(msgBytes, 143, 144);
             m.Spare = (byte)StringHelper.GetUInt(msgBytes, 145, 147);
-            m.RaimFlag = (AisRAIMFlag)(byte)StringHelper.GetUInt(msgBytes, 148, 148);
+            m.RaimFlag = (AisRAIMFlag)StringHelper.GetUInt(msgBytes, 148, 148);
             m.CommunicationState = (int)StringHelper.GetUInt(msgBytes, 149, 167);
             return m;
         }

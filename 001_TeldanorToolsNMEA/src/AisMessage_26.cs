@@ -69,8 +69,8 @@ namespace Teldanor.Tools.NMEA {
 
             // Bit 38 chooses between broadcast and addressed mode, and this has to be known before
             // any slot offsets can be computed.
-            m.DestinationIndicator = (AisDestinationIndicator)(byte)StringHelper.GetUInt(msgBytes, 38, 38);
-            m.BinaryDataFlag = (AisBinaryDataFlag)(byte)StringHelper.GetUInt(msgBytes, 39, 39);
+            m.DestinationIndicator = (AisDestinationIndicator)StringHelper.GetUInt(msgBytes, 38, 38);
+            m.BinaryDataFlag = (AisBinaryDataFlag)StringHelper.GetUInt(msgBytes, 39, 39);
             int start;
             int stop;
 
@@ -125,7 +125,7 @@ namespace Teldanor.Tools.NMEA {
             // The selector flag and the 19-bit communication state are the last 20 bits before
             // the fill bits.
             start = msgBytes.Length * 6 - fillBits - 20;
-            m.CommunicationStateSelectorFlag = (AisCommunicationStateSelectorFlag)(byte)StringHelper.GetUInt(msgBytes, start, start);
+            m.CommunicationStateSelectorFlag = (AisCommunicationStateSelectorFlag)StringHelper.GetUInt(msgBytes, start, start);
             start++;
             m.CommunicationState = (int)StringHelper.GetUInt(msgBytes, start, start + (19 - 1));
 

@@ -122,7 +122,7 @@ namespace Teldanor.Tools.NMEA
             result.AisLongitude = StringHelper.GetInt(msgBytes, 79, 106);
             result.AisLatitude = StringHelper.GetInt(msgBytes, 107, 133);
             result.PositionFixingDevice = (AisTypeOfElectronicPositionFixingDevice)StringHelper.GetByte(msgBytes, 134, 137);
-            result.RaimFlag = (AisRAIMFlag)(byte)StringHelper.GetUInt(msgBytes, 148, 148);
+            result.RaimFlag = (AisRAIMFlag)StringHelper.GetUInt(msgBytes, 148, 148);
             // Bits 149 to 167 are 19 bits, at most 524287, so the cast to int keeps the value.
             result.CommunicationState = (int)StringHelper.GetUInt(msgBytes, 149, 167);
 

@@ -94,10 +94,10 @@ namespace Teldanor.Tools.NMEA {
             m.AltitudeSensor = (AltitudeSensor)StringHelper.GetUInt(msgBytes, 134, 134);
             m.Dte = (AisDTEFlag)StringHelper.GetUInt(msgBytes, 142, 142);
             m.AssignedModeFlag = (AisAssignedModeFlag)StringHelper.GetUInt(msgBytes, 146, 146);
-            m.RaimFlag = (AisRAIMFlag)(byte)StringHelper.GetUInt(msgBytes, 147, 147);
+            m.RaimFlag = (AisRAIMFlag)StringHelper.GetUInt(msgBytes, 147, 147);
             // In this layout the selector flag is at a fixed bit 148, unlike message 26 where its
             // position depends on how many data slots are present.
-            m.CommunicationStateSelectorFlag = (AisCommunicationStateSelectorFlag)(byte)StringHelper.GetUInt(msgBytes, 148, 148);
+            m.CommunicationStateSelectorFlag = (AisCommunicationStateSelectorFlag)StringHelper.GetUInt(msgBytes, 148, 148);
             m.CommunicationState = (int)StringHelper.GetUInt(msgBytes, 149, 167);
 
             return m;
