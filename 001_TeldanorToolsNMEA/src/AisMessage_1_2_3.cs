@@ -31,12 +31,12 @@ namespace Teldanor.Tools.NMEA {
         }/// <summary>
         /// Rate of Turn mpm
         /// </summary>
-        public static short RotToAisRot(double aisrot) {
+        public static short RotToAisRot(double rot) {
             // The magnitude is encoded as 4.733 * sqrt(|rot|), rounded, and the sign is then
             // reapplied. For example, 10 gives 4.733 * 3.162 ≈ 14.97, which rounds to 15. Large
             // inputs overflow the 8-bit field without any check.
-            short v = (short)Math.Round(Math.Sqrt(Math.Abs(aisrot)) * 4.733, 0);
-            if (aisrot < 0)
+            short v = (short)Math.Round(Math.Sqrt(Math.Abs(rot)) * 4.733, 0);
+            if (rot < 0)
                 return (short)(v * -1);
             return v;
         }
