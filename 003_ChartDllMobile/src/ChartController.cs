@@ -1293,8 +1293,7 @@ namespace ChartDll.Mobile
             ChartItem foundItem = activeChartItems.Where(ch => ch.LatNorth >= Lat && ch.LatSouth <= Lat && ch.LonEast >= Lon && ch.LonWest <= Lon && ch.Scale == scale).FirstOrDefault();
             if (foundItem == null && !retry)
             {
-                bool loadingSucces = LoadChartBlock(Lat, Lon, scale, cog);
-                if (loadingSucces)
+                if (LoadChartBlock(Lat, Lon, scale, cog))
                 {
                     return FindChartItem(Lat, Lon, scale, cog, true);
                 }
@@ -1305,8 +1304,7 @@ namespace ChartDll.Mobile
                 ChartRegionResult result = DBChartRegionsController.GetChartBlock(Lat, Lon, scale, selector);
                 if(result != null && _currentHeadRegion != result.GetPath())
                 {
-                    bool loadingSucces = LoadChartBlock(Lat, Lon, scale, cog);
-                    if (loadingSucces)
+                    if (LoadChartBlock(Lat, Lon, scale, cog))
                     {
                         return FindChartItem(Lat, Lon, scale, cog, true);
                     }
