@@ -582,7 +582,7 @@ namespace ChartDll.Mobile
             // can be off by a pixel.
             if(offsetX != null)
             {
-                result.X = (int)((int)newXvalue - (int)offsetX);
+                result.X = (int)newXvalue - (int)offsetX;
             }else
             {
                 result.X = (int)(newXvalue);
@@ -804,8 +804,8 @@ namespace ChartDll.Mobile
                 ChartResultBook result = new ChartResultBook();
                 int totalWidthResult = (int)Math.Ceiling((double)ScreenInformation.Width / ImageWidth);
                 int totalheightResult = (int)Math.Ceiling((double)ScreenInformation.Height / ImageHeight);
-                result.OffsetX = ((int)totalWidthResult / 2);
-                result.OffsetY = ((int)totalheightResult / 2);
+                result.OffsetX = totalWidthResult / 2;
+                result.OffsetY = totalheightResult / 2;
                 result.Images = new string[totalheightResult, totalWidthResult];
                 for (int ay = 0; ay < totalheightResult; ay++)
                 {
