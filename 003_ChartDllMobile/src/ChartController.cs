@@ -104,15 +104,15 @@ namespace ChartDll.Mobile
 
 
                     double northLatitude = latLonCenter.Latitude + (movingpart * pixelRange);
-                    double rightLeftLatitude = latLonCenter.Latitude - (movingpart * pixelRange);
-                    double rightLeftlongitude = latLonCenter.Longitude + (movingpartEastWest * pixelRange);
-                    double northSouthlongitude = latLonCenter.Longitude - (movingpartEastWest * pixelRange);
+                    double southLatitude = latLonCenter.Latitude - (movingpart * pixelRange);
+                    double eastLongitude = latLonCenter.Longitude + (movingpartEastWest * pixelRange);
+                    double westLongitude = latLonCenter.Longitude - (movingpartEastWest * pixelRange);
                     return new ChartRegion
                     {
                         LatNorth = northLatitude,
-                        LatSouth = rightLeftLatitude,
-                        LonEast = rightLeftlongitude,
-                        LonWest = northSouthlongitude
+                        LatSouth = southLatitude,
+                        LonEast = eastLongitude,
+                        LonWest = westLongitude
                     };
 
                 }
