@@ -1060,17 +1060,17 @@ namespace ChartDll.Mobile
             {
                 int cols = LastChartBook.ChartItems.GetLength(1);
                 int rows = LastChartBook.ChartItems.GetLength(0);
-                double chartLatTopRightCorner = double.NaN;
-                double chartLonTopRightCorner = double.NaN;
-                double chartLatBotLeftCorner = double.NaN;
-                double chartLonBotLeftCorner = double.NaN;
+                double chartLatTopLeftCorner = double.NaN;
+                double chartLonTopLeftCorner = double.NaN;
+                double chartLatBotRightCorner = double.NaN;
+                double chartLonBotRightCorner = double.NaN;
                 double percentageOffSetY;
                 double percentageOffSetX;
                 percentageOffSetY = percentageOffSetX = 0.1;
 
 
 
-                //toprightCorner chart
+                //topleftCorner chart
                 if (LastChartBook.ChartItems[0, 0] == null)
                 {
                     percentageOffSetY = 0;
@@ -1081,12 +1081,12 @@ namespace ChartDll.Mobile
                             var tempItem = LastChartBook.ChartItems[cY, cX];
                             if (tempItem != null)
                             {
-                                chartLatTopRightCorner = LastChartBook.ChartItems[cY, cX].LatNorth;
-                                chartLonTopRightCorner = LastChartBook.ChartItems[cY, cX].LonWest;
+                                chartLatTopLeftCorner = LastChartBook.ChartItems[cY, cX].LatNorth;
+                                chartLonTopLeftCorner = LastChartBook.ChartItems[cY, cX].LonWest;
                                 break;
                             }
                         }
-                        if (!double.IsNaN(chartLatTopRightCorner) && !double.IsNaN(chartLonTopRightCorner))
+                        if (!double.IsNaN(chartLatTopLeftCorner) && !double.IsNaN(chartLonTopLeftCorner))
                         {
                             break;
                         }
@@ -1096,12 +1096,12 @@ namespace ChartDll.Mobile
                 }
                 else
                 {
-                    chartLatTopRightCorner = LastChartBook.ChartItems[0, 0].LatNorth;
-                    chartLonTopRightCorner = LastChartBook.ChartItems[0, 0].LonWest;
+                    chartLatTopLeftCorner = LastChartBook.ChartItems[0, 0].LatNorth;
+                    chartLonTopLeftCorner = LastChartBook.ChartItems[0, 0].LonWest;
                 }
 
 
-                //BotLeft
+                //BotRight
                 if (LastChartBook.ChartItems[(rows - 1), (cols - 1)] == null)
                 {
                     for (int cY = (LastChartBook.ChartItems.GetLength(0) - 1); cY >= 0; cY--)
@@ -1111,12 +1111,12 @@ namespace ChartDll.Mobile
                             var tempItem = LastChartBook.ChartItems[cY, cX];
                             if (tempItem != null)
                             {
-                                chartLatBotLeftCorner = LastChartBook.ChartItems[cY, cX].LatSouth;
-                                chartLonBotLeftCorner = LastChartBook.ChartItems[cY, cX].LonEast;
+                                chartLatBotRightCorner = LastChartBook.ChartItems[cY, cX].LatSouth;
+                                chartLonBotRightCorner = LastChartBook.ChartItems[cY, cX].LonEast;
                                 break;
                             }
                         }
-                        if (!double.IsNaN(chartLatBotLeftCorner) && !double.IsNaN(chartLonBotLeftCorner))
+                        if (!double.IsNaN(chartLatBotRightCorner) && !double.IsNaN(chartLonBotRightCorner))
                         {
                             break;
                         }
@@ -1125,24 +1125,24 @@ namespace ChartDll.Mobile
                 }
                 else
                 {
-                    chartLatBotLeftCorner = LastChartBook.ChartItems[(rows - 1), (cols - 1)].LatSouth;
-                    chartLonBotLeftCorner = LastChartBook.ChartItems[(rows - 1), (cols - 1)].LonEast;
+                    chartLatBotRightCorner = LastChartBook.ChartItems[(rows - 1), (cols - 1)].LatSouth;
+                    chartLonBotRightCorner = LastChartBook.ChartItems[(rows - 1), (cols - 1)].LonEast;
                 }
 
 
                 // Despite the names, deltaX is degrees of latitude per pixel and deltaY degrees of
                 // longitude per pixel, averaged over the whole grid.
-                double deltaX = (chartLatTopRightCorner - chartLatBotLeftCorner) / (rows * ImageHeight);
-                double deltaY = (chartLonBotLeftCorner - chartLonTopRightCorner) / (cols * ImageWidth);
+                double deltaX = (chartLatTopLeftCorner - chartLatBotRightCorner) / (rows * ImageHeight);
+                double deltaY = (chartLonBotRightCorner - chartLonTopLeftCorner) / (cols * ImageWidth);
                 ChartRegion valueSelected = new ChartRegion();
                 if (COG != null)
                 {
 
-                    chartLatTopRightCorner = chartLatTopRightCorner - (deltaX * LastChartBook.ChartOffsetY);
-                    chartLatBotLeftCorner = chartLatTopRightCorner - (ScreenInformation.Height * deltaX);
+                    chartLatTopLeftCorner = chartLatTopLeftCorner - (deltaX * LastChartBook.ChartOffsetY);
+                    chartLatBotRightCorner = chartLatTopLeftCorner - (ScreenInformation.Height * deltaX);
 
-                    chartLonTopRightCorner = chartLonTopRightCorner + (deltaY * LastChartBook.ChartOffsetX);
-                    chartLonBotLeftCorner = chartLonTopRightCorner + (deltaY * ScreenInformation.Width);
+                    chartLonTopLeftCorner = chartLonTopLeftCorner + (deltaY * LastChartBook.ChartOffsetX);
+                    chartLonBotRightCorner = chartLonTopLeftCorner + (deltaY * ScreenInformation.Width);
 
                     //Check to see if new direction should be applied
                     COGDirection currentCOGDirection = LastChartBook.COGDirection;
@@ -1174,16 +1174,16 @@ namespace ChartDll.Mobile
 
                     // The local currentCOGDirection is still the old book direction unless the
                     // step limit was reached.
-                    valueSelected = GetRegionWithCogDirection(chartLatTopRightCorner, chartLatBotLeftCorner, chartLonTopRightCorner, chartLonBotLeftCorner, currentCOGDirection);
+                    valueSelected = GetRegionWithCogDirection(chartLatTopLeftCorner, chartLatBotRightCorner, chartLonTopLeftCorner, chartLonBotRightCorner, currentCOGDirection);
                 }
                 else
                 {
                     double startX = percentageOffSetY * ScreenInformation.Width;
                     double startY = percentageOffSetY * ScreenInformation.Height;
-                    valueSelected.LatNorth = chartLatTopRightCorner - (deltaX * startX);
-                    valueSelected.LonWest = chartLonTopRightCorner + (deltaY * startY);
-                    valueSelected.LatSouth = chartLatTopRightCorner - ((ScreenInformation.Height * (1 - percentageOffSetX)) * deltaX);
-                    valueSelected.LonEast = chartLonBotLeftCorner - ((ScreenInformation.Width * percentageOffSetX) * deltaY);
+                    valueSelected.LatNorth = chartLatTopLeftCorner - (deltaX * startX);
+                    valueSelected.LonWest = chartLonTopLeftCorner + (deltaY * startY);
+                    valueSelected.LatSouth = chartLatTopLeftCorner - ((ScreenInformation.Height * (1 - percentageOffSetX)) * deltaX);
+                    valueSelected.LonEast = chartLonBotRightCorner - ((ScreenInformation.Width * percentageOffSetX) * deltaY);
                 }
                 if (LatPoint < valueSelected.LatNorth && LatPoint > valueSelected.LatSouth && LonPoint > valueSelected.LonWest && LonPoint < valueSelected.LonEast)
                 {
