@@ -1130,19 +1130,18 @@ namespace ChartDll.Mobile
                 }
 
 
-                // Despite the names, deltaX is degrees of latitude per pixel and deltaY degrees of
-                // longitude per pixel, averaged over the whole grid.
-                double deltaX = (chartLatTopLeftCorner - chartLatBotRightCorner) / (rows * ImageHeight);
-                double deltaY = (chartLonBotRightCorner - chartLonTopLeftCorner) / (cols * ImageWidth);
+                // Degrees of latitude and of longitude per pixel, averaged over the whole grid.
+                double latPerPixel = (chartLatTopLeftCorner - chartLatBotRightCorner) / (rows * ImageHeight);
+                double lonPerPixel = (chartLonBotRightCorner - chartLonTopLeftCorner) / (cols * ImageWidth);
                 ChartRegion valueSelected = new ChartRegion();
                 if (COG != null)
                 {
 
-                    chartLatTopLeftCorner = chartLatTopLeftCorner - (deltaX * LastChartBook.ChartOffsetY);
-                    chartLatBotRightCorner = chartLatTopLeftCorner - (ScreenInformation.Height * deltaX);
+                    chartLatTopLeftCorner = chartLatTopLeftCorner - (latPerPixel * LastChartBook.ChartOffsetY);
+                    chartLatBotRightCorner = chartLatTopLeftCorner - (ScreenInformation.Height * latPerPixel);
 
-                    chartLonTopLeftCorner = chartLonTopLeftCorner + (deltaY * LastChartBook.ChartOffsetX);
-                    chartLonBotRightCorner = chartLonTopLeftCorner + (deltaY * ScreenInformation.Width);
+                    chartLonTopLeftCorner = chartLonTopLeftCorner + (lonPerPixel * LastChartBook.ChartOffsetX);
+                    chartLonBotRightCorner = chartLonTopLeftCorner + (lonPerPixel * ScreenInformation.Width);
 
                     //Check to see if new direction should be applied
                     COGDirection currentCOGDirection = LastChartBook.COGDirection;
@@ -1180,10 +1179,10 @@ namespace ChartDll.Mobile
                 {
                     double startX = percentageOffSetY * ScreenInformation.Width;
                     double startY = percentageOffSetY * ScreenInformation.Height;
-                    valueSelected.LatNorth = chartLatTopLeftCorner - (deltaX * startX);
-                    valueSelected.LonWest = chartLonTopLeftCorner + (deltaY * startY);
-                    valueSelected.LatSouth = chartLatTopLeftCorner - ((ScreenInformation.Height * (1 - percentageOffSetX)) * deltaX);
-                    valueSelected.LonEast = chartLonBotRightCorner - ((ScreenInformation.Width * percentageOffSetX) * deltaY);
+                    valueSelected.LatNorth = chartLatTopLeftCorner - (latPerPixel * startX);
+                    valueSelected.LonWest = chartLonTopLeftCorner + (lonPerPixel * startY);
+                    valueSelected.LatSouth = chartLatTopLeftCorner - ((ScreenInformation.Height * (1 - percentageOffSetX)) * latPerPixel);
+                    valueSelected.LonEast = chartLonBotRightCorner - ((ScreenInformation.Width * percentageOffSetX) * lonPerPixel);
                 }
                 if (LatPoint < valueSelected.LatNorth && LatPoint > valueSelected.LatSouth && LonPoint > valueSelected.LonWest && LonPoint < valueSelected.LonEast)
                 {
