@@ -1064,16 +1064,16 @@ namespace ChartDll.Mobile
                 double chartLonTopLeftCorner = double.NaN;
                 double chartLatBotRightCorner = double.NaN;
                 double chartLonBotRightCorner = double.NaN;
-                double percentageOffSetY;
-                double percentageOffSetX;
-                percentageOffSetY = percentageOffSetX = 0.1;
+                double percentageOffSetTopLeft;
+                double percentageOffSetBottomRight;
+                percentageOffSetTopLeft = percentageOffSetBottomRight = 0.1;
 
 
 
                 //topleftCorner chart
                 if (LastChartBook.ChartItems[0, 0] == null)
                 {
-                    percentageOffSetY = 0;
+                    percentageOffSetTopLeft = 0;
                     for (int cY = 0; cY < LastChartBook.ChartItems.GetLength(0); cY++)
                     {
                         for (int cX = 0; cX < LastChartBook.ChartItems.GetLength(1); cX++)
@@ -1121,7 +1121,7 @@ namespace ChartDll.Mobile
                             break;
                         }
                     }
-                    percentageOffSetX = 0;
+                    percentageOffSetBottomRight = 0;
                 }
                 else
                 {
@@ -1177,12 +1177,12 @@ namespace ChartDll.Mobile
                 }
                 else
                 {
-                    double startX = percentageOffSetY * ScreenInformation.Width;
-                    double startY = percentageOffSetY * ScreenInformation.Height;
+                    double startX = percentageOffSetTopLeft * ScreenInformation.Width;
+                    double startY = percentageOffSetTopLeft * ScreenInformation.Height;
                     valueSelected.LatNorth = chartLatTopLeftCorner - (latPerPixel * startX);
                     valueSelected.LonWest = chartLonTopLeftCorner + (lonPerPixel * startY);
-                    valueSelected.LatSouth = chartLatTopLeftCorner - ((ScreenInformation.Height * (1 - percentageOffSetX)) * latPerPixel);
-                    valueSelected.LonEast = chartLonBotRightCorner - ((ScreenInformation.Width * percentageOffSetX) * lonPerPixel);
+                    valueSelected.LatSouth = chartLatTopLeftCorner - ((ScreenInformation.Height * (1 - percentageOffSetBottomRight)) * latPerPixel);
+                    valueSelected.LonEast = chartLonBotRightCorner - ((ScreenInformation.Width * percentageOffSetBottomRight) * lonPerPixel);
                 }
                 if (LatPoint < valueSelected.LatNorth && LatPoint > valueSelected.LatSouth && LonPoint > valueSelected.LonWest && LonPoint < valueSelected.LonEast)
                 {
