@@ -290,58 +290,55 @@ namespace ChartDll.Mobile
             COGDirection cogDirection = GetDirection(COG);
             double percentageHeightOfCenter = 0.1 * ScreenInformation.Height;
             double percentageWidthOfCenter = 0.1 * ScreenInformation.Width;
-            // Here xOffsetcenter holds the vertical anchor (taken from Height) and yOffsetcenter
-            // the horizontal one (taken from Width). They are used crosswise below, and the names
-            // are reversed on purpose.
-            double xOffsetcenter = 0;
             double yOffsetcenter = 0;
+            double xOffsetcenter = 0;
             // Heading to the left sends the anchor to the right side of the screen (Width minus
             // 10%). Heading down sends it to the top (10% of Height).
             if (cogDirection == COGDirection.LeftBottom)
             {
-                xOffsetcenter = percentageHeightOfCenter;
-                yOffsetcenter = ScreenInformation.Width - percentageWidthOfCenter;
+                yOffsetcenter = percentageHeightOfCenter;
+                xOffsetcenter = ScreenInformation.Width - percentageWidthOfCenter;
             }
             else if (cogDirection == COGDirection.LeftMiddle)
             {
-                xOffsetcenter = ScreenInformation.Height / 2;
-                yOffsetcenter = ScreenInformation.Width - percentageWidthOfCenter;
+                yOffsetcenter = ScreenInformation.Height / 2;
+                xOffsetcenter = ScreenInformation.Width - percentageWidthOfCenter;
             }
             else if (cogDirection == COGDirection.LeftTop)
             {
-                xOffsetcenter = ScreenInformation.Height - percentageHeightOfCenter;
-                yOffsetcenter = ScreenInformation.Width - percentageWidthOfCenter;
+                yOffsetcenter = ScreenInformation.Height - percentageHeightOfCenter;
+                xOffsetcenter = ScreenInformation.Width - percentageWidthOfCenter;
             }
             else if (cogDirection == COGDirection.MiddleBottom)
             {
-                xOffsetcenter = percentageHeightOfCenter;
-                yOffsetcenter = ScreenInformation.Width / 2;
+                yOffsetcenter = percentageHeightOfCenter;
+                xOffsetcenter = ScreenInformation.Width / 2;
             }
             else if (cogDirection == COGDirection.MiddleTop)
             {
-                xOffsetcenter = ScreenInformation.Height - percentageHeightOfCenter;
-                yOffsetcenter = ScreenInformation.Width / 2;
+                yOffsetcenter = ScreenInformation.Height - percentageHeightOfCenter;
+                xOffsetcenter = ScreenInformation.Width / 2;
             }
             else if (cogDirection == COGDirection.RightBottom)
             {
-                xOffsetcenter = percentageHeightOfCenter;
-                yOffsetcenter = percentageWidthOfCenter;
+                yOffsetcenter = percentageHeightOfCenter;
+                xOffsetcenter = percentageWidthOfCenter;
             }
             else if (cogDirection == COGDirection.RightMiddle)
             {
-                xOffsetcenter = ScreenInformation.Height / 2;
-                yOffsetcenter = percentageWidthOfCenter;
+                yOffsetcenter = ScreenInformation.Height / 2;
+                xOffsetcenter = percentageWidthOfCenter;
             }
             else if (cogDirection == COGDirection.RightTop)
             {
-                xOffsetcenter = ScreenInformation.Height - percentageHeightOfCenter;
-                yOffsetcenter = percentageWidthOfCenter;
+                yOffsetcenter = ScreenInformation.Height - percentageHeightOfCenter;
+                xOffsetcenter = percentageWidthOfCenter;
             }
 
-            int left_images_nr = (int)Math.Ceiling((yOffsetcenter - offsetX) / ImageWidth);
-            int top_images_nr = (int)Math.Ceiling((xOffsetcenter - offsetY) / ImageHeight);
-            double restx = ((left_images_nr * ImageWidth) - (yOffsetcenter - offsetX));
-            double resty = ((top_images_nr * ImageHeight) - (xOffsetcenter - offsetY));
+            int left_images_nr = (int)Math.Ceiling((xOffsetcenter - offsetX) / ImageWidth);
+            int top_images_nr = (int)Math.Ceiling((yOffsetcenter - offsetY) / ImageHeight);
+            double restx = ((left_images_nr * ImageWidth) - (xOffsetcenter - offsetX));
+            double resty = ((top_images_nr * ImageHeight) - (yOffsetcenter - offsetY));
             createResult.ShipOffsetX = offsetX + left_images_nr * ImageWidth;
             createResult.ShipOffsetY = offsetY + (top_images_nr * ImageHeight);
 
