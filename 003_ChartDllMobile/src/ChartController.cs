@@ -651,8 +651,8 @@ namespace ChartDll.Mobile
         /// </summary>
         public bool LatLonDisplayedInRotatedItem(LatLonPoint latLon)
         {
-            XyPoint latValueOfCenter = LatLonToXy(latLon, true);
-            if (latValueOfCenter != null && latValueOfCenter.X >= 0 && latValueOfCenter.X <= this.ScreenInformation.Width && latValueOfCenter.Y >= 0 && latValueOfCenter.Y <= this.ScreenInformation.Height)
+            XyPoint screenXy = LatLonToXy(latLon, true);
+            if (screenXy != null && screenXy.X >= 0 && screenXy.X <= this.ScreenInformation.Width && screenXy.Y >= 0 && screenXy.Y <= this.ScreenInformation.Height)
             {
                 return true;
             }
