@@ -29,11 +29,11 @@ namespace ChartDll.Mobile.Model
         /// </summary>
         public XyPoint GetXyForLatLon(LatLonPoint latLonPoint, double ImageWidth, double ImageHeight)
         {
-            double yRadPerPixel = (LatNorth - LatSouth) / ImageHeight;
-            double xRadPerPixel = (LonEast - LonWest) / ImageWidth;
+            double yDegPerPixel = (LatNorth - LatSouth) / ImageHeight;
+            double xDegPerPixel = (LonEast - LonWest) / ImageWidth;
 
-            double x = (latLonPoint.Longitude - LonWest) / xRadPerPixel;
-            double y = (LatNorth - latLonPoint.Latitude) / yRadPerPixel;
+            double x = (latLonPoint.Longitude - LonWest) / xDegPerPixel;
+            double y = (LatNorth - latLonPoint.Latitude) / yDegPerPixel;
 
             // Fractional pixels are truncated toward zero, so a point west or north of the area
             // can still land on pixel 0.
