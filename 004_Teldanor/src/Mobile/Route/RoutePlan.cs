@@ -524,8 +524,8 @@ namespace Teldanor.Mobile.Route
 
             listViewRoutes = new ListView(obj);
 
-            string ok = ((Context)obj).Resources.GetString(Resource.String.alert_dialog_ok);
-            string cancel = ((Context)obj).Resources.GetString(Resource.String.alert_dialog_cancel);
+            string ok = obj.Resources.GetString(Resource.String.alert_dialog_ok);
+            string cancel = obj.Resources.GetString(Resource.String.alert_dialog_cancel);
             alertDialog.SetButton(ok, ListViewRouteOpenClosed);
             alertDialog.SetButton2(cancel, ListViewRouteOpenClosed);
 
@@ -684,19 +684,19 @@ namespace Teldanor.Mobile.Route
                 double distance = ph.CalculateDistance(currLocation, nextLocation, DistanceType.Kilometers);
                 double bearing = ph.CalculateBearing(currLocation, nextLocation);
 
-                double minutes;
+                double hours;
                 // Calculate the ETA
                 try
                 {
-                    minutes = 0.0;
-                    // Despite its name this value is hours: 10 km at 5 gives 2, and 2 hours are
+                    hours = 0.0;
+                    // 10 km at 5 gives 2, and 2 hours are
                     // added. Dividing a double by zero SOG gives infinity, not an exception, so
                     // AddHours throws and the catch logs it.
-                    minutes = distance / currSOG;
-                    SelectedWayPoint.ETA = DateTime.Now.AddHours(minutes);
+                    hours = distance / currSOG;
+                    SelectedWayPoint.ETA = DateTime.Now.AddHours(hours);
                     // FromOADate counts in days, so the hours are divided by 24: 2 hours shows as
                     // 02:00.
-                    SelectedWayPoint.TimeToNextWP = DateTime.FromOADate(minutes / 24);
+                    SelectedWayPoint.TimeToNextWP = DateTime.FromOADate(hours / 24);
                 }
                 catch (Exception ex)
                 {
@@ -801,11 +801,11 @@ namespace Teldanor.Mobile.Route
             return found;
 
         }
-        public void ClearSelectedWayPoints(WayPoint id)
+        public void ClearSelectedWayPoints(WayPoint wayPoint)
         {
             for (int i = 0; i < WayPointList.Count; i++)
             {
-                if (id.Id != WayPointList[i].Id)
+                if (wayPoint.Id != WayPointList[i].Id)
                 {
                     WayPointList[i].Selected = false;
                 }
