@@ -1172,10 +1172,10 @@ namespace Teldanor.MobileNav
                 if ((Double.IsNaN(pos.Lat) && (Double.IsNaN(pos.Lon))) || (pos.Lat == 0 && pos.Lon == 0))
                 {
                     //Set your location to a default position
-                    LatLng positieAmsterdam = new LatLng(51.128991, 5.925363);
+                    LatLng defaultPosition = new LatLng(51.128991, 5.925363);
                     zoomLevel = 6;
-                    pos.Lat = positieAmsterdam.Latitude;
-                    pos.Lon = positieAmsterdam.Longitude;
+                    pos.Lat = defaultPosition.Latitude;
+                    pos.Lon = defaultPosition.Longitude;
                 }
                 // A copy, later updated in place by _map_CameraChange, so pan and zoom handlers read
                 // the camera's latest target from it while camera moves leave the caller's fix.
@@ -1354,10 +1354,10 @@ namespace Teldanor.MobileNav
                 if (_map != null)
                 {
                     //ONLY needed to set location to something
-                    LatLng positieAmsterdam = new LatLng(51.128991, 5.925363);
+                    LatLng defaultPosition = new LatLng(51.128991, 5.925363);
                     // The camera is placed on a fixed position first, so the map has a valid view
                     // before any real position arrives.
-                    CameraUpdate cu1 = CameraUpdateFactory.NewLatLngZoom(positieAmsterdam, 10);
+                    CameraUpdate cu1 = CameraUpdateFactory.NewLatLngZoom(defaultPosition, 10);
                     _map.MoveCamera(cu1);
 
                     _map.MapType = GoogleMap.MapTypeNormal;
