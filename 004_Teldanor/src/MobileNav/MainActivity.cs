@@ -208,7 +208,7 @@ namespace Teldanor.MobileNav
 		public AisServiceBinder aisServiceBinder;
 		public AisTransponderServiceBinder aisTransponderServiceBinder;
 		
-		new Bitmap tempRouteBitmap = null;
+		Bitmap tempRouteBitmap = null;
 		Bitmap tempObjectsBitmap = null;
 		Bitmap tempAISBitmap = null;
 		ScaleGestureDetector _scaleDetector;
@@ -1340,10 +1340,10 @@ namespace Teldanor.MobileNav
 						if (routePlan.WayPointList[s].Selected) {
 							// A selected waypoint is filled yellow first and then outlined red, so
 							// it keeps the same outline as the others.
-							tempRouteCanvas.DrawCircle((float)xy.X, (float)xy.Y, 16, paintSelected);
-							tempRouteCanvas.DrawCircle((float)xy.X, (float)xy.Y, 16, paint);
+							tempRouteCanvas.DrawCircle(xy.X, xy.Y, 16, paintSelected);
+							tempRouteCanvas.DrawCircle(xy.X, xy.Y, 16, paint);
 						}else{
-							tempRouteCanvas.DrawCircle((float)xy.X, (float)xy.Y, 16, paint);
+							tempRouteCanvas.DrawCircle(xy.X, xy.Y, 16, paint);
 						}
 
 						// draw lines between waypoints
@@ -1373,7 +1373,7 @@ namespace Teldanor.MobileNav
 									int width = 5;
 									// Lines are shifted 5 px in x and y relative to the waypoint
 									// circles.
-									tempRouteCanvas.DrawLine ((float)xy1.X + width, (float)xy1.Y + width, (float)xy2.X + width, (float)xy2.Y + width, paint1);
+									tempRouteCanvas.DrawLine (xy1.X + width, xy1.Y + width, xy2.X + width, xy2.Y + width, paint1);
 									paint1.Dispose();
 									Android.Util.Log.Info("ROUTE:", "END Drawline: ");
 								}
@@ -1429,7 +1429,7 @@ namespace Teldanor.MobileNav
 				LatLonPoint llp = new LatLonPoint(startCoor.Latitude, startCoor.Longitude);
 				var xy = chartController.LatLonToXy(llp, true);
 				
-				tempRouteCanvas.DrawBitmap(punaise, (float)(xy.X-15), (float)(xy.Y-15), null);
+				tempRouteCanvas.DrawBitmap(punaise, xy.X-15, xy.Y-15, null);
 				//draw line between current route point and previous point
 				if (routePlan.WayPointList.Count > 1) {
 					var p1 = routePlan.WayPointList[routePlan.WayPointList.Count - 1];
@@ -1457,7 +1457,7 @@ namespace Teldanor.MobileNav
 							paint.StrokeWidth = 5f;
 							paint.StrokeMiter = 2f;
 							int width = 5;
-							tempRouteCanvas.DrawLine ((float)xy1.X + width, (float)xy1.Y + width, (float)xy2.X + width, (float)xy2.Y + width, paint);
+							tempRouteCanvas.DrawLine (xy1.X + width, xy1.Y + width, xy2.X + width, xy2.Y + width, paint);
 							paint.Dispose();
 						}
 					}
@@ -1495,7 +1495,7 @@ namespace Teldanor.MobileNav
 					OvlView.Draw (tempRouteCanvas);
 					LatLonPoint llp = new LatLonPoint(wp.Lat, wp.Lon);
 					var xy = chartController.LatLonToXy(llp, true);
-					tempRouteCanvas.DrawBitmap(punaise, (float)(xy.X-15), (float)(xy.Y-15), null);
+					tempRouteCanvas.DrawBitmap(punaise, xy.X-15, xy.Y-15, null);
 					OvlView.SetImageDrawable (new BitmapDrawable (this.Resources, tempRouteBitmap));
 					punaise.Dispose();
 					
@@ -1859,7 +1859,7 @@ namespace Teldanor.MobileNav
 							mTextPaint.Color = Android.Graphics.Color.Black;
 							mTextPaint.TextSize = (int)(mTextPaint.TextSize * TextSizeFactor);
 							mTextPaint.SetTypeface (Android.Graphics.Typeface.DefaultBold);
-							tempObjectsCanvas.DrawText (item.ObjectName, (float)xyDrawPoint.X, (float)xyDrawPoint.Y, mTextPaint);
+							tempObjectsCanvas.DrawText (item.ObjectName, xyDrawPoint.X, xyDrawPoint.Y, mTextPaint);
 							mTextPaint.Dispose();
 						} else {
 							Bitmap tempBitmap = ReadImage (TeldanorFolder + "Symbols/" + item.Object + item.Code + ".png");
