@@ -1602,8 +1602,7 @@ namespace Teldanor.MobileNav
 									if (RedrawChart (chResult)) {
 										if (RedrawObjects (chResult)) {
 											if (routePlan.WayPointList.Count > 0) {
-												var succeeded = RedrawRoute (chResult);
-												if (succeeded == false) {
+												if (RedrawRoute (chResult) == false) {
 													if (retry < 6) {
 													t = new System.Timers.Timer ();
 													t.Interval = (100 * retry);
@@ -1640,8 +1639,7 @@ namespace Teldanor.MobileNav
 											// course relative to the chart's course-up angle. For
 											// example, COG 100 with COGWithCourseUp 90 draws the
 											// icon at 10°.
-											float test = (float)(currCOG - (double)chResult.COGWithCourseUp);
-											PlaceShip((int)chResult.RelativeOffsetX, (int)chResult.RelativeOffsetY, test, showShip);
+											PlaceShip((int)chResult.RelativeOffsetX, (int)chResult.RelativeOffsetY, currCOG - (double)chResult.COGWithCourseUp, showShip);
 											
 										}
 									} else {
@@ -1699,8 +1697,7 @@ namespace Teldanor.MobileNav
 									if (modeCourse == courseMode.mNorth) {											
 										PlaceShip ((int)chResult.RelativeOffsetX, (int)chResult.RelativeOffsetY, currCOG, showShip);
 									}else{								
-										float test = (float)(currCOG - (double)chResult.COGWithCourseUp);
-										PlaceShip((int)chResult.RelativeOffsetX, (int)chResult.RelativeOffsetY, test, showShip);
+										PlaceShip((int)chResult.RelativeOffsetX, (int)chResult.RelativeOffsetY, currCOG - (double)chResult.COGWithCourseUp, showShip);
 									
 									}
 								} else {
@@ -2415,9 +2412,8 @@ namespace Teldanor.MobileNav
 		/// <returns></returns>
 		private Bitmap ReadImage(string filename)
 		{
-			var filePath 		= filename;
 			BitmapFactory.Options bmOptions  = new BitmapFactory.Options();    
-			Bitmap bitmapReturn  = BitmapFactory.DecodeFile(filePath, bmOptions);
+			Bitmap bitmapReturn  = BitmapFactory.DecodeFile(filename, bmOptions);
 			
 			return bitmapReturn;
 		}
@@ -2552,12 +2548,10 @@ namespace Teldanor.MobileNav
 					TouchHelper.StartPointY = e.GetY();
 				    try {
 				        if (tbtnAddRoutePoint.Checked) {
-                            Action aa = null;
                             var coor = chartController.XyToLatLon((int)e.GetX(), (int)e.GetY(), true);
                             if (coor != null)
                             {
-                                if (aa == null)
-                                {aa = () =>
+                                RunOnUiThread(() =>
                                     {
                                         routePlan.WayPointList.Add(new WayPoint(coor.Latitude, coor.Longitude, routePlan.WayPointList.Count, 0, false));
                                         // With no active waypoint, the added point becomes the active one.
@@ -2567,8 +2561,7 @@ namespace Teldanor.MobileNav
                                             routePlan.LastDistanceToWayPoint = double.PositiveInfinity;
                                         }
                                         DrawFullRoute();
-                                    };}
-                                RunOnUiThread(aa);
+                                    });
                             }
                         }else if (tbtnEditRoutePoints.Checked) {
 				            // Waypoints within 35 px of the touch can be selected. AIS lookup uses
@@ -2673,7 +2666,6 @@ namespace Teldanor.MobileNav
 		#endregion
 		public void ShowGoToChartDialog ()
 		{
-			string TeldanorDbFolder 				= TeldanorFolder + "Db/";
 			PickPlaceDialogFragment dialogPickChart = new PickPlaceDialogFragment();
 			dialogPickChart.okPressed +=	new OkPressedPickChartHandler(dialogPickChart_okPressed);
 			dialogPickChart.Show(this.SupportFragmentManager, "dialog");
