@@ -1836,12 +1836,10 @@ namespace Teldanor.MobileNav
 				var objectsDrawed = false;
 
 				var region = chResults.GetCompleteRegion();
-				// These names are swapped too: the first corner is north-west and the second is
-				// south-east.
-				var latLonSouth = new LatLonPoint(region.LatNorth, region.LonWest);
-				var latLonNorth = new LatLonPoint(region.LatSouth, region.LonEast);
+				var latLonNorthWest = new LatLonPoint(region.LatNorth, region.LonWest);
+				var latLonSouthEast = new LatLonPoint(region.LatSouth, region.LonEast);
 
-				var objectsList = DbObj.GetObjects(latLonSouth, latLonNorth, ShowBuoys, ShowText);
+				var objectsList = DbObj.GetObjects(latLonNorthWest, latLonSouthEast, ShowBuoys, ShowText);
 
 				foreach (var item in objectsList) {
 					try {
@@ -1910,14 +1908,12 @@ namespace Teldanor.MobileNav
 				try {
 					var aisDrawed = false;
 					var region = chresult.GetCompleteRegion();
-					// The names are swapped: "south" holds the north-west corner and "north" holds
-					// the south-east corner, and that order is passed to the service.
-					var latLonSouth = new LatLonPoint(region.LatNorth, region.LonWest);
-					var latLonNorth = new LatLonPoint(region.LatSouth, region.LonEast);
+					var latLonNorthWest = new LatLonPoint(region.LatNorth, region.LonWest);
+					var latLonSouthEast = new LatLonPoint(region.LatSouth, region.LonEast);
 					if (this.aisServiceIsBound){
 						if (aisServiceBinder !=null){
 							Android.Util.Log.Info("Draw AIS", "Before: Service");
-							AisList = aisServiceBinder.GetAisService().Aisdata(latLonSouth, latLonNorth);
+							AisList = aisServiceBinder.GetAisService().Aisdata(latLonNorthWest, latLonSouthEast);
 							Android.Util.Log.Info("Draw AIS", "After: Service" + AisList.Count.ToString());
 						}else{
 							Android.Util.Log.Info("Draw AIS", "No binding");
@@ -2006,13 +2002,13 @@ namespace Teldanor.MobileNav
 							tempAisCanvas = new Canvas(tempAisBitmap);
 						var aisDrawed = false;
 						var region = chresult.GetCompleteRegion();
-						var latLonSouth = new LatLonPoint(region.LatNorth, region.LonWest);
-						var latLonNorth = new LatLonPoint(region.LatSouth, region.LonEast);
+						var latLonNorthWest = new LatLonPoint(region.LatNorth, region.LonWest);
+						var latLonSouthEast = new LatLonPoint(region.LatSouth, region.LonEast);
 
 						if (this.aisServiceIsBound) {
 							if (aisServiceBinder != null) {
 								Android.Util.Log.Info("ReDraw AIS", "Before: Service");
-								AisList = aisServiceBinder.GetAisService().Aisdata(latLonSouth, latLonNorth);
+								AisList = aisServiceBinder.GetAisService().Aisdata(latLonNorthWest, latLonSouthEast);
 								Android.Util.Log.Info("ReDraw AIS", "After: Service" + AisList.Count.ToString());
 							}else{
 								Android.Util.Log.Info("ReDraw AIS", "No binding");
@@ -2286,7 +2282,7 @@ namespace Teldanor.MobileNav
 		private void GetAppSettings (){
 			var prefs = global::Android.App.Application.Context.GetSharedPreferences("MyAppSettings", FileCreationMode.Private);
 			
-			var forceOpenStr 	= prefs.GetString ("showBuoyStr", null);                   
+			var showBuoyStr 	= prefs.GetString ("showBuoyStr", null);                   
 			var showTextStr 	= prefs.GetString ("ShowTextStr", null);                   
 			var TextSizeStr 	= prefs.GetString ("TextSizeStr",  "");                   
 			var brightnessStr 	= prefs.GetString ("BrightnessStr", null);                   
@@ -2306,7 +2302,7 @@ namespace Teldanor.MobileNav
 			} else {
 				this.Window.AddFlags(WindowManagerFlags.KeepScreenOn);
 			}                   
-			if (forceOpenStr == "true" || forceOpenStr == null) {
+			if (showBuoyStr == "true" || showBuoyStr == null) {
 				this.ShowBuoys = true; //string to bool
 			} else {
 				this.ShowBuoys = false;
@@ -2398,11 +2394,11 @@ namespace Teldanor.MobileNav
 		/// <returns></returns>
 		private bool FollowCourse ()
 		{
-			bool flag = false;//Normal
+			bool courseUp = false;//Normal
 			if (modeCourse == courseMode.mUp) {
-				flag = true;//CourseUp
+				courseUp = true;//CourseUp
 			}
-			return flag;
+			return courseUp;
 		}
 		#region readImage
 		/// <summary>
@@ -2699,12 +2695,12 @@ namespace Teldanor.MobileNav
 			// Minutes are turned into two decimal digits and truncated. For example, 52°30' gives
 			// 52.50. The minutes value is parsed with the current culture and the result with the
 			// invariant culture.
-			var lonTest = (int)((lonMins/60) * 100);
-			var lonClean = args.LonDegrees + "." + lonTest.ToString("00");
+			var lonHundredths = (int)((lonMins/60) * 100);
+			var lonClean = args.LonDegrees + "." + lonHundredths.ToString("00");
 
 			var latMins = Convert.ToDouble(args.LatMinutes);
-			var latTest = (int)((latMins/60) * 100);
-			var latClean = args.LatDegrees + "." + latTest.ToString("00");
+			var latHundredths = (int)((latMins/60) * 100);
+			var latClean = args.LatDegrees + "." + latHundredths.ToString("00");
 
 			Positie tempPosition = new Positie();
 			tempPosition.Lat = Convert.ToDouble(latClean, CultureInfo.InvariantCulture);
