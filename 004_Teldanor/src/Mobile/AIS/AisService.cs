@@ -106,13 +106,13 @@ namespace Teldanor.Mobile.AIS
         {
             base.OnStart(intent, startId);
             Log.Debug("AisService", "AisService started");
-            DoStuff();
+            StartReader();
         }
-        private bool doStuffFlag = false;
+        private bool keepReading = false;
         public override void OnDestroy()
         {
             base.OnDestroy();
-            doStuffFlag = false;
+            keepReading = false;
             receiver.Quit();
             receiver.Disconnect();
             Log.Debug("AisService", "AisService stopped");
@@ -121,7 +121,7 @@ namespace Teldanor.Mobile.AIS
         public override bool StopService(Intent name)
         {
             base.StopService(name);
-            doStuffFlag = false;
+            keepReading = false;
             receiver.Quit();
             receiver.Disconnect();
             return true;
@@ -171,20 +171,20 @@ namespace Teldanor.Mobile.AIS
                 DbAis.CreateTables();
             }
 
-            DoStuff();
+            StartReader();
 
             // Sticky asks Android to restart the service after it is killed.
             return StartCommandResult.Sticky;
         }
         private Thread th;
         /// <summary>
-        /// Starts the reader thread, which runs until doStuffFlag is cleared. A reader still
+        /// Starts the reader thread, which runs until keepReading is cleared. A reader still
         /// running is kept and takes the settings at its next connect: one thread uses the receiver.
         /// </summary>
-        public void DoStuff()
+        public void StartReader()
         {
             receiver.Range = range;
-            doStuffFlag = true;
+            keepReading = true;
             if (th != null && th.IsAlive)
                 return;
             th = new Thread(() =>
@@ -192,7 +192,7 @@ namespace Teldanor.Mobile.AIS
 
                 // StartReading blocks until the link ends. The loop then reconnects straight away,
                 // and a failed connect retries after a second.
-                while (doStuffFlag)
+                while (keepReading)
                 {
 
                     if (receiver.Connect(host, port))
@@ -207,7 +207,7 @@ namespace Teldanor.Mobile.AIS
                     else
                     {
                         // A lost link has already been reported by the status event, which stops the loop.
-                        if (TCIPCommError != null && doStuffFlag)
+                        if (TCIPCommError != null && keepReading)
                         {
                             TCIPCommError(this, new TCIPCommErrorEventArgs() { Message = "No Connection with AIS Host!!!" });
                         }
@@ -232,7 +232,7 @@ namespace Teldanor.Mobile.AIS
             Status = args.Status;
             if (receiver.TCIPConnection.Status == TCIPCommStatus.cmNoConnection)
             {
-                bool running = doStuffFlag;
+                bool running = keepReading;
                 StopAis();
                 if (running && TCIPCommError != null)
                     TCIPCommError(this, new TCIPCommErrorEventArgs() { Message = "No Connection with AIS Host!!!" });
@@ -308,13 +308,13 @@ namespace Teldanor.Mobile.AIS
         }
 
         /// <summary>
-        /// Clearing doStuffFlag ends the reader loop after its current pass, and Quit and
+        /// Clearing keepReading ends the reader loop after its current pass, and Quit and
         /// Disconnect end that pass.
         /// </summary>
         public void StopAis()
         {
             base.StopSelf();
-            doStuffFlag = false;
+            keepReading = false;
             receiver.Quit();
             receiver.Disconnect();
         }
