@@ -173,7 +173,7 @@ namespace Teldanor.MobileNav
             // Not focusable, so tapping the field opens the date-time picker instead of the
             // keyboard. Its text is only ever set from code.
             txtEta.Focusable = false;
-            txtEta.Click += (param0, param1) =>
+            txtEta.Click += (sender, e) =>
             {
                 DateTime pickerDateTime;
 
