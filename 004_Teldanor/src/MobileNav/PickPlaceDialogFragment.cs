@@ -303,13 +303,13 @@ namespace Teldanor.MobileNav
                         // Minutes become hundredths of a degree, truncated: 30 minutes gives 50,
                         // so 52 and 30 becomes "52.50".
                         int longMinConv = (int)((longMin / 60) * 100);
-                        var latLon = lon1 + "." + longMinConv.ToString("00");
+                        var lonText = lon1 + "." + longMinConv.ToString("00");
                         double latMin = Convert.ToDouble(lat2, CultureInfo.InvariantCulture);
                         int latMinConv = (int)((latMin / 60) * 100);
                         // Only two decimal places are kept, so the result is accurate to about 0.6
                         // minutes.
-                        var latlat = lat1 + "." + latMinConv.ToString("00");
-                        var poslatlon = new Position(Convert.ToDouble(latlat, CultureInfo.InvariantCulture), Convert.ToDouble(latLon, CultureInfo.InvariantCulture));
+                        var latText = lat1 + "." + latMinConv.ToString("00");
+                        var poslatlon = new Position(Convert.ToDouble(latText, CultureInfo.InvariantCulture), Convert.ToDouble(lonText, CultureInfo.InvariantCulture));
                         okPressed(this, new DialogPickChartArgs() { Position = poslatlon });
                         break;
                     default:
