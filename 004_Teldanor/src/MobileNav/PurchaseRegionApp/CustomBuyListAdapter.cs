@@ -100,7 +100,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
             regionPrice.SetText(region.Price, TextView.BufferType.Normal);
 
             bool found = false;
-            string ha;
+            string fullDescription;
             foreach (RegionExtraInfo info in regionsExtraInfo)
             {
 
@@ -111,11 +111,11 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
                     // billing product.
                     if (info.fullDescription != "")
                     {
-                        ha = (string)info.fullDescription;
+                        fullDescription = info.fullDescription;
                         // The stored text holds a literal backslash-n pair, which is turned into a
                         // real line break here.
-                        ha = ha.Replace( @"\n", System.Environment.NewLine);
-                        regionFullDescription.SetText( ha, TextView.BufferType.Normal);
+                        fullDescription = fullDescription.Replace( @"\n", System.Environment.NewLine);
+                        regionFullDescription.SetText( fullDescription, TextView.BufferType.Normal);
                     }
                     else
                     {

@@ -145,7 +145,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
 
 
             bool found = false;
-            string ha;
+            string fullDescription;
             foreach (RegionExtraInfo info in regionsExtraInfo)
             {
 
@@ -153,10 +153,10 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
                 {
                     // Unlike the buy adapter there is no empty check; a null fullDescription would
                     // throw on Replace.
-                    ha = (string)info.fullDescription;
+                    fullDescription = info.fullDescription;
                     // A literal backslash-n pair in the stored text becomes a real line break.
-                    ha = ha.Replace(@"\n", System.Environment.NewLine);
-                    regionFullDescription.SetText(ha, TextView.BufferType.Normal);
+                    fullDescription = fullDescription.Replace(@"\n", System.Environment.NewLine);
+                    regionFullDescription.SetText(fullDescription, TextView.BufferType.Normal);
                     found = true;
                 }
 
