@@ -30,7 +30,7 @@ namespace Teldanor.MobileNav
         {
             this.aisVoyage = aisVoyage;
             AisTransponder = new AisTransponderManager();
-            transponderType = SetTransponderType(aisVoyage.Transponder);
+            transponderType = GetTransponderType(aisVoyage.Transponder);
             // WriteNmea is subscribed before the connection is made. Any sentence written in the
             // meantime is only logged, because SendDataToTransponder drops it while the link is
             // down.
@@ -51,7 +51,7 @@ namespace Teldanor.MobileNav
         /// Maps the stored transponder name to its type. An unknown or null name falls back to
         /// acrNauticast, and the match is case-sensitive, so "Saab" would not match "SAAB".
         /// </summary>
-        public TransponderType SetTransponderType(string transponderName)
+        public TransponderType GetTransponderType(string transponderName)
         {
             var transponderType = TransponderType.acrNauticast;
             if (transponderName == "ACRNauticast") transponderType = TransponderType.acrNauticast;
@@ -147,7 +147,7 @@ namespace Teldanor.MobileNav
         {
             // Re-initialises with the mapped type on every poll, so a changed Transponder name
             // takes effect.
-            AisTransponder.InitTransponder(SetTransponderType(aisVoyage.Transponder));
+            AisTransponder.InitTransponder(GetTransponderType(aisVoyage.Transponder));
             // The replies are read over the voyage's own values, so a field nothing answers stays.
             SettingsFromVoyage();
             AisTransponder.TransponderSettingsRemote = AisTransponder.TransponderSettings;
