@@ -46,8 +46,7 @@ namespace Teldanor.MobileNav
         {
             // The index is searched in the unfiltered name list, so it lines up with placesList
             // whatever the filter.
-            var ho = placesList.ElementAt(placesNameList.FindIndex(s => s == selected));
-            return ho;
+            return placesList.ElementAt(placesNameList.FindIndex(s => s == selected));
         }
 
         internal void GetFilteredPlaces(string filter)

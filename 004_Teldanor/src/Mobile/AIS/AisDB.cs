@@ -95,8 +95,7 @@ namespace Teldanor.Mobile.AIS
         internal AIS_NMEA FindTarget(uint userId)
         {
             string userIdStr = userId.ToString();
-            AIS_NMEA result = SqlConn.Table<AIS_NMEA>().Where(v => v.UserId.Equals(userIdStr)).FirstOrDefault();
-            return result;
+            return SqlConn.Table<AIS_NMEA>().Where(v => v.UserId.Equals(userIdStr)).FirstOrDefault();
         }
 
         /// <summary>

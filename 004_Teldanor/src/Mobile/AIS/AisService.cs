@@ -255,8 +255,7 @@ namespace Teldanor.Mobile.AIS
         }
         public List<AIS_NMEA> AisDataItems()
         {
-            List<AIS_NMEA> result = receiver.AisDataItems;
-            return result;
+            return receiver.AisDataItems;
         }
         /// <summary>
         /// Returns stored targets inside the box given by the two corners that also lie within

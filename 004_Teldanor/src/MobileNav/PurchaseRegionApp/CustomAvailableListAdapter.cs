@@ -115,8 +115,7 @@ namespace Teldanor.MobileNav.PurchaseRegionApp
          pgbManageProgress.Progress = 0;
          txtManageResult.Text = "";
 
-         bool updates = checkForUpdates(reg);
-         if (updates)
+         if (checkForUpdates(reg))
          {
                btnUpdateRegion.Enabled = true;
                regionTitle.SetTextColor(Android.Graphics.Color.ParseColor("#43CC37"));
