@@ -520,7 +520,7 @@ namespace Teldanor.MobileNav
             else
             {
                 // The preference holds a row id (see saveSettings).
-                var imoStr = (from stil in shipTypeImoList where stil.id == System.Convert.ToInt32(shipTypeImoInt) select stil.Description).FirstOrDefault();
+                var imoStr = (from stil in shipTypeImoList where stil.id == shipTypeImoInt select stil.Description).FirstOrDefault();
 
                 var shipTypeImo = shipTypeImoListDescriptions.FindIndex(x => x.Equals(imoStr));
 
@@ -547,7 +547,7 @@ namespace Teldanor.MobileNav
             }
             else
             {
-                var eriStr = (from stil in shipTypeEriList where stil.id == System.Convert.ToInt32(shipTypeEriInt) select stil.Description).FirstOrDefault();
+                var eriStr = (from stil in shipTypeEriList where stil.id == shipTypeEriInt select stil.Description).FirstOrDefault();
 
                 var shipTypeEri = shipTypeEriListDescriptions.FindIndex(x => x.Equals(eriStr));
 

@@ -23,7 +23,7 @@ namespace Teldanor.MobileNav
 			// from the unpacked one, so every update overwrites the data.
 			if (teldanorRootPath.Exists () == false || this.CompareBuildIds(teldanorRootPath.ToString()) == true) 
 			{
-				string pathToNewFolder = (string) teldanorRootPath + "/"; // New Location
+				string pathToNewFolder = teldanorRootPath + "/"; // New Location
 
 				Decompress unZipper = new Decompress("", pathToNewFolder);
 			
