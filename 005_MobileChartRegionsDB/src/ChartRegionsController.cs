@@ -188,24 +188,24 @@ namespace Mobile.ChartRegionsDB
 			}
 			var path = _region.GetRegionFolder();
 
-			DBChartRegions _dbChartRegions = null;
+			DBChartRegions dbChartRegions = null;
 			try
 			{
-				_dbChartRegions = new DBChartRegions(Path + "/charts/" + path + "/DB/", scale);
+				dbChartRegions = new DBChartRegions(Path + "/charts/" + path + "/DB/", scale);
 				// A scale database that still needs its data is treated as having no chart.
-				if (_dbChartRegions.NeedInsert)
+				if (dbChartRegions.NeedInsert)
 				{
 					return null;
 				}
 
-				var chartBlock = _dbChartRegions.GetChartBlock(Lat, Lon);
+				var chartBlock = dbChartRegions.GetChartBlock(Lat, Lon);
 
 				return new ChartRegionResult { ChartBlock = chartBlock, XIndex = _region.Xindex, YIndex = _region.Yindex };
 			}
 			finally
 			{
 				// The connection serves this lookup alone; an error reaches the caller.
-				_dbChartRegions?.Db.Close();
+				dbChartRegions?.Db.Close();
 			}
 		}
 
@@ -225,17 +225,17 @@ namespace Mobile.ChartRegionsDB
 		public void InsertRegionXml(string regionName, string packageName, int scale)
 		{
 			
-				var _dbChartRegions = new DBChartRegions(Path + "/charts/" + regionName + "/DB/", scale);
+				var dbChartRegions = new DBChartRegions(Path + "/charts/" + regionName + "/DB/", scale);
 
 				// The package name is passed where the region name is expected, so each block
 				// records the package that supplied it.
 				try
 				{
-					SaveRegionXmlToDb(_dbChartRegions, packageName, Path + "/charts/" + regionName + "/regions/"+scale+"_ChartRegions.xml", scale);
+					SaveRegionXmlToDb(dbChartRegions, packageName, Path + "/charts/" + regionName + "/regions/"+scale+"_ChartRegions.xml", scale);
 				}
 				finally
 				{
-					_dbChartRegions.Db.Close();
+					dbChartRegions.Db.Close();
 				}
 		}
 

@@ -198,11 +198,10 @@ namespace Mobile.ChartRegionsDB
 
                 foreach (var chBlock in existingChartBlocks)
                 {
-                    var existingBlok = chBlock;
-                    if (!existingBlok.GetProductIds().Contains(ProductId))
+                    if (!chBlock.GetProductIds().Contains(ProductId))
                     {
-                        existingBlok.AddRegionName(ProductId);
-                        updateList.Add(existingBlok);
+                        chBlock.AddRegionName(ProductId);
+                        updateList.Add(chBlock);
                     }
 
                     var item = items.Where(blk => blk.Id == chBlock.Id).FirstOrDefault();
@@ -222,21 +221,21 @@ namespace Mobile.ChartRegionsDB
 
         public int SaveObject(ChartBlock item)
         {
-            ChartBlock exitObj;
+            ChartBlock existingObj;
             
             lock (Db)
             {
-                exitObj = GetObject(item.Id);
+                existingObj = GetObject(item.Id);
                 
-                if (exitObj != null)
+                if (existingObj != null)
                 {
                     // ProductIds of the incoming item is treated as a single product id here.
-                    if (!exitObj.GetProductIds().Contains(item.ProductIds))
+                    if (!existingObj.GetProductIds().Contains(item.ProductIds))
                     {
-                        exitObj.AddRegionName(item.ProductIds);
+                        existingObj.AddRegionName(item.ProductIds);
                     }
                     // Returns the row count from sqlite-net for either the update or the insert.
-                    return Db.Update(exitObj);  
+                    return Db.Update(existingObj);  
                 }
                 else
                 {
