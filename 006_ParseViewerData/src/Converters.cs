@@ -63,40 +63,38 @@ namespace ParseViewerData
 
         public static string ToHeadingString(this double value)
         {
-            double num = (double)value;
             // 511 is treated as the not-available heading value and is checked before the range
             // check, so it shows as N/A rather than blank.
-            if (num == 511) return ValueConverterDefaultValues.NotAvailableText;
-            if (!AisConst.ValidHeading((double)value))
+            if (value == AisConst.HeadingNotDefined) return ValueConverterDefaultValues.NotAvailableText;
+            if (!AisConst.ValidHeading(value))
             {
                 return ValueConverterDefaultValues.OutOfRangeText;
             }
-            string format = string.Format("{0:0.0} º", num);
+            string format = string.Format("{0:0.0} º", value);
             return format;
         }
 
         public static string ToCogString(this double value)
         {
-            double num = (double)value;
             // 360 is treated as not-available COG and is tested before the range check.
-            if (num == 360) return ValueConverterDefaultValues.NotAvailableText;
+            if (value == AisConst.COGNotDefined) return ValueConverterDefaultValues.NotAvailableText;
 
-            if (!AisConst.ValidCOG((double)value))
+            if (!AisConst.ValidCOG(value))
             {
                 return ValueConverterDefaultValues.OutOfRangeText;
             }
-            string format = string.Format("{0:0.0} º", num);
+            string format = string.Format("{0:0.0} º", value);
             return format;
         }
         public static string ToSogString(this double value)
         {
 
-            double num = (double)value;
+            double num = value;
             // The unit is fixed to km/h here, so the knots branch never runs as written.
             SOGUnit displayUnit = SOGUnit.Km;
             // 102.3 is treated as not-available speed; the exact double comparison only matches
             // that literal value.
-            if (num == 102.3) return ValueConverterDefaultValues.NotAvailableText;
+            if (num == AisConst.SOGNotDefined) return ValueConverterDefaultValues.NotAvailableText;
             string strformat = "";
             switch (displayUnit)
             {
@@ -105,7 +103,7 @@ namespace ParseViewerData
                     strformat = "kn";
                     // Dividing by 1.852 converts the input value by the km-per-nautical-mile
                     // factor; 18.52 gives 10.0.
-                    num = num / 1.852;
+                    num = num / GpsConst.NM2Kph;
                     break;
                 case SOGUnit.Km:
                     strformat = "km/h";
@@ -123,15 +121,14 @@ namespace ParseViewerData
 
         public static string ToRotString(this double value)
         {
-            double num = (double)value;
             // 710 is treated as not-available rate of turn and is checked before the range check.
-            if (num == 710) return ValueConverterDefaultValues.NotAvailableText;
-            if (!AisConst.ValidROT((double)value))
+            if (value == AisConst.ROTNotDefined) return ValueConverterDefaultValues.NotAvailableText;
+            if (!AisConst.ValidROT(value))
             {
                 return ValueConverterDefaultValues.OutOfRangeText;
             }
             string unit = "º/m";
-            string format = string.Format("{0:0.0} {1}", num, unit);
+            string format = string.Format("{0:0.0} {1}", value, unit);
             return format;
         }
         #endregion
