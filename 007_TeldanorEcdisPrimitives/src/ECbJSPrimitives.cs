@@ -30,14 +30,14 @@ namespace Teldanor.Ecdis.Primitives
         /// Every corner and edge starts at -9.9999999999e+9, the value of GpsConst.PosNotDefined,
         /// meaning not set yet.
         /// </summary>
-        private double _upperLeftLat  = -9.9999999999e+9;
-        private double _bottomRightLat = -9.9999999999e+9;
-        private double _upperLeftLon = -9.9999999999e+9;
-        private double _bottomRightLon = -9.9999999999e+9;
-        private double _northLat = -9.9999999999e+9;
-        private double _southLat = -9.9999999999e+9;
-        private double _westLon = -9.9999999999e+9;
-        private double _eastLon = -9.9999999999e+9;
+        private double _upperLeftLat  = GpsConst.LatNotDefined;
+        private double _bottomRightLat = GpsConst.LatNotDefined;
+        private double _upperLeftLon = GpsConst.LonNotDefined;
+        private double _bottomRightLon = GpsConst.LonNotDefined;
+        private double _northLat = GpsConst.LatNotDefined;
+        private double _southLat = GpsConst.LatNotDefined;
+        private double _westLon = GpsConst.LonNotDefined;
+        private double _eastLon = GpsConst.LonNotDefined;
         private bool _isValidated;
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace Teldanor.Ecdis.Primitives
         /// Orientation -1.0 equals GpsConst.HeadingNotDefined.
         /// </summary>
         public ChartPosition()
-            : this(-9.9999999999e+9, -9.9999999999e+9, -1.0, 0)
+            : this(GpsConst.LatNotDefined, GpsConst.LonNotDefined, GpsConst.HeadingNotDefined, 0)
         {
         }
 
@@ -260,7 +260,7 @@ namespace Teldanor.Ecdis.Primitives
         /// reject.
         /// </summary>
         public LatLonPoint()
-            : this(-9.9999999999e+9, -9.9999999999e+9)
+            : this(GpsConst.LatNotDefined, GpsConst.LonNotDefined)
         {
         }
 
@@ -354,7 +354,7 @@ namespace Teldanor.Ecdis.Primitives
         /// An unknown pixel is marked by -1 and an unknown geographic position by the sentinel.
         /// </summary>
         public LatLonXYPoint()
-            : this(-9.9999999999e+9, -9.9999999999e+9, -1, -1)
+            : this(GpsConst.LatNotDefined, GpsConst.LonNotDefined, -1, -1)
         {
         }
 
@@ -364,7 +364,7 @@ namespace Teldanor.Ecdis.Primitives
         }
 
         public LatLonXYPoint(int x, int y)
-            : this(-9.9999999999e+9, -9.9999999999e+9, x, y)
+            : this(GpsConst.LatNotDefined, GpsConst.LonNotDefined, x, y)
         {
         }
 

@@ -29,10 +29,10 @@ namespace Teldanor.Ecdis.Primitives
         {
             // The base region has no box: it returns false with all four edges at the not-defined
             // sentinel.
-            LatNorth = -9.9999999999e+9;
-            LatSouth = -9.9999999999e+9;
-            LonWest = -9.9999999999e+9;
-            LonEast = -9.9999999999e+9;
+            LatNorth = GpsConst.LatNotDefined;
+            LatSouth = GpsConst.LatNotDefined;
+            LonWest = GpsConst.LonNotDefined;
+            LonEast = GpsConst.LonNotDefined;
             return false;
         }
 
@@ -72,10 +72,10 @@ namespace Teldanor.Ecdis.Primitives
     /// </summary>
     public class SimpleRegion : BasicRegion
     {
-        double _lonWest = -9.9999999999e+9;
-        double _lonEast = -9.9999999999e+9;
-        double _latNorth = -9.9999999999e+9;
-        double _latSouth = -9.9999999999e+9;
+        double _lonWest = GpsConst.LonNotDefined;
+        double _lonEast = GpsConst.LonNotDefined;
+        double _latNorth = GpsConst.LatNotDefined;
+        double _latSouth = GpsConst.LatNotDefined;
 
         /// <summary>
         /// Recomputed by Validate on every property set.
@@ -117,7 +117,7 @@ namespace Teldanor.Ecdis.Primitives
         /// All edges start at the sentinel, so a default box is invalid.
         /// </summary>
         public SimpleRegion()
-            : this(-9.9999999999e+9, -9.9999999999e+9, -9.9999999999e+9, -9.9999999999e+9)
+            : this(GpsConst.LonNotDefined, GpsConst.LatNotDefined, GpsConst.LonNotDefined, GpsConst.LatNotDefined)
         {
         }
 
@@ -158,19 +158,19 @@ namespace Teldanor.Ecdis.Primitives
                     // setter then puts the sentinel back.
                     if (!Double.TryParse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _lonEast))
                     {
-                        LonEast = -9.9999999999e+9;
+                        LonEast = GpsConst.LonNotDefined;
                     }
                     if (!Double.TryParse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _lonWest))
                     {
-                        LonWest = -9.9999999999e+9;
+                        LonWest = GpsConst.LonNotDefined;
                     }
                     if (!Double.TryParse(values[2], NumberStyles.Float, CultureInfo.InvariantCulture, out _latNorth))
                     {
-                        LatNorth = -9.9999999999e+9;
+                        LatNorth = GpsConst.LatNotDefined;
                     }
                     if (!Double.TryParse(values[3], NumberStyles.Float, CultureInfo.InvariantCulture, out _latSouth))
                     {
-                        LatSouth = -9.9999999999e+9;
+                        LatSouth = GpsConst.LatNotDefined;
                     }
                 }
                 // Required because the direct field writes above skip the setters' validation.
@@ -398,10 +398,10 @@ namespace Teldanor.Ecdis.Primitives
         /// The bounding box is kept apart from Points. It is set only through the properties or
         /// setBoundingBox and is never derived from the points.
         /// </summary>
-        double _lonWest = -9.9999999999e+9;
-        double _lonEast = -9.9999999999e+9;
-        double _latNorth = -9.9999999999e+9;
-        double _latSouth = -9.9999999999e+9;
+        double _lonWest = GpsConst.LonNotDefined;
+        double _lonEast = GpsConst.LonNotDefined;
+        double _latNorth = GpsConst.LatNotDefined;
+        double _latSouth = GpsConst.LatNotDefined;
 
         public double LonWest
         {
