@@ -26,7 +26,5 @@ namespace Java.IO
 		}
 
 		public override string ToString() { return Path; }
-
-		public static explicit operator string(File file) { return file?.Path; }
 	}
 }
